@@ -1,0 +1,10 @@
+namespace PrinoVex.ISearch.EMLSearch
+{
+	public enum MessagingItemType
+	{
+		MAIL,
+		CONTACTITEM,
+		ATTACHMENT,
+		NONE
+	}
+}

@@ -1,0 +1,14 @@
+using System.Windows.Forms;
+using CGridControl = CG.Controls.Grid.CGrid;
+
+namespace SelriVel.Tools.SearchUI
+{
+    public partial class SearchUserControl
+    {
+        /// <summary>
+        /// Lets the host supply the context menu strip that the control uses.
+        /// </summary>
+        public delegate ContextMenuStrip GetContextMenuObject();
+    }
+
+}
