@@ -1,8 +1,6 @@
 #region Using Directives
 using System;
 using System.Collections;
-using SysMessagingItems;
-using TextExtractorClient;
 using PrinoVex.ISearch;
 
 #endregion
