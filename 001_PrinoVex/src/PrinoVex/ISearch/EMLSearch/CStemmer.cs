@@ -28,12 +28,15 @@ namespace PrinoVex.ISearch.EMLSearch
             tokenStream = new Lucene.Net.Analysis.Core.StopFilter(Lucene.Net.Util.LuceneVersion.LUCENE_48, tokenStream,Lucene.Net.Analysis.Core.StopAnalyzer.ENGLISH_STOP_WORDS_SET);
             tokenStream = new Lucene.Net.Analysis.En.PorterStemFilter(tokenStream);
             ICharTermAttribute token = tokenStream.GetAttribute<ICharTermAttribute>();            
+            tokenStream.Reset();
             while (tokenStream.IncrementToken())
             {
                 // Each token overwrites the last, so only the final token's stem is returned: "the
                 // dogs" gives "dog".
                 output = (token.ToString());
             }
+            tokenStream.End();
+            tokenStream.Dispose();
             
             return output;
         }

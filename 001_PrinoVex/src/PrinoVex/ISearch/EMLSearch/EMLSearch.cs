@@ -5,9 +5,6 @@ using System.Xml;
 using System.Reflection;
 using System.Collections;
 using PrinoVex.ISearch.EMLSearch;
-using SysMessaging;
-using MessagingHelper;
-using MailExaminerCommon;
 using System.Diagnostics;
 using Lucene.Net.Search;
 using Lucene.Net.Index;
@@ -381,6 +378,8 @@ namespace PrinoVex.ISearch.EMLSearch
             {
                // Until the next non-thread-safe Search, GetResult returns null and
                // GetHighlightedToken returns an empty string.
+               if (m_SearchEML != null)
+                   m_SearchEML.CloseReaders();
                m_SearchEML = null;
                 GC.Collect();
             }

@@ -13,6 +13,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Xml;
+using static PrinoVex.ISearch.ISearch;
 
 namespace PrinoVex.ISearch.EMLSearch
 {
@@ -95,8 +96,8 @@ namespace PrinoVex.ISearch.EMLSearch
                 {
                     l_objLanguage = l_Pair.Value;
 
-                    // Each language gets its own mail and attachment index under <index
-                    // folder>\<language folder>. The folder IDs built here must match the ones
+                    // Each language gets its own mail, attachment and calendar index under
+                    // <index folder>/<language folder>. The folder IDs built here must match the ones
                     // CloseIndex later commits and closes.
                     l_IndexFolderPath = getEMLIndexFolderPath(l_objLanguage.m_strIndexFolderName);
                     l_objLanguage.m_objIndexMailClass = new IndexClass();
@@ -105,9 +106,13 @@ namespace PrinoVex.ISearch.EMLSearch
                     l_IndexFolderPath = getAttachmentIndexFolderPath(l_objLanguage.m_strIndexFolderName);
                     l_objLanguage.m_objIndexAttachClass = new IndexClass();
                     l_objLanguage.m_objIndexAttachClass.CreateIndex(l_IndexFolderPath, getAttachFolderID(FolderID, l_objLanguage.m_strIndexFolderName), l_objLanguage.m_strName, out l_objLanguage.m_Analyzer);
+
+                    l_IndexFolderPath = GetCalendarIndexFolderPath(l_objLanguage.m_strIndexFolderName);
+                    l_objLanguage.m_objIndexCalendarClass = new IndexClass();
+                    l_objLanguage.m_objIndexCalendarClass.CreateIndex(l_IndexFolderPath, GetCalendarFolderID(FolderID, l_objLanguage.m_strIndexFolderName), l_objLanguage.m_strName, out l_objLanguage.m_Analyzer);
                 }
-                //---------------------Gets Supported List based on registry------------
-                m_SupportedFilterList = GetFilterList();
+                //---------------------Gets Supported List based on registry (none under Mono: the extensions IndexClass reads)------------
+                m_SupportedFilterList = GetFilterList() ?? IndexClass.GetExtractableExtensionList();
                 m_CustomSupportedExtensionList = getCustomSupoortedExtensionList();
             }
             catch (Exception ex)
@@ -147,10 +152,10 @@ namespace PrinoVex.ISearch.EMLSearch
                 // when a worker in IndexExecution or storeAttachment brings ActiveWorkerCount to
                 // zero and sets AllWorkerCompletedEvent. After a stop request, the indexes are
                 // committed and closed without waiting.
-                if (m_objWorkerCount.ActiveWorkerCount != 0 && m_objWorkerCount.StopIndex == false)
+                while (m_objWorkerCount.ActiveWorkerCount != 0 && m_objWorkerCount.StopIndex == false)
                 {
                     m_objWorkerCount.AllWorkerCompletedEvent.Reset();
-                    m_objWorkerCount.AllWorkerCompletedEvent.WaitOne();
+                    m_objWorkerCount.AllWorkerCompletedEvent.WaitOne(100);
                 }
                 #region Closing all languages Indexes
                 foreach (KeyValuePair<string, MessageClass.Language> l_Pair in LanguageDictionary)
@@ -356,10 +361,10 @@ namespace PrinoVex.ISearch.EMLSearch
                 f_FolderID = (string)p_indexPoolData.FolderID;
                 l_objLanguage = p_indexPoolData.m_objLanguages;
 
-                // The Email test compares case-sensitively, while Calendar and Contact compare
+                // The MAIL test compares case-sensitively, while Calendar and Contact compare
                 // case-insensitively. Any other ItemType indexes no item document, and its
                 // attachments are still processed with an empty hash.
-                if (Fields["ItemType"] != null && Fields["ItemType"].ToString() == ItemType.Email.ToString())
+                if (Fields["ItemType"] != null && Fields["ItemType"].ToString() == ISearch.ItemType.MAIL.ToString())
                 {
 
 // The attachment extensions and names are added to Fields before the hash is built. The hash
@@ -415,12 +420,12 @@ catch
 
                                     l_objLanguage.m_objIndexMailClass.IndexDocument(FilePath, Fields, Id, datetimeHT, IndexClass.IndexFileType.Eml, hashCode, "", GetMailFolderID(f_FolderID, l_objLanguage.m_strIndexFolderName), p_indexPoolData.ConcatAllSearchableFieldsIntoNewField, p_indexPoolData.SearchableFieldNames, p_indexPoolData.p_FieldNamesAndItsIndexType);
                 }
-                else if (Fields["ItemType"] != null && Fields["ItemType"].ToString().ToUpper() == ItemType.Calendar.ToString().ToUpper())
+                else if (Fields["ItemType"] != null && Fields["ItemType"].ToString().ToUpper() == ISearch.ItemType.Calendar.ToString().ToUpper())
                 {
                     hashCode = GetCalendarHashCode(Fields, AttachmentObj);
                     l_objLanguage.m_objIndexCalendarClass.IndexDocument(FilePath, Fields, Id, datetimeHT, IndexClass.IndexFileType.Calendar, hashCode, "", GetCalendarFolderID(f_FolderID, l_objLanguage.m_strIndexFolderName), p_indexPoolData.ConcatAllSearchableFieldsIntoNewField, p_indexPoolData.SearchableFieldNames, p_indexPoolData.p_FieldNamesAndItsIndexType);
                 }
-                else if (Fields["ItemType"] != null && Fields["ItemType"].ToString().ToUpper() == ItemType.Contact.ToString().ToUpper())
+                else if (Fields["ItemType"] != null && Fields["ItemType"].ToString().ToUpper() == ISearch.ItemType.Contact.ToString().ToUpper())
                 {
                     hashCode = getContactHashCode(Fields, AttachmentObj);
                 }
@@ -1347,19 +1352,19 @@ catch
         /// </summary>
         private string getEMLIndexFolderPath(string f_strLanguageFolderName)
         {
-            string l_EMLIndexFolderPath = Path.Combine(m_IndexFolderPath + "\\" + f_strLanguageFolderName, MessageClass.MailFolderName);
+            string l_EMLIndexFolderPath = Path.Combine(m_IndexFolderPath, f_strLanguageFolderName, MessageClass.MailFolderName);
             return l_EMLIndexFolderPath;
         }
 
         private string GetCalendarIndexFolderPath(string f_strLanguageFolderName)
         {
-            string l_CalendarIndexFolderPath = Path.Combine(m_IndexFolderPath + "\\" + f_strLanguageFolderName, MessageClass.CalendarFolderName);
+            string l_CalendarIndexFolderPath = Path.Combine(m_IndexFolderPath, f_strLanguageFolderName, MessageClass.CalendarFolderName);
             return l_CalendarIndexFolderPath;
         }
 
         private string getAttachmentIndexFolderPath(string f_strLanguageFolderName)
         {
-            string AttachmentIndexFolderPath = Path.Combine(m_IndexFolderPath + "\\" + f_strLanguageFolderName, MessageClass.AttachmentFolder);
+            string AttachmentIndexFolderPath = Path.Combine(m_IndexFolderPath, f_strLanguageFolderName, MessageClass.AttachmentFolder);
             return AttachmentIndexFolderPath;
         }
 

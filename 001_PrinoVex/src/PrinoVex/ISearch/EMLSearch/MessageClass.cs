@@ -69,12 +69,12 @@ namespace PrinoVex.ISearch.EMLSearch
         internal class SearchLanguages
         {
             /// <summary>
-            /// Set once, on first access to SearchLanguages. It points to XML\SearchLanguages.xml
+            /// Set once, on first access to SearchLanguages. It points to XML/SearchLanguages.xml
             /// under the folder of the running assembly.
             /// </summary>
-            internal static string XML_File_PATH = Path.GetDirectoryName(
-                                                                Assembly.GetExecutingAssembly().Location) +
-                                                                "\\XML\\SearchLanguages.xml";
+            internal static string XML_File_PATH = Path.Combine(Path.GetDirectoryName(
+                                                                Assembly.GetExecutingAssembly().Location),
+                                                                "XML", "SearchLanguages.xml");
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 float fTemp = 0;
                 for (int page = 1; page <= pdfReader.NumberOfPages; page++)
                 {
-
+                    strPDFText.Append(ExtractTextFromPDFBytes(pdfReader.GetPageContent(page))).Append(' ');
                 }
             }
             catch (System.Runtime.InteropServices.SEHException SehEx)

@@ -22,6 +22,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
+using static PrinoVex.ISearch.ISearch;
 
 namespace PrinoVex.ISearch.EMLSearch
 {
@@ -291,7 +292,7 @@ namespace PrinoVex.ISearch.EMLSearch
 
                 if (ObjMultiFilter != null && ObjMultiFilter.Count > 0 && ObjMultiFilter.ContainsKey(ISearch.SearchFilterItem.SEARCHIN))
                 {
-                    objfilerChico = ObjMultiFilter[ISearch.SearchFilterItem.FOLDER];
+                    objfilerChico = ObjMultiFilter[ISearch.SearchFilterItem.SEARCHIN];
                     if (objfilerChico != null && objfilerChico.Length > 0)
                     {
                         for (int j = 0; j < objfilerChico.Length; j++)
@@ -306,7 +307,7 @@ namespace PrinoVex.ISearch.EMLSearch
                                     if (objLanguage.m_blUseForSearching)
                                     {
                                         string strFullPath;
-                                        strFullPath = strlangPath + @"\" + objLanguage.m_strIndexFolderName;
+                                        strFullPath = Path.Combine(strlangPath, objLanguage.m_strIndexFolderName);
                                         if (System.IO.Directory.Exists(strFullPath))
                                         {
                                             DirectoryInfo objDirInfo = new DirectoryInfo(strFullPath);
@@ -763,7 +764,10 @@ namespace PrinoVex.ISearch.EMLSearch
                         else
                         {
                             MessageClass.ObjLogger.Error(m_ClassName + " - > SaveSearchDataStructures ErrorMsg:' same key already exists in m_SearchDataStructures. So updating its value.");
+                            IndexSearcher l_OldSearcher = m_SearchDataStructures[p_SaveSearchDataStructuresParams.ItemType].objMultiSearcher;
                             m_SearchDataStructures[p_SaveSearchDataStructuresParams.ItemType] = objSearchDataStructures;
+                            if (l_OldSearcher != null && !m_SearchDataStructures.Values.Any(s => s.objMultiSearcher == l_OldSearcher))
+                                l_OldSearcher.IndexReader.Dispose();
                         }
                     }
                     else
@@ -783,6 +787,15 @@ namespace PrinoVex.ISearch.EMLSearch
             }
         }
 
+
+        /// <summary>Closes the index readers kept for paging and highlighting.</summary>
+        internal void CloseReaders()
+        {
+            foreach (SearchDataStructures objSearchDataStructures in m_SearchDataStructures.Values)
+                if (objSearchDataStructures != null && objSearchDataStructures.objMultiSearcher != null)
+                    objSearchDataStructures.objMultiSearcher.IndexReader.Dispose();
+            m_SearchDataStructures.Clear();
+        }
 
         internal List<ISearch.Result> GetResults(GetResultsParams getResultsParams)
         {
@@ -996,7 +1009,7 @@ namespace PrinoVex.ISearch.EMLSearch
             try
             {
                 m_SearchResultsItemIDsList = new List<string>();
-                ISearch.Filter[] ObjFilter = ObjMultiFilter[ISearch.SearchFilterItem.FIELDS];
+                m_exactCriteria = null;
                 m_ReaderIdAndItsFolderIDsList = GetListOfFolderIDsAndItsReaderID(ObjMultiFilter);
 
                 ConjunctionBooleanQuery = CreateBooleanQuery(ObjMultiFilter);
@@ -1409,7 +1422,7 @@ namespace PrinoVex.ISearch.EMLSearch
                                                 if (strWrod.StartsWith("\"") && strWrod.EndsWith("\""))
                                                 {
                                                     strTempWord = strWrod.Trim(new char[] { '\"' }).Trim();
-                                                    tempTerm = new Term(ObjFilter[i].Operand1, strTempWord);
+                                                    tempTerm = new Term(ObjFilter[i].Operand1, strWrod);
                                                 }
                                                 else
                                                 {
@@ -1865,7 +1878,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 if (phrase.StartsWith("\"") && phrase.EndsWith("\""))
                 {
                     string exactPhrase = phrase.Trim(new char[] { '"' }).Trim();
-                    return new TermQuery(new Term(fieldName, exactPhrase));
+                    return new TermQuery(new Term(fieldName, phrase));
                 }
 
                 return new TermQuery(new Term(fieldName, strPrefix + phrase + strPostFix));
@@ -2074,8 +2087,11 @@ namespace PrinoVex.ISearch.EMLSearch
             bool blClausesAdded = false;
             try
             {
-                preparePartialQuery(ObjMultiFilter, ISearch.SearchFilterItem.FIELDS, ANDBooleanQuery, ORBooleanQuery);
-                preparePartialQuery(ObjMultiFilter, ISearch.SearchFilterItem.FOLDER, ANDBooleanQuery, ORBooleanQuery);
+                BooleanQuery FilterBooleanQuery = new BooleanQuery();
+                preparePartialQuery(ObjMultiFilter, ISearch.SearchFilterItem.FIELDS, FilterBooleanQuery, ORBooleanQuery);
+                preparePartialQuery(ObjMultiFilter, ISearch.SearchFilterItem.FOLDER, FilterBooleanQuery, ORBooleanQuery);
+                if (FilterBooleanQuery.Clauses.Count > 0)
+                    ORBooleanQuery.Add(FilterBooleanQuery, Occur.MUST);
 
                 switch (objSearchMode)
                 {
@@ -2374,12 +2390,24 @@ namespace PrinoVex.ISearch.EMLSearch
             try
             {
                 Term RegexTerm = new Term(Field, Expression);
-                RegexQueryObj = new Contrib.Regex.RegexQuery(RegexTerm);
+                RegexQueryObj = new RegexpQuery(new Term(Field, ToLuceneRegexp(Expression)), Lucene.Net.Util.Automaton.RegExpSyntax.NONE);
             }
             catch (Exception)
             {
             }
             return RegexQueryObj;
+        }
+
+        /// <summary>
+        /// A .NET pattern as a Lucene RegExp, which must match a whole (lower-cased) term: without
+        /// ^ or $ the pattern may match inside the term; \d, \w and \s become classes.
+        /// </summary>
+        private static string ToLuceneRegexp(string expression)
+        {
+            string pattern = expression.Replace(@"\d", "[0-9]").Replace(@"\D", "[^0-9]").Replace(@"\w", "[a-zA-Z0-9_]").Replace(@"\W", "[^a-zA-Z0-9_]").Replace(@"\s", " ").Replace(@"\b", "");
+            pattern = pattern.StartsWith("^") ? pattern.Substring(1) : ".*" + pattern;
+            pattern = pattern.EndsWith("$") && !pattern.EndsWith(@"\$") ? pattern.Substring(0, pattern.Length - 1) : pattern + ".*";
+            return pattern.ToLowerInvariant();
         }
 
         ///<summary>

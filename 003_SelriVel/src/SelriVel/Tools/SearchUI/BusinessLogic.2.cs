@@ -15,7 +15,7 @@ namespace SelriVel.Tools.SearchUI
 		/// Builds the filter dictionary and reads the saved results file. The deserialized store is
 		/// dropped in the finally block, and any failure is only logged.
 		/// </summary>
-		internal BusinessLogic(string p_savedResultsFileName)
+		internal BusinessLogic(string p_savedResultsFileName) : this()
 		{
 			SearchStore searchStore = null;
 			try
@@ -182,6 +182,11 @@ namespace SelriVel.Tools.SearchUI
 					this.m_ProcessContactResult.Stop = true;
 					this.m_ProcessContactResult.StopSearchManualResetEvent.WaitOne();
 				}
+				if (this.m_ProcessCalenderResult != null && this.m_ProcessCalenderResult.isItemFound)
+				{
+					this.m_ProcessCalenderResult.Stop = true;
+					this.m_ProcessCalenderResult.StopSearchManualResetEvent.WaitOne();
+				}
 				// The result name is cleared only after every processor has confirmed its stop, so
 				// the stop notification below sees a finished state.
 				this.m_currentResultName = string.Empty;
@@ -290,7 +295,7 @@ namespace SelriVel.Tools.SearchUI
                             // In attachment-only mode the mail, calendar and contact searches are
                             // skipped, and so is processing their results. Attachments are still
                             // searched when they are enabled.
-                            bool attachmentOnly = this.IsAttachmentResultMode(objQueryBuilder);
+                            bool attachmentOnly = IsAttachmentResultMode(objQueryBuilder);
                             // A non-empty global filter applies to every item type. Otherwise each
                             // type is searched only if the UI filters contain that type as a key.
                             if (!attachmentOnly && (!string.IsNullOrEmpty((objQueryBuilder.m_globalFilter)) || (objQueryBuilder.m_filtersFromUI != null && objQueryBuilder.m_filtersFromUI.ContainsKey(MessagingItemType.MAIL))))
@@ -467,6 +472,7 @@ namespace SelriVel.Tools.SearchUI
             ArrayList tmpArry = new ArrayList();
             int tmpLMainItemResult = 0;
             int tmpAttachmentItemResult = 0;
+            int sumMailItemResult = 0, sumAttachmentItemResult = 0;
             try
             {
                 SearchUserControl.LogInfo("BusinessLogic", "StartSearch", "Start");
@@ -503,6 +509,8 @@ namespace SelriVel.Tools.SearchUI
                                 // tokens.
                                 tmpArry.Add(m_highlightingTokensDictionary);
                                 tmpMainTotal = StartItemSearchForRegex(mainId, objQueryBuilder, MessagingItemType.MAIL, objStartSearchParams.objSearchMode, out mailResults, out var MainaAttachResult, out tmpLMainItemResult, out tmpAttachmentItemResult);
+                                sumMailItemResult += tmpLMainItemResult;
+                                sumAttachmentItemResult += tmpAttachmentItemResult;
                             
                                 if (MainaAttachResult != null)
                                 {
@@ -548,10 +556,9 @@ namespace SelriVel.Tools.SearchUI
                 {
                     bj(totalMainResult);
                 }
-                // The item counts passed here come from the last builder only, not a sum over all
-                // builders, while the merged lists cover every builder.
-                Start_ProcessingResult(mainId, finalMailResult, tmpLMainItemResult, MessagingItemType.MAIL);
-                Start_ProcessingResult(mainId, finalAttachmentResult, tmpAttachmentItemResult, MessagingItemType.ATTACHMENT);
+                // The item counts are summed over all builders, as the merged lists are.
+                Start_ProcessingResult(mainId, finalMailResult, sumMailItemResult, MessagingItemType.MAIL);
+                Start_ProcessingResult(mainId, finalAttachmentResult, sumAttachmentItemResult, MessagingItemType.ATTACHMENT);
                 if (bf != null)
                 {
                     bf();

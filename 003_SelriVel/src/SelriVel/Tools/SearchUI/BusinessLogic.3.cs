@@ -39,10 +39,11 @@ namespace SelriVel.Tools.SearchUI
                         objMultimapDic = (Dictionary<MessagingItemType, MultimapDictionary>)HighlightingTokens[k];
                         foreach (KeyValuePair<MessagingItemType, MultimapDictionary> kvp in objMultimapDic)
                         {
-                            // Only the key from the last pair processed is kept. All tokens from
-                            // every item type are merged into one multimap stored under that
-                            // single key, which defaults to MAIL.
+                            // Each item type's tokens are merged into the multimap kept under
+                            // that type.
                             objKey = kvp.Key;
+                            if (!HighlightingTokensDic.TryGetValue(objKey, out objMultiMap))
+                                HighlightingTokensDic.Add(objKey, objMultiMap = new MultimapDictionary());
                             MultimapDictionary objValue = kvp.Value;
                             if (objValue != null && objValue.Count > 0)
                             {
@@ -73,9 +74,6 @@ namespace SelriVel.Tools.SearchUI
                             }
                         }                        
                     }
-                    // This is reached only when the input has at least one element. Null or empty
-                    // input returns an empty dictionary.
-                    HighlightingTokensDic.Add(objKey, objMultiMap);
                 }
             }
             catch (Exception ex) { SearchUserControl.LogError("BusinessLogic", "MergeHighlightingTokens", ex); }

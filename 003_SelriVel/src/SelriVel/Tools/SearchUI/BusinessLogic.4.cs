@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using SelriVel.UI.MailPreview;
-using DocumentViewer;
 using PrinoVex.ISearch;
 using System.Drawing;
 
@@ -122,10 +121,6 @@ namespace SelriVel.Tools.SearchUI
             string strHighlightedText = "";
             try
             {
-                // The array parameter is always replaced by MAIL tokens looked up for FieldName,
-                // so the passed-in value is never used.
-                p_HighlightTokensArray = GetHighlightTermsForField(FieldName, MessagingItemType.MAIL);
-
                 if (!string.IsNullOrEmpty(FieldValue))
                 {
 
@@ -217,9 +212,11 @@ namespace SelriVel.Tools.SearchUI
                             string str = "<span style=background-color:" + ColorTranslator.ToHtml(MessageClass.m_textHighlightColor) + ">" + text_value + "</span>";
 
                            
-                            // Each replacement rewrites the whole string. Later tokens therefore
-                            // run against text that already contains earlier spans.
-                            p_CompleteString = Regex.Replace(p_CompleteString, highlightTokenText, str);
+                            // One replacement, ignoring case as the match does, wraps every match
+                            // in its own text. Later tokens run against text that already contains
+                            // earlier spans.
+                            p_CompleteString = Regex.Replace(p_CompleteString, highlightTokenText, mg, RegexOptions.IgnoreCase);
+                            break;
                        }
                         catch(Exception ex)
                         {
@@ -245,6 +242,9 @@ namespace SelriVel.Tools.SearchUI
             Dictionary<String, HighlightTokens[]> result = new Dictionary<String, HighlightTokens[]>();
             try
             {
+                // Calendar tokens are kept under the filter key CALENDAR, which the calendar
+                // preview asks for as APPOINTMENTITEM.
+                if (p_itemType == MessagingItemType.APPOINTMENTITEM) p_itemType = MessagingItemType.CALENDAR;
                 //get item type as key and retrive from dictonary of tokens
                 if (m_highlightingTokensDictionary.ContainsKey(p_itemType))
                     objMapTokensDictionary = m_highlightingTokensDictionary[p_itemType];

@@ -379,6 +379,27 @@ namespace SelriVel.Tools.SearchUI
             return Sb;
         }
 
+        /// <summary>
+        /// Wraps a match in a span of the highlight colour.
+        /// </summary>
+        private string mg(Match match)
+        {
+            return "<span style=background-color:" + ColorTranslator.ToHtml(MessageClass.m_textHighlightColor) + ">" + match.Value + "</span>";
+        }
+
+        /// <summary>
+        /// Wraps a match in a span of the colour it is given.
+        /// </summary>
+        private class c
+        {
+            internal string highlightColor;
+
+            internal string ch(Match match)
+            {
+                return "<span style=background-color:" + highlightColor + ">" + match.Value + "</span>";
+            }
+        }
+
         private void GetStartCharacterOrEndCharacterIfItisSecialChar(string MatchedValue, out string StartChar, out string EndChar)
         {
             StartChar = null;
@@ -568,9 +589,9 @@ namespace SelriVel.Tools.SearchUI
                         try
                         {
 
-                            // Tokens with no template or with Contains highlight every match.
-                            // StartsWith and EndsWith highlight at most one match each.
-                            if (value.objRegexTemplate == RegularExpressionTemplate.None || value.objRegexTemplate == RegularExpressionTemplate.Contains)
+                            // Tokens with no template, with Contains or with a REGEX pattern highlight
+                            // every match. StartsWith and EndsWith highlight at most one match each.
+                            if (value.objRegexTemplate == RegularExpressionTemplate.None || value.objRegexTemplate == RegularExpressionTemplate.Contains || value.objRegexTemplate == RegularExpressionTemplate.REGEX)
                             {
                                 if (
                                     value.objSearchMode == SearchMode.Default

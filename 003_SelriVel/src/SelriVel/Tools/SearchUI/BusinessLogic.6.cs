@@ -13,7 +13,6 @@ using TORTEZA.SysMessagingItems;
 using PrinoVex.ISearch;
 using SelriVel.UI;
 using SelriVel.UI.MailPreview;
-using TORTEZA.SysMessagingItems.MessagingItems;
 
 namespace SelriVel.Tools.SearchUI
 {
@@ -428,7 +427,7 @@ namespace SelriVel.Tools.SearchUI
                 //Note:
                 // There can be " ", scii 32, and there can be " ", unicode alt+0160, which is not same.
                 //In htmlContent, "&#160;" is also there, which is alt+0160, unicode, also known as none breaking space.
-                result = Regex.Replace(result, @" ", " ", RegexOptions.IgnoreCase);
+                result = Regex.Replace(result, "\u00A0", " ", RegexOptions.IgnoreCase);
 
                 // replace special characters:
                 result = Regex.Replace(result, @"&bull;", " * ", RegexOptions.IgnoreCase);
@@ -540,6 +539,9 @@ namespace SelriVel.Tools.SearchUI
             {
 
                 ResetAll();
+                // Every ProcessResult sets the event; it is reset so the wait below lasts until
+                // this load's grids are filled.
+                MessageClass.KeywordLoadEvwnt.Reset();
                 m_objQueryBuilder = new QueryBuilderClass();
                 m_objQueryBuilder.m_globalFilter = Keyword;
 

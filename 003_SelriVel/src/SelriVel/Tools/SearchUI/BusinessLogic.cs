@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Threading;
 using System.Windows.Forms;
-using SysMessagingItems;
 using PrinoVex.ISearch;
-using SysFrameworkUtils;
 using SelriVel.Tools.SearchUI.ProcessResultItem;
 
 namespace SelriVel.Tools.SearchUI
@@ -46,116 +44,54 @@ namespace SelriVel.Tools.SearchUI
         #region Internal Variable/Method/Event
 
         /// <summary>
-        /// This method is delegate member for enable result set tool strip option for perform action on result set
-        /// </summary>
-        /// <param name="flag"></param>
-        internal delegate void delegate_enableResultSet(bool flag);
-
-        /// <summary>
         /// This event is for enable result set tool strip option for perform action on result set
         /// </summary>
-        internal event delegate_enableResultSet OnEnableResultSet;
-
-        /// <summary>
-        /// This method is delegate member for fetching already saved result
-        /// </summary>
-        /// <param name="queryBuilder"></param>
-        /// <param name="scanCriteria"></param>
-        internal delegate void GetSavedSearchHighlightTokens(QueryBuilderClass queryBuilder, SearchFilter scanCriteria);
+        internal event delegate_enableResultSet OnEnableResultSet { add { ba += value; } remove { ba -= value; } }
 
         /// <summary>
         /// This event is for fetching already saved saved result
         /// </summary>
-        internal event GetSavedSearchHighlightTokens OnGetSavedSearchHighlightTokens;
-
-        /// <summary>
-        /// This method is delegate member for start searching operation when search button clicks
-        /// </summary>
-        internal delegate void StartSearchButtonClick();
+        internal event GetSavedSearchHighlightTokens OnGetSavedSearchHighlightTokens { add { bb += value; } remove { bb -= value; } }
 
         /// <summary>
         /// This event is for perform a new search operation
         /// </summary>
-        internal event StartSearchButtonClick OnSearchClick;
-
-        /// <summary>
-        /// This method is delegate for getting newly scanned result object
-        /// </summary>
-        /// <param name="p_scanner"></param>
-        /// <param name="queryBuilder"></param>
-        /// <param name="p_newlyScanedMails"></param>
-        /// <param name="scanCriteria"></param>
-        /// <param name="Count"></param>
-        internal delegate void GetResultObject(string p_scanner, QueryBuilderClass queryBuilder, Dictionary<MessagingItemType, List<MessagingItem>> p_newlyScanedMails, SearchFilter scanCriteria, int Count);
+        internal event StartSearchButtonClick OnSearchClick { add { bc += value; } remove { bc -= value; } }
 
         /// <summary>
         /// This event is initiated at tome of getting result resul got some scanning
         /// </summary>
-        internal event GetResultObject OnGetResultObject;
-
-        /// <summary>
-        /// This method is delegate for updating searchresult in datagridview
-        /// </summary>
-        /// <param name="totalCount"></param>
-        /// <param name="messageClass"></param>
-        /// <param name="refresh"></param>
-        internal delegate void DataTableCreated(Dictionary<string, int> totalCount, MessagingItemType messageClass, bool refresh);
+        internal event GetResultObject OnGetResultObject { add { bd += value; } remove { bd -= value; } }
 
         /// <summary>
         /// This event is initiated after creating or refershing a datagridview
         /// </summary>
-        internal event DataTableCreated OnDataTableCreated;
-        
-        /// <summary>
-        /// This method is a delegate method for showing search completion
-        /// </summary>
-        internal delegate void searchCompleted(string m_scanner, int Count);
+        internal event DataTableCreated OnDataTableCreated { add { be += value; } remove { be -= value; } }
         
         /// <summary>
         /// This event is initiated once search get completed
         /// </summary>
-        internal event searchCompleted OnSearchCompleted;
-
-        /// <summary>
-        /// This method is a delegate method for stopping search
-        /// </summary>
-        internal delegate void StopSearchEngine();
+        internal event searchCompleted OnSearchCompleted { add { bf += value; } remove { bf -= value; } }
 
         /// <summary>
         /// This event is initiated once search get stopper by user
         /// </summary>
-        internal event StopSearchEngine OnStopSearchEngine;
-
-        /// <summary>
-        /// This method is a delegate for showing search stoped completion progress
-        /// </summary>
-        internal delegate void searchStoped();
+        internal event StopSearchEngine OnStopSearchEngine { add { bg += value; } remove { bg -= value; } }
 
         /// <summary>
         /// This event is initiated once search get stoped in background
         /// </summary>
-        internal event searchStoped OnSearchStoped;
-
-        /// <summary>
-        /// This method is a delegate for loading right side types filter
-        /// </summary>
-        internal delegate void LoadFilters();
+        internal event searchStoped OnSearchStoped { add { bh += value; } remove { bh -= value; } }
 
         /// <summary>
         /// This event is initiated for loading right side types filter
         /// </summary>
-        internal event LoadFilters OnLoadFilters;
-
-        /// <summary>
-        /// This method is a delegate for updating found count on any action like search completion, refersh etc
-        /// </summary>
-        /// <param name="finalCount"></param>
-        internal delegate void UpdateFoundResultItemCount(int finalCount);
+        internal event LoadFilters OnLoadFilters { add { bi += value; } remove { bi -= value; } }
 
         /// <summary>
         /// This event is initiated after updating search result on datagridview
         /// </summary>
-        internal event UpdateFoundResultItemCount OnUpdateFoundResultItemCount;
+        internal event UpdateFoundResultItemCount OnUpdateFoundResultItemCount { add { bj += value; } remove { bj -= value; } }
 
         /// <summary>
         /// Keyed by item type, so each of mails, attachments, contacts and calendar items keeps its
@@ -178,69 +114,90 @@ namespace SelriVel.Tools.SearchUI
         
         #region Tool Strip Related
         /// <summary>
-        /// This method is delegate for Enabling loading tool strip
-        /// </summary>
-        /// <param name="fileName"></param>
-        /// <param name="status"></param>
-        internal delegate void dEnableLoadingToolStrip(string fileName, string status);
-
-        /// <summary>
         /// This event is initiated after enabling the loading too strip
         /// </summary>
-        internal event dEnableLoadingToolStrip EnableLoadingToolStrip;
-        
-        /// <summary>
-        /// This method is delegate for disabling loading tool strip
-        /// </summary>
-        internal delegate void dDisableLoadingToolStrip();
+        internal event dEnableLoadingToolStrip EnableLoadingToolStrip { add { bk += value; } remove { bk -= value; } }
 
         /// <summary>
         /// This event is initiated after disabling the loading too strip
         /// </summary>
-        internal event dDisableLoadingToolStrip DisableLoadingToolStrip;
+        internal event dDisableLoadingToolStrip DisableLoadingToolStrip { add { bl += value; } remove { bl -= value; } }
 
         #endregion
 
         #region OnDataTableProcessingItem
 
         //This delegate and event are used for Show data Table Processing text.
-        internal delegate void ShowDataTableProcessing(string p_processingText);
         /// <summary>
         /// These three events drive the processing text and the state of the grid. Raise them on
         /// the UI thread, since Windows Forms controls can only be changed from the thread that
         /// made them.
         /// </summary>
-        internal event ShowDataTableProcessing OnShowDataTableProcessing;
+        internal event ShowDataTableProcessing OnShowDataTableProcessing { add { bm += value; } remove { bm -= value; } }
 
         //This delegate and event are used for Hide data Table Processing text.
-        internal delegate void HideDataTableProcessing();
-        internal event HideDataTableProcessing OnHideDataTableProcessing;
+        internal event HideDataTableProcessing OnHideDataTableProcessing { add { bn += value; } remove { bn -= value; } }
 
         //This delegate and event are used for Enable data Table.
-        internal delegate void DataTableUpdated();
-        internal event DataTableUpdated OnDataTableUpdated;
+        internal event DataTableUpdated OnDataTableUpdated { add { bo += value; } remove { bo -= value; } }
 
         #endregion
 
         #region Method/Property for getting filter from filerupdating class
 
-        /// <summary>
-        /// The filter loaders below return values, so they are built on delegates, not void events.
-        /// A multicast event hands back only the result of the last handler, so attach one handler
-        /// to each. An event with no handler is null and must be checked before it is raised.
-        /// </summary>
-        internal delegate List<SearchFilter> LoadAdvanceSearchFiltersDelegate();
-        internal event LoadAdvanceSearchFiltersDelegate LoadAdvanceSearchFiltersEvent;
+        internal event LoadAdvanceSearchFiltersDelegate LoadAdvanceSearchFiltersEvent { add { bp += value; } remove { bp -= value; } }
 
-        internal delegate List<SearchFilter> LoadPreDefinedSearchFiltersDelegate();
-        internal event LoadPreDefinedSearchFiltersDelegate LoadPreDefinedSearchFiltersEvent;
+        internal event LoadPreDefinedSearchFiltersDelegate LoadPreDefinedSearchFiltersEvent { add { bq += value; } remove { bq -= value; } }
 
-        /// <summary>
-        /// Asks the screen side for a table of dynamic filter details for one folder path. The
-        /// needActual flag is passed through unchanged, and its meaning is decided by the handler.
-        /// </summary>
-        internal delegate DataTable GetDynamicFilterDetailsDelegate(QueryBuilderClass queryBuilder, string folderPath, bool needActual);
-        internal event GetDynamicFilterDetailsDelegate GetDynamicFilterDetailsEvent;
+        internal event GetDynamicFilterDetailsDelegate GetDynamicFilterDetailsEvent { add { br += value; } remove { br -= value; } }
         #endregion //Method/Property for getting filter from filterupdating class
+
+        #region Event backing fields
+        // One field per event, typed by its delegate (BusinessLogic.6.cs); the pieces raise the
+        // events through these fields.
+        private delegate_enableResultSet ba;
+        private GetSavedSearchHighlightTokens bb;
+        private StartSearchButtonClick bc;
+        private GetResultObject bd;
+        private DataTableCreated be;
+        private searchCompleted bf;
+        private StopSearchEngine bg;
+        private searchStoped bh;
+        private LoadFilters bi;
+        private UpdateFoundResultItemCount bj;
+        private dEnableLoadingToolStrip bk;
+        private dDisableLoadingToolStrip bl;
+        private ShowDataTableProcessing bm;
+        private HideDataTableProcessing bn;
+        private DataTableUpdated bo;
+        private LoadAdvanceSearchFiltersDelegate bp;
+        private LoadPreDefinedSearchFiltersDelegate bq;
+        private GetDynamicFilterDetailsDelegate br;
+        private GetPreDefinedFilterDetailsDelegate bs;
+        private GetActualFieldNameDelegate bt;
+        private ShowOrHideTopCheckBoxDelegate bu;
+        private GetRegexColNamesForAdvanceSearchDelegate bv;
+        private SetRegexColNamesOnOpenSearchResultsForAdvanceSearchDelegate bw;
+        private GetRegexTemplateObjectDelegate bx;
+        private OnGetSearchResultsDelegate bz;
+        private StartSearchDelegate ca;
+        private GetHighlightedToken cb;
+
+        // The names BusinessLogic_SearchResult.cs raises the same events by.
+        private searchCompleted m_objShowSearchResultTabDelegate { get { return bf; } }
+        private LoadFilters m_objOpenSearchResultDelegate { get { return bi; } }
+        private UpdateFoundResultItemCount m_objUpdateSavedResultDelegate { get { return bj; } }
+        private dEnableLoadingToolStrip m_objToolStripProgressDelegate { get { return bk; } }
+        private dDisableLoadingToolStrip m_objHideToolStripProgressDelegate { get { return bl; } }
+        private LoadAdvanceSearchFiltersDelegate m_objAdvanceSearchResultDelegate { get { return bp; } }
+        private LoadPreDefinedSearchFiltersDelegate m_objPredefinedSearchResultDelegate { get { return bq; } }
+        private GetDynamicFilterDetailsDelegate m_objGetAdvanceDetailsDelegate { get { return br; } }
+        private GetPreDefinedFilterDetailsDelegate m_objGetPredefinedFilterDetailsDelegate { get { return bs; } }
+        private GetActualFieldNameDelegate m_objGetActualFieldNameDelegate { get { return bt; } }
+        private GetRegexColNamesForAdvanceSearchDelegate m_objGetRegexColumnNamesDelegate { get { return bv; } }
+        private SetRegexColNamesOnOpenSearchResultsForAdvanceSearchDelegate m_objSetRegexColumnsDelegate { get { return bw; } }
+        private GetRegexTemplateObjectDelegate m_objGetRegexTemplateDelegate { get { return bx; } }
+        private StartSearchDelegate m_objChangeTabStatusFlagDelegate { get { return ca; } }
+        #endregion
     }
 }

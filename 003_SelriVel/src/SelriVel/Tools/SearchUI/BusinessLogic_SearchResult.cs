@@ -5,17 +5,12 @@ using System.IO;
 using System.Data;
 using System.Collections;
 using System.Reflection;
-using TORTEZA.SysMessagingItems.MSG;
-using TORTEZA.SysMessagingItems.TIFF;
-using PrinoVex.ExtractOutlookItem55;
 using SelriVel.UI.MailPreview;
 
 using PrinoVex.ISearch;
 using System.Text;
 using System.Linq;
 using TORTEZA.SysMessagingItems;
-using TORTEZA.SysMessagingItems.DAT;
-using TORTEZA.SysMessagingItems.PST;
 
 namespace SelriVel.Tools.SearchUI
 {
@@ -550,7 +545,7 @@ namespace SelriVel.Tools.SearchUI
                     objInfo = new System.IO.FileInfo(strEMLpath);
                     // DirectoryName is compared exactly and case-sensitively, so a path written in
                     // another form is not deleted.
-                    if (objInfo.DirectoryName.Equals(MessageClass.str_AppDestinationPath))
+                    if (objInfo.DirectoryName.Equals(MessageClass.str_DestinationPath))
                         DeleteFile(strEMLpath);
                 }
                 if (Directory.Exists(MessageClass.str_AppFilePreviewPath))
@@ -635,8 +630,7 @@ namespace SelriVel.Tools.SearchUI
             try
             {
                 m_currentResultName = saveParams.name;
-                // BinaryDesirialize returns a store with a null dictionary when reading fails,
-                // which throws just below and makes the save return false.
+                // BinaryDesirialize returns an empty store when the file is new or cannot be read.
                 SearchStore p_objSearchStore = BinaryDesirialize(MessageClass.m_SavedResultsFileName);
                 Dictionary<string, CompleteSearchResult> dicAlreadySavedResults = p_objSearchStore.completeSearchResultDictionary;
                 if (dicAlreadySavedResults.ContainsKey(saveParams.name))
@@ -890,7 +884,7 @@ namespace SelriVel.Tools.SearchUI
         }
 
         /// <summary>
-        /// Creates the store file with a null dictionary only when the file is missing.
+        /// Creates the store file empty only when the file is missing.
         /// BinarySerializaltion writes it because no file exists yet.
         /// </summary>
         internal void CreateSearchResultFile(object sender)
@@ -910,8 +904,7 @@ namespace SelriVel.Tools.SearchUI
 
         /// <summary>
         /// Reads the store file and creates an empty one first if the file is missing. On any error
-        /// it returns a SearchStore built with null, so callers reading
-        /// completeSearchResultDictionary must expect null.
+        /// it returns an empty SearchStore.
         /// </summary>
         private SearchStore BinaryDesirialize(string p_filePath)
         {
@@ -953,8 +946,7 @@ namespace SelriVel.Tools.SearchUI
         }
 
         /// <summary>
-        /// Returns null if the store could not be read, because the dictionary is null and reading
-        /// its Keys throws.
+        /// Returns an empty list if the store could not be read.
         /// </summary>
         internal List<string> getSavedResultsNameList()
         {

@@ -44,7 +44,8 @@ namespace SelriVel.Tools.SearchUI
         ATTACHMENT,
         CALENDAR,
         NONE,
-        APPOINTMENTITEM
+        APPOINTMENTITEM,
+        DOCUMENTITEM
     }
 
     [Serializable]

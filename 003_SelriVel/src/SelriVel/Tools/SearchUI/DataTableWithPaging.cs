@@ -91,7 +91,7 @@ namespace SelriVel.Tools.SearchUI
 
         /// <summary>
         /// Setting this raises OnDataTableUpdated unless Stop is set. The scrolling code writes
-        /// m_endIndex directly, so those moves raise no update event.
+        /// m_endIndex directly and then raises the update once through StartIndex or EndIndex.
         /// </summary>
         protected int EndIndex
         {
@@ -308,6 +308,7 @@ namespace SelriVel.Tools.SearchUI
                                 m_endIndex = 0;
                             else
                                 Interlocked.Increment(ref m_endIndex);
+                            EndIndex = m_endIndex;
 
                             return result = true;
                         }
@@ -394,6 +395,7 @@ namespace SelriVel.Tools.SearchUI
                         }
                     }
                 }
+                StartIndex = m_startIndex;
             }
             catch (Exception ex)
             {

@@ -29,7 +29,6 @@ namespace SelriVel.Tools.SearchUI
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FiltersUserControl));
             this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
             this.flowLayoutPanelFilters = new System.Windows.Forms.FlowLayoutPanel();
             this.pnlFilterButtons = new System.Windows.Forms.Panel();
@@ -50,19 +49,35 @@ namespace SelriVel.Tools.SearchUI
             // 
             // tableLayoutPanel1
             // 
-            resources.ApplyResources(this.tableLayoutPanel1, "tableLayoutPanel1");
+            this.tableLayoutPanel1.ColumnCount = 1;
+            this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanel1.RowCount = 2;
+            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 30F));
+            this.tableLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tableLayoutPanel1.Location = new System.Drawing.Point(0, 0);
+            this.tableLayoutPanel1.Margin = new System.Windows.Forms.Padding(0);
+            this.tableLayoutPanel1.Size = new System.Drawing.Size(640, 160);
+            this.tableLayoutPanel1.TabIndex = 0;
             this.tableLayoutPanel1.Controls.Add(this.flowLayoutPanelFilters, 0, 0);
             this.tableLayoutPanel1.Controls.Add(this.pnlFilterButtons, 0, 1);
             this.tableLayoutPanel1.Name = "tableLayoutPanel1";
             // 
             // flowLayoutPanelFilters
             // 
-            resources.ApplyResources(this.flowLayoutPanelFilters, "flowLayoutPanelFilters");
+            this.flowLayoutPanelFilters.AutoScroll = true;
+            this.flowLayoutPanelFilters.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.flowLayoutPanelFilters.FlowDirection = System.Windows.Forms.FlowDirection.TopDown;
+            this.flowLayoutPanelFilters.WrapContents = false;
+            this.flowLayoutPanelFilters.Margin = new System.Windows.Forms.Padding(0);
+            this.flowLayoutPanelFilters.TabIndex = 0;
             this.flowLayoutPanelFilters.Name = "flowLayoutPanelFilters";
             // 
             // pnlFilterButtons
             // 
-            resources.ApplyResources(this.pnlFilterButtons, "pnlFilterButtons");
+            this.pnlFilterButtons.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pnlFilterButtons.Margin = new System.Windows.Forms.Padding(0);
+            this.pnlFilterButtons.TabIndex = 1;
             this.pnlFilterButtons.Controls.Add(this.m_lblSearchType);
             this.pnlFilterButtons.Controls.Add(this.m_ComboBx_SearchType);
             this.pnlFilterButtons.Controls.Add(this.chkBoxOnlyAttachments);
@@ -71,12 +86,17 @@ namespace SelriVel.Tools.SearchUI
             // 
             // m_lblSearchType
             // 
-            resources.ApplyResources(this.m_lblSearchType, "m_lblSearchType");
+            this.m_lblSearchType.AutoSize = true;
+            this.m_lblSearchType.Location = new System.Drawing.Point(3, 8);
+            this.m_lblSearchType.TabIndex = 0;
+            this.m_lblSearchType.Text = "Search mode";
             this.m_lblSearchType.Name = "m_lblSearchType";
             // 
             // m_ComboBx_SearchType
             // 
-            resources.ApplyResources(this.m_ComboBx_SearchType, "m_ComboBx_SearchType");
+            this.m_ComboBx_SearchType.Location = new System.Drawing.Point(95, 4);
+            this.m_ComboBx_SearchType.Size = new System.Drawing.Size(160, 21);
+            this.m_ComboBx_SearchType.TabIndex = 1;
             this.m_ComboBx_SearchType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.m_ComboBx_SearchType.FormattingEnabled = true;
             this.m_ComboBx_SearchType.Name = "m_ComboBx_SearchType";
@@ -84,7 +104,10 @@ namespace SelriVel.Tools.SearchUI
             // 
             // chkBoxOnlyAttachments
             // 
-            resources.ApplyResources(this.chkBoxOnlyAttachments, "chkBoxOnlyAttachments");
+            this.chkBoxOnlyAttachments.AutoSize = true;
+            this.chkBoxOnlyAttachments.Location = new System.Drawing.Point(265, 6);
+            this.chkBoxOnlyAttachments.TabIndex = 2;
+            this.chkBoxOnlyAttachments.Text = "Only attachments";
             this.chkBoxOnlyAttachments.Name = "chkBoxOnlyAttachments";
             this.chkBoxOnlyAttachments.UseVisualStyleBackColor = true;
             this.chkBoxOnlyAttachments.CheckStateChanged += new System.EventHandler(this.chkBoxOnlyAttachments_CheckStateChanged);
@@ -93,7 +116,9 @@ namespace SelriVel.Tools.SearchUI
             // toolStripAddCriteria
             // 
             this.toolStripAddCriteria.AllowMerge = false;
-            resources.ApplyResources(this.toolStripAddCriteria, "toolStripAddCriteria");
+            this.toolStripAddCriteria.Dock = System.Windows.Forms.DockStyle.Right;
+            this.toolStripAddCriteria.Size = new System.Drawing.Size(120, 30);
+            this.toolStripAddCriteria.TabIndex = 3;
             this.toolStripAddCriteria.CanOverflow = false;
             this.toolStripAddCriteria.GripMargin = new System.Windows.Forms.Padding(0);
             this.toolStripAddCriteria.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
@@ -107,7 +132,8 @@ namespace SelriVel.Tools.SearchUI
             // BtnAddCriteria
             // 
             this.BtnAddCriteria.BackColor = System.Drawing.Color.Transparent;
-            resources.ApplyResources(this.BtnAddCriteria, "BtnAddCriteria");
+            this.BtnAddCriteria.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.BtnAddCriteria.Text = "Add criteria";
             this.BtnAddCriteria.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.MAIL,
             this.CALENDAR,
@@ -126,7 +152,7 @@ namespace SelriVel.Tools.SearchUI
             // 
             this.MAIL.Image = global::SelriVel.Tools.SearchUI.Properties.Resources.Mail_Open;
             this.MAIL.Name = "MAIL";
-            resources.ApplyResources(this.MAIL, "MAIL");
+            this.MAIL.Text = "Mail";
             this.MAIL.DropDownItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.BtnAddCriteria_DropDownItemClicked);
             this.MAIL.Click += new System.EventHandler(this.MAIL_Click);
             // 
@@ -134,27 +160,27 @@ namespace SelriVel.Tools.SearchUI
             // 
             this.CALENDAR.Image = global::SelriVel.Tools.SearchUI.Properties.Resources.Calendar;
             this.CALENDAR.Name = "CALENDAR";
-            resources.ApplyResources(this.CALENDAR, "CALENDAR");
+            this.CALENDAR.Text = "Calendar";
             this.CALENDAR.DropDownItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.BtnAddCriteria_DropDownItemClicked);
             // 
             // ATTACHMENT
             // 
             this.ATTACHMENT.Image = global::SelriVel.Tools.SearchUI.Properties.Resources.Attachment;
             this.ATTACHMENT.Name = "ATTACHMENT";
-            resources.ApplyResources(this.ATTACHMENT, "ATTACHMENT");
+            this.ATTACHMENT.Text = "Attachment";
             this.ATTACHMENT.DropDownItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.BtnAddCriteria_DropDownItemClicked);
             // 
             // CONTACT
             // 
             this.CONTACT.Image = global::SelriVel.Tools.SearchUI.Properties.Resources.Contact;
             this.CONTACT.Name = "CONTACT";
-            resources.ApplyResources(this.CONTACT, "CONTACT");
+            this.CONTACT.Text = "Contact";
             this.CONTACT.DropDownItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.BtnAddCriteria_DropDownItemClicked);
             // 
             // FiltersUserControl
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
-            resources.ApplyResources(this, "$this");
+            this.Size = new System.Drawing.Size(640, 160);
             this.BackColor = System.Drawing.Color.Transparent;
             this.Controls.Add(this.tableLayoutPanel1);
             this.Name = "FiltersUserControl";

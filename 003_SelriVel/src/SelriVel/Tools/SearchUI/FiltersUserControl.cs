@@ -7,7 +7,6 @@ using SelriVel.Tools.SearchUI.Classes;
 using System.Drawing;
 using System.Xml;
 using TORTEZA.MailExaminerCommon;
-using SysMessagingItems;
 using SYSLocalLibrary;
 using PrinoVex.ISearch;
 
@@ -285,6 +284,7 @@ namespace SelriVel.Tools.SearchUI
                 // A restored search reuses the saved builder's dictionary. The Show flags above
                 // change only which menus are visible, not which criteria exist.
                 m_FilterCriteriaMainDictionary = m_objQueryBuilder.m_FilterCriteriaMainDictionary;
+                chkBoxOnlyAttachments.Checked = m_objQueryBuilder.m_onlyAttachments;
 
                 AddAllMenuItemInToolStrip();
                 // Only rows for the filters saved earlier are rebuilt. No default rows are added
@@ -491,7 +491,9 @@ namespace SelriVel.Tools.SearchUI
                     {
                         // Menu items are named after criteria or item types, and the recursion
                         // localizes every nested level.
-                        item.Text = ResourceFetcher.GetStringValue("SEARCHUSERCONTROL_CRITERIA_" + item.Name.ToUpper());
+                        string text = ResourceFetcher.GetStringValue("SEARCHUSERCONTROL_CRITERIA_" + item.Name.ToUpper());
+                        if (!string.IsNullOrEmpty(text))
+                            item.Text = text;
                     }
                     catch (Exception ex)
                     {
@@ -711,6 +713,7 @@ namespace SelriVel.Tools.SearchUI
                 // This clears filters from the previous run before the rows are read again, so
                 // repeated searches do not add up.
                 m_objQueryBuilder.Reset();
+                m_objQueryBuilder.m_onlyAttachments = chkBoxOnlyAttachments.Checked;
 
                 #region get the required values by querying the controls on the UI and save them on query builder class instance.
                 try
@@ -721,6 +724,9 @@ namespace SelriVel.Tools.SearchUI
                         try
                         {
                             IsDateFilter = false;
+                            // With "only attachments" the rows are disabled and not read.
+                            if (m_objQueryBuilder.m_onlyAttachments)
+                                break;
 
                             // Rows without an item-type image are treated as MAIL filters.
                             MessagingItemType ItemType = MessagingItemType.MAIL;
@@ -736,6 +742,11 @@ namespace SelriVel.Tools.SearchUI
                                 string strStartDate = null;
                                 string strEndDate = null;
                                 string strConjunction = null;
+
+                                // A date row is sent only once its dates were set (marked on its
+                                // conjunction box by f_dtStartTime_ValueChanged or on reload).
+                                if (Panel.Controls.ContainsKey(ControlNames.Conjunction.ToString()) && Panel.Controls[ControlNames.Conjunction.ToString()].Tag == null)
+                                    continue;
 
                                 if (Panel.Controls.ContainsKey(ControlNames.StartDate.ToString()))
                                 {
@@ -762,11 +773,9 @@ namespace SelriVel.Tools.SearchUI
                                 {
                                     try
                                     {
-                                        // The conjunction is stored as its index in
-                                        // m_ConjunctionList (0 = OR, 1 = AND, 2 = NOT), not as the
-                                        // localized text. Reordering that list changes the meaning
-                                        // of every saved conjunction.
-                                        strConjunction = Convert.ToString(((ComboBox)Panel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
+                                        // The conjunction is sent as the query builder's code
+                                        // (0 = AND, 1 = OR, 2 = NOT), see GetConjunctionCode.
+                                        strConjunction = GetConjunctionCode((ComboBox)Panel.Controls[ControlNames.Conjunction.ToString()]);
                                     }
                                     catch(Exception ex)
                                     {
@@ -775,7 +784,7 @@ namespace SelriVel.Tools.SearchUI
                                     }
                                 }
 
-                                m_objQueryBuilder.AddDateFilterToFiltersList(Panel.Name, strStartDate, strEndDate, strConjunction, ItemType);
+                                m_objQueryBuilder.AddDateFilterToFiltersList(GetProperFieldName(Panel.Name), strStartDate, strEndDate, strConjunction, ItemType);
                             }
                             else if (m_objQueryBuilder.isBooleanFilter(Panel.Name, ItemType))
                             {
@@ -791,7 +800,7 @@ namespace SelriVel.Tools.SearchUI
                                 }
                                 if (Panel.Controls.ContainsKey(ControlNames.Conjunction.ToString()))
                                 {
-                                    strConjunction = Convert.ToString(((ComboBox)Panel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
+                                    strConjunction = GetConjunctionCode((ComboBox)Panel.Controls[ControlNames.Conjunction.ToString()]);
                                 }
 
                                 if (!string.IsNullOrEmpty(Panel.Name))
@@ -811,7 +820,7 @@ namespace SelriVel.Tools.SearchUI
                                 }
 
                                 if (!string.IsNullOrEmpty(strSearchWord))
-                                    m_objQueryBuilder.AddTextFilterToFiltersList(Panel.Name, strSearchWord, null, strConjunction, ItemType, FilterType.None);
+                                    m_objQueryBuilder.AddTextFilterToFiltersList(GetProperFieldName(Panel.Name), strSearchWord, null, strConjunction, ItemType, FilterType.None);
                             }
                             else /// string or number.
                             {
@@ -825,7 +834,7 @@ namespace SelriVel.Tools.SearchUI
                                 }
                                 if (Panel.Controls.ContainsKey(ControlNames.Conjunction.ToString()))
                                 {
-                                    strConjunction = Convert.ToString(((ComboBox)Panel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
+                                    strConjunction = GetConjunctionCode((ComboBox)Panel.Controls[ControlNames.Conjunction.ToString()]);
                                 }
 
                                 // The handler returns true when the text is not acceptable. In
@@ -837,7 +846,7 @@ namespace SelriVel.Tools.SearchUI
                                     strSearchWord = null;
                                 }
                                 if (!string.IsNullOrEmpty(strSearchWord))
-                                    m_objQueryBuilder.AddTextFilterToFiltersList(Panel.Name, strSearchWord, null, strConjunction, ItemType, FilterType.None);
+                                    m_objQueryBuilder.AddTextFilterToFiltersList(GetProperFieldName(Panel.Name), strSearchWord, null, strConjunction, ItemType, FilterType.None);
                             }
                         }
                         catch (Exception ex)
@@ -861,6 +870,24 @@ namespace SelriVel.Tools.SearchUI
             }
 
             return m_objQueryBuilder;
+        }
+
+        /// <summary>
+        /// Code of the selected conjunction as QueryBuilderClass.stringToConjuntion reads it:
+        /// "0" = AND, "1" = OR, "2" = NOT (the combo box lists OR, AND, NOT).
+        /// </summary>
+        private static string GetConjunctionCode(ComboBox p_cmbConjunction)
+        {
+            return Convert.ToString(new List<string>() { "AND", "OR", "NOT" }.IndexOf(m_ConjunctionList[p_cmbConjunction.SelectedIndex]));
+        }
+
+        /// <summary>
+        /// Field name sent to the query: the criterion name as mapped by GetProperFieldNameEvent.
+        /// </summary>
+        private string GetProperFieldName(string p_name)
+        {
+            object fieldName = GetProperFieldNameEvent != null ? GetProperFieldNameEvent(p_name, null) : null;
+            return fieldName != null ? Convert.ToString(fieldName) : p_name;
         }
 
         /// <summary>
@@ -953,11 +980,12 @@ namespace SelriVel.Tools.SearchUI
                                 ((DateTimePicker)(c.Controls[ControlNames.EndDate.ToString()])).Value = System.DateTime.Now;
                             }
                             ((ComboBox)(c.Controls[ControlNames.Conjunction.ToString()])).Enabled = false;
+                            ((ComboBox)(c.Controls[ControlNames.Conjunction.ToString()])).Tag = null;
                         }
                         else if (m_objQueryBuilder.isBooleanFilter(c.Name, ItemType))
                         {
-                            ((c.Controls[ControlNames.SearchWord.ToString()])).Text = ((ComboBox)(c.Controls[ControlNames.SearchWord.ToString()])).Items[0].ToString();
-                            ((ComboBox)(c.Controls[ControlNames.SearchWord.ToString()])).SelectedIndex = 0;
+                            if (c.Controls.ContainsKey("comboBox_" + c.Name))
+                                ((ComboBox)(c.Controls["comboBox_" + c.Name])).SelectedIndex = 1;
                             ((ComboBox)(c.Controls[ControlNames.Conjunction.ToString()])).SelectedIndex = 0;
                         }
                         else
@@ -1254,11 +1282,11 @@ namespace SelriVel.Tools.SearchUI
                 menuItem.Name = p_Name;
                 resourceName = "SEARCHUSERCONTROL_CRITERIA_" + p_Name.ToUpper();
                 text = ResourceFetcher.GetStringValue(resourceName);
-                if (text != "")
+                if (!string.IsNullOrEmpty(text))
                     menuItem.Text = text;
                 else
                 {
-                    menuItem.Text = menuItem.Text;
+                    menuItem.Text = p_Display_name;
                 }
                 menuItem.Visible = !p_isHidden;
 
@@ -1336,7 +1364,7 @@ namespace SelriVel.Tools.SearchUI
                 /// Filter Image
                 addFilterCriteriaImage(p_criteria.Name, p_criteria.ItemType, ref dynamicPanel);
                 /// Filter Name
-                addFilterNameLable(p_criteria.Name, ref dynamicPanel);
+                addFilterNameLable(p_criteria.Name, p_criteria.Display_name, ref dynamicPanel);
 
                 #region Date Filter controls
                 if (m_objQueryBuilder.isDateFilter(p_criteria))
@@ -1347,9 +1375,9 @@ namespace SelriVel.Tools.SearchUI
                     else
                         addDateFilterControls(ref dynamicPanel, string.Empty, string.Empty);
 
-                    // A date row's conjunction starts disabled and is enabled once the start date
-                    // changes.
-                    isSetToControlForNextFilter = false;
+                    // A date row's conjunction starts disabled and is enabled once a date changes
+                    // (a reloaded row keeps its saved dates, so it is enabled).
+                    isSetToControlForNextFilter = p_iSearchFilter != null;
                 }
                 #endregion
                 #region is Boolean filter
@@ -1359,6 +1387,13 @@ namespace SelriVel.Tools.SearchUI
                     if (!string.IsNullOrEmpty(p_criteria.Name))
                     {
                         addComboBoxFilterForField(p_criteria, new Size(200, 21), ref dynamicPanel);
+                    }
+                    if (p_iSearchFilter != null && dynamicPanel.Controls.ContainsKey("comboBox_" + p_criteria.Name))
+                    {
+                        ComboBox cbo = (ComboBox)dynamicPanel.Controls["comboBox_" + p_criteria.Name];
+                        foreach (ComboBoxItem item in cbo.Items)
+                            if (GetBooleanString(item, cbo.Name) == p_iSearchFilter.Operand2)
+                                cbo.SelectedItem = item;
                     }
 
                     // A yes/no row always has a value, so its conjunction is enabled from the
@@ -1393,6 +1428,8 @@ namespace SelriVel.Tools.SearchUI
                 toolTip.SetToolTip(cmb, ResourceFetcher.GetStringValue("SEARCHUSERCONTROL_TOOLTIP_CONJUNCTION"));
                 dynamicPanel.Controls.Add(cmb);
                 cmb.Enabled = isSetToControlForNextFilter;
+                if (isSetToControlForNextFilter && m_objQueryBuilder.isDateFilter(p_criteria))
+                    cmb.Tag = true;
 
                 if (p_iSearchFilter != null)
                     cmb.SelectedIndex = m_ConjunctionList.IndexOf(p_iSearchFilter.Conjuntion.ToString().ToUpper());
@@ -2008,7 +2045,7 @@ namespace SelriVel.Tools.SearchUI
         /// adds filter name lable.
         /// </summary>
         /// <param name="p_name">tag name assigned to the string.</param>
-        private void addFilterNameLable(string p_name, ref FlowLayoutPanel p_dynamicPanel)
+        private void addFilterNameLable(string p_name, string p_Display_name, ref FlowLayoutPanel p_dynamicPanel)
         {
             string resourceName = "";
             string text = "";
@@ -2023,6 +2060,8 @@ namespace SelriVel.Tools.SearchUI
 
                 resourceName = "SEARCHUSERCONTROL_CRITERIA_" + p_name.ToUpper();
                 text = ResourceFetcher.GetStringValue(resourceName);
+                if (string.IsNullOrEmpty(text))
+                    text = p_Display_name;
 
                 nameLable.Width = 60;
                 nameLable.Height = 21;
@@ -2167,7 +2206,7 @@ namespace SelriVel.Tools.SearchUI
                 }
                 else
                 {
-                    dtStartTime.Text = p_startDate;
+                    dtStartTime.Value = System.DateTime.Today.AddMonths(-1);
                 }
                 toolTip.SetToolTip(dtStartTime, ResourceFetcher.GetString("SEARCHUSERCONTROL_TOOLTIP_STARTDATE"));
                 p_dynamicPanel.Controls.Add(dtStartTime);
@@ -2185,7 +2224,7 @@ namespace SelriVel.Tools.SearchUI
                 }
                 else
                 {
-                    dtEndTime.Text = p_endDate;
+                    dtEndTime.Value = System.DateTime.Now;
                 }
                 toolTip.SetToolTip(dtEndTime, ResourceFetcher.GetString("SEARCHUSERCONTROL_TOOLTIP_ENDDATE"));
 
@@ -2193,6 +2232,7 @@ namespace SelriVel.Tools.SearchUI
 
                 dtStartTime.ValueChanged -= new EventHandler(f_dtStartTime_ValueChanged);
                 dtStartTime.ValueChanged += new EventHandler(f_dtStartTime_ValueChanged);
+                dtEndTime.ValueChanged += new EventHandler(f_dtStartTime_ValueChanged);
             }
             catch (Exception ex)
             {
@@ -2442,11 +2482,13 @@ namespace SelriVel.Tools.SearchUI
                 DateTimePicker dtStartTime = sender as DateTimePicker;
                 try
                 {
-                    // Any change of the start date enables the conjunction of that date row.
+                    // Any change of a date enables the conjunction of that date row and marks
+                    // the row as set, so StartQueryBuilding sends it.
                     Control cmb = dtStartTime.Parent.Controls[ControlNames.Conjunction.ToString()];
                     if (cmb != null)
                     {
                         cmb.Enabled = true;
+                        cmb.Tag = true;
                     }
                     cmb = null;
                 }

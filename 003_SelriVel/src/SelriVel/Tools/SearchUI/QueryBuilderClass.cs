@@ -13,6 +13,11 @@ namespace SelriVel.Tools.SearchUI
         internal PrinoVex.ISearch.ISearch.Conjuntions m_globalFilterConjection;
 
         /// <summary>
+        /// "Only attachments" of the filters panel: only attachments are searched.
+        /// </summary>
+        internal bool m_onlyAttachments;
+
+        /// <summary>
         /// Holds UI Filters created on DGV
         /// Key : Item Type <MessagingItemType>
         /// Value : DictionaryFilterType
@@ -42,7 +47,7 @@ namespace SelriVel.Tools.SearchUI
                             Dictionary<string, FilterCriteria>> m_FilterCriteriaMainDictionary { get; set; }
 
         /// <summary>
-        /// Clears folder, UI and global filters; m_ReaderFilters, m_globalFilterConjection and
+        /// Clears folder, UI and global filters and the attachments-only flag; m_ReaderFilters, m_globalFilterConjection and
         /// m_FilterCriteriaMainDictionary keep their values.
         /// </summary>
         internal void Reset()
@@ -52,6 +57,7 @@ namespace SelriVel.Tools.SearchUI
                 m_FolderFilters = null;
                 m_filtersFromUI = null;
                 m_globalFilter = null;
+                m_onlyAttachments = false;
             }
             catch(Exception e)
             {

@@ -8,8 +8,6 @@ using System.Windows.Forms;
 using SelriVel.Tools.SearchUI.Classes;
 using SysFramework.Tools;
 using SysFramework.Tools.SysMVPCommon;
-using SysFramework.Tools.SysMessagingItems;
-using SysFramework.Tools.OutlookComponent;
 using System.ComponentModel;
 using log4net;
 
@@ -57,7 +55,7 @@ namespace SelriVel.Tools.SearchUI
       }
       catch (Exception ex)
       {
-        this.LogError(nameof (SearchUserControl), nameof (m_OnResultRequest), ex);
+        LogError(nameof (SearchUserControl), nameof (m_OnResultRequest), ex);
       }
       finally
       {
@@ -80,7 +78,7 @@ namespace SelriVel.Tools.SearchUI
       }
       catch (Exception ex)
       {
-        this.LogError(nameof (SearchUserControl), nameof (m_OnRequestTagDescription), ex);
+        LogError(nameof (SearchUserControl), nameof (m_OnRequestTagDescription), ex);
       }
       finally
       {
@@ -99,12 +97,12 @@ namespace SelriVel.Tools.SearchUI
       this.m_referenceCountProgressIndicator = 0;
       this.m_ProgressIndicatorLock = new object();
       this.m_savedResult_name = "";
-      this.m_searchState = SearchUserControl.enumSearchState.None;
+      this.m_searchState = enumSearchState.None;
       this.m_gridViewHeadersFileName = MessageClass.m_gridViewHeadersXMLFileName;
       this.m_GridViewContextMenu = (ContextMenuStrip) null;
       this.m_PreviouslySelectedMailsEmlFilePath = string.Empty;
       this.m_PreviewFolderPath = (string) null;
-      this.m_resultTabPages = (ResultTabPages) null;
+      this.m_resultTabPages = null;
       this.m_AdvanceSearchBackGroundWorker = (BackgroundWorker) null;
       this.m_PreDefinedSearchBackGroundWorker = (BackgroundWorker) null;
       this.m_ProximitySearchBackgroundWorker = (BackgroundWorker) null;
@@ -117,21 +115,21 @@ namespace SelriVel.Tools.SearchUI
       this.m_Control_Default_Color = Color.FromArgb(227, 239, 255);
       this.m_TabNameAndBackColor = (Dictionary<string, Color>) null;
             m_CurrentSearchType = SearchType.General;
-            this.m_HeaderColNamesAndTheirImages = (Dictionary<string, string>) null;
+            this.m_HeaderColNamesAndTheirImages = null;
             m_ShowPreDefinedSearch = false;
             m_ShowAdvanceSearch = false;
             m_ShowProximitySearch = false;
-            m_MailTabsVisibility = (List<string>) null;
-            m_AttachmentTabsVisibility = (List<string>) null;
-            m_CalendarTabsVisibility = (List<string>) null;
+            m_MailTabsVisibility = null;
+            m_AttachmentTabsVisibility = null;
+            m_CalendarTabsVisibility = null;
             m_SaveSearchResultsStoragePath = (string) null;
-            m_MailPreviewTabControl = (TabControl) null;
-            m_CalendarPreviewTabControl = (TabControl) null;
-            m_ContactPreviewTabControl = (TabControl) null;
-            m_AttachmentPreviewTabControl = (TabControl) null;
-            m_FormAcceptSearchResultName = (formAcceptSearchResultName) null;
-            m_SavedSearchResultsForm = (SavedSearchResultsList) null;
-            m_searchSettingsForm = (formSearchSettings) null;
+            m_MailPreviewTabControl = null;
+            m_CalendarPreviewTabControl = null;
+            m_ContactPreviewTabControl = null;
+            m_AttachmentPreviewTabControl = null;
+            m_FormAcceptSearchResultName = null;
+            m_SavedSearchResultsForm = null;
+            m_searchSettingsForm = null;
             components = (IContainer) null;
       try
       {
@@ -160,7 +158,7 @@ namespace SelriVel.Tools.SearchUI
       }
       catch (Exception ex)
       {
-        this.LogError(nameof (SearchUserControl), "SearchUserControl", ex);
+        LogError(nameof (SearchUserControl), "SearchUserControl", ex);
       }
       finally
       {
@@ -228,7 +226,7 @@ namespace SelriVel.Tools.SearchUI
       }
       catch (Exception ex)
       {
-        this.LogError(nameof (SearchUserControl), nameof (m_ProximitySearchBackgroundWorker_RunWorkerCompleted), ex);
+        LogError(nameof (SearchUserControl), nameof (m_ProximitySearchBackgroundWorker_RunWorkerCompleted), ex);
       }
       finally
       {
@@ -252,7 +250,7 @@ namespace SelriVel.Tools.SearchUI
       }
       catch (Exception ex)
       {
-        this.LogError(nameof (SearchUserControl), nameof (m_ProximitySearchBackgroundWorker_DoWork), ex);
+        LogError(nameof (SearchUserControl), nameof (m_ProximitySearchBackgroundWorker_DoWork), ex);
       }
     }
 
@@ -299,7 +297,7 @@ namespace SelriVel.Tools.SearchUI
       }
       catch (Exception ex)
       {
-        this.LogError(nameof (SearchUserControl), p_MethodName, ex);
+        LogError(nameof (SearchUserControl), p_MethodName, ex);
       }
       finally
       {
@@ -322,7 +320,7 @@ namespace SelriVel.Tools.SearchUI
       }
       catch (Exception ex)
       {
-        this.LogError(nameof (SearchUserControl), p_MethodName, ex);
+        LogError(nameof (SearchUserControl), p_MethodName, ex);
       }
       finally
       {
@@ -371,7 +369,7 @@ namespace SelriVel.Tools.SearchUI
       }
       catch (Exception ex)
       {
-        this.LogError(nameof (SearchUserControl), p_MethodName, ex);
+        LogError(nameof (SearchUserControl), p_MethodName, ex);
       }
       finally
       {
@@ -418,7 +416,7 @@ namespace SelriVel.Tools.SearchUI
       }
       catch (Exception ex)
       {
-        this.LogError(nameof (SearchUserControl), nameof (m_PreDefinedSearchBackGroundWorker_RunWorkerCompleted), ex);
+        LogError(nameof (SearchUserControl), nameof (m_PreDefinedSearchBackGroundWorker_RunWorkerCompleted), ex);
       }
       finally
       {
@@ -462,7 +460,7 @@ namespace SelriVel.Tools.SearchUI
       }
       catch (Exception ex)
       {
-        this.LogError(nameof (SearchUserControl), nameof (ResetDataOfOtherSearchTabControls), ex);
+        LogError(nameof (SearchUserControl), nameof (ResetDataOfOtherSearchTabControls), ex);
       }
     }
 
@@ -481,7 +479,7 @@ namespace SelriVel.Tools.SearchUI
       }
       catch (Exception ex)
       {
-        this.LogError(nameof (SearchUserControl), nameof (m_PreDefinedSearchBackGroundWorker_DoWork), ex);
+        LogError(nameof (SearchUserControl), nameof (m_PreDefinedSearchBackGroundWorker_DoWork), ex);
       }
     }
 
@@ -526,7 +524,7 @@ namespace SelriVel.Tools.SearchUI
       }
       catch (Exception ex)
       {
-        this.LogError(nameof (SearchUserControl), nameof (m_AdvanceSearchBackGroundWorker_RunWorkerCompleted), ex);
+        LogError(nameof (SearchUserControl), nameof (m_AdvanceSearchBackGroundWorker_RunWorkerCompleted), ex);
       }
       finally
       {

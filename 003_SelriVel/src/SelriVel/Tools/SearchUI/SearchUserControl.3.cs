@@ -13,19 +13,9 @@ using System.Runtime.Serialization.Formatters.Binary;
 using log4net;
 
 using SysFramework.Tools;
-using SysFramework.Tools.SYSLocalLibrary;
 using SysFramework.Tools.SysMVPCommon;
-using SysFramework.Interfaces.SearchUI;
-using SysFramework.Widgets.SysMessagingItems;
-using SysFramework.Tools.PDFView;
-using SysFramework.Widgets.Mail.ViewList;
 using SysFramework.Widgets.SysMessagingPreviewList;
-using SysFramework.Tools.MailExaminerCommon;
-using SysFramework.Tools.NLog;
 using PrinoVex.ISearch;
-using SysFrame.Resource.Localisation;
-using SysFrame.Tools.OutlookComponent;
-using SysFrame.Tools.CustomRibbon;
 using System.Windows.Forms.VisualStyles;
 using CG.Controls.Grid;
 
@@ -124,7 +114,7 @@ namespace SelriVel.Tools.SearchUI
                     }
 
                     // Folder selection is raised from a thread pool thread, so handlers of
-                    // SelectAndExpandFolderNode do not run on the UI thread.
+                    // OnSelectFolders do not run on the UI thread.
                     ThreadPool.QueueUserWorkItem(new WaitCallback(RaiseEventToSelectFolders), p_objQueryBuilder.m_FolderFilters);
                     // Marking the state Saved with a name lets the next search replace these
                     // results without the save prompt.
@@ -288,9 +278,9 @@ namespace SelriVel.Tools.SearchUI
                     }
                 }
                 // The event is raised even when no filters were given, with an empty list.
-                if (SelectAndExpandFolderNode != null)
+                if (OnSelectFolders != null)
                 {
-                    SelectAndExpandFolderNode(p_folderIds);
+                    OnSelectFolders(p_folderIds);
                 }
             }
             catch (Exception ex)
@@ -382,9 +372,9 @@ namespace SelriVel.Tools.SearchUI
 
                 // The shared found-item count is reset before listeners are told about the reset.
                 MessageClass.m_intFoundCount = 0;
-                if (ResetSearch != null)
+                if (OnResetSearch != null)
                 {
-                    ResetSearch();
+                    OnResetSearch();
                 }
                 else
                 {
@@ -548,6 +538,8 @@ namespace SelriVel.Tools.SearchUI
                 string FilePath = objOpenFileDialogForWordMatch.FileName;
                 if (!string.IsNullOrEmpty(FilePath))
                 {
+                    txtSearchString.Text = string.Join(" ", File.ReadAllText(FilePath).Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+                    btnSearch_Click(sender, e);
                 }
             }
             catch (Exception ex)
@@ -730,7 +722,7 @@ namespace SelriVel.Tools.SearchUI
                 if (type.IsPrimitive || type.IsEnum)
                     return true;
                 if (type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) || type == typeof(DateTimeOffset)
-                    || type == typeof(TimeSpan) || type == typeof(Guid) || type == typeof(DBNull))
+                    || type == typeof(TimeSpan) || type == typeof(Guid) || type == typeof(DBNull) || type == typeof(Version))
                     return true;
                 if (type == typeof(Hashtable) || type == typeof(ArrayList) || type == typeof(BitArray))
                     return true;
@@ -847,7 +839,7 @@ namespace SelriVel.Tools.SearchUI
                 {
                     objQueryBuilder.m_globalFilter = GetGlobalFilter(blRegularExpression);
                 }
-                objQueryBuilder.m_globalFilterConjection = GetConjunctionObject(this.Combx_GlobalConjection.Text);
+                objQueryBuilder.m_globalFilterConjection = (ISearch.Conjuntions)GetConjunctionObject(this.Combx_GlobalConjection.Text);
                 LogInfo("SearchUserControl", "StartQueryBuilding", "End");
             }
             catch (Exception ex)
@@ -943,7 +935,7 @@ namespace SelriVel.Tools.SearchUI
                     UpdateUI_SearchStarted();
 
                     QueryBuilderClass objQueryBuilder = StartQueryBuilding();
-                    if (AddSearchInHistory != null)
+                    if (AddLogEvent != null)
                     {
                         objSearchDetails = GetSearchDetailsObject(objQueryBuilder);
                         if (objSearchDetails != null)
@@ -951,9 +943,9 @@ namespace SelriVel.Tools.SearchUI
                             objSearchDetails.objSearchIn = GetSearchInObject();
                             objSearchDetails.objSearchType = SearchType.General;
                         }
-                        // AddSearchInHistory can receive null when the search details could not be
+                        // AddLogEvent can receive null when the search details could not be
                         // built.
-                        AddSearchInHistory(objSearchDetails);
+                        AddLogEvent(objSearchDetails);
                     }
                     StartSearchParams objStartSearchParams = new StartSearchParams();
 
@@ -1090,14 +1082,14 @@ namespace SelriVel.Tools.SearchUI
         /// </summary>
         private void GetFolderIDArray()
         {
-            // Only the folder array is cleared first; if GetSelectedReaderNodeIds has no handler,
+            // Only the folder array is cleared first; if OnGetReaderID has no handler,
             // m_ReaderIdArray keeps its earlier value.
             m_folderIdArray = null;
-            if (GetSelectedFolderNodeIDs != null)
-                GetSelectedFolderNodeIDs(out m_folderIdArray);
-            if (GetSelectedReaderNodeIds != null)
+            if (OnGetFolderID != null)
+                OnGetFolderID(out m_folderIdArray);
+            if (OnGetReaderID != null)
             {
-                GetSelectedReaderNodeIds(out m_ReaderIdArray);
+                OnGetReaderID(out m_ReaderIdArray);
             }
         }
 

@@ -2,10 +2,6 @@ using SelriVel.Tools.SearchUI.Classes;
 using Microsoft.Win32;
 using SysFramework.Tools;
 using SysFramework.Tools.SysMVPCommon;
-using SYSOutlookInterOp;
-using NorreLix;
-using NorreLix.Export;
-using NorreLix.Properties;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,17 +13,11 @@ using System.Threading;
 using System.Windows.Forms;
 using Logger;
 using log4net.Plugin;
-using NorreLix.Search;
-using SysFramework.Tools.SysPromptBox;
 using System.Reflection;
 using System.Timers;
-using SearchUI.Classes;
 using System.Security.Cryptography;
 using System.Media;
-using SysFramework.Tools.SysFileOperation;
 using System.Data;
-using MessagingItem.SysMessaging.Search;
-using Interoperability.Excel;
 using CG.Controls.Grid;
 using System.Xml.Serialization;
 
@@ -183,9 +173,8 @@ namespace SelriVel.Tools.SearchUI
                     ShowForm_AcceptSearchResultName();
                 }
 
-                // Returns true only if a name is set after the dialog. The dialog path sets the
-                // name only from the OK handler, so Cancel leaves it empty and this returns false.
-                return !String.IsNullOrEmpty(m_savedResult_name);
+                // Returns true only if the results were saved; Cancel or a failed save returns false.
+                return m_searchState == enumSearchState.Saved;
             }
             catch (Exception ex)
             {
@@ -347,8 +336,6 @@ namespace SelriVel.Tools.SearchUI
             {
                 f_objParams = new SaveOpenResultParams();
 
-                // The name is kept before the save call, so it stays set even when saving fails.
-                m_savedResult_name = p_name;
                 f_objParams.name = p_name;
                 f_objParams.Note = p_note;
                 // Throws if no search type is selected or if the filter control is null. The
@@ -361,6 +348,7 @@ namespace SelriVel.Tools.SearchUI
                     SysUtil.ShowAlert(SelriVel.Tools.SearchUI.MessageClass.PRODUCT_NAME, SelriVel.Tools.SearchUI.MessageClass.SAVE_SUCCESSFULL, Choice.OK, IconType.Information);
                     // The state changes to Saved only on success.
                     m_searchState = enumSearchState.Saved;
+                    m_savedResult_name = p_name;
                 }
                 else
                 {
@@ -471,9 +459,9 @@ namespace SelriVel.Tools.SearchUI
                 m_SavedSearchResultsForm.Close();
                 m_SavedSearchResultsForm.Dispose();
                 m_SavedSearchResultsForm = null;
-                // dt is invoked, if set, before the background load starts. du is invoked, if set,
+                // OnShowProcessing is invoked, if set, before the background load starts. OnHideProcessing is invoked, if set,
                 // in RunWorkerCompleted, so the two bracket the load.
-                if (dt != null) dt();
+                if (OnShowProcessing != null) OnShowProcessing();
                 // This is checked again here because the worker could have become busy while the
                 // picker was open. In that case the request is logged and dropped.
                 if (!bgWorkerOpenSavedResult.IsBusy)
@@ -495,7 +483,7 @@ namespace SelriVel.Tools.SearchUI
             {
                 // RunWorkerCompleted fires when DoWork returns. That happens right after the
                 // populate thread starts, not when populating ends.
-                if (du != null) du();
+                if (OnHideProcessing != null) OnHideProcessing();
             }
             catch (Exception ex)
             {

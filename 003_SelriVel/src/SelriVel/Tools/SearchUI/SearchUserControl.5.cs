@@ -1,10 +1,8 @@
-using TORTEZA.SysFrameworkUtils;
 using TORTEZA.SysMessagingItems;
 using SelriVel.Tools.SearchUI.Classes;
 using SelriVel.Tools.SearchUI.UserControls;
 using SelriVel.UI.MailPreview;
 using Logger;
-using MailExaminerCommon;
 using SysFramework.Tools;
 using SysFramework.Tools.SysMVPCommon;
 using SysFramework.Widgets.SysMessagingPreviewList;
@@ -63,7 +61,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "toolStripButtonAutoPreview_Click", ex);
+				LogError("SearchUserControl", "toolStripButtonAutoPreview_Click", ex);
 			}
 			finally
 			{
@@ -99,7 +97,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "setState_toolStripButtonAutoPreview", ex);
+				LogError("SearchUserControl", "setState_toolStripButtonAutoPreview", ex);
 			}
 		}
 
@@ -115,7 +113,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "txtSearchString_KeyPress", ex);
+				LogError("SearchUserControl", "txtSearchString_KeyPress", ex);
 			}
 		}
 
@@ -124,9 +122,9 @@ namespace SelriVel.Tools.SearchUI
 			objSearchReturnTypeParams = null;
 			try
 			{
-				if (this.dn != null)
+				if (this.OnSearchClick != null)
 				{
-					this.dn(p_Params, out objSearchReturnTypeParams);
+					this.OnSearchClick(p_Params, out objSearchReturnTypeParams);
 					if (objSearchReturnTypeParams.Results != null)
 					{
 						// The search delegate may run off the UI thread, so the checkbox is
@@ -149,7 +147,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "StartSearch_Click", ex);
+				LogError("SearchUserControl", "StartSearch_Click", ex);
 			}
 		}
 
@@ -157,14 +155,14 @@ namespace SelriVel.Tools.SearchUI
 		{
 			try
 			{
-				if (this.dj != null)
+				if (this.OnStopSearchEngine != null)
 				{
-					this.dj();
+					this.OnStopSearchEngine();
 				}
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "BusinessLogicLayer_OnStopSearchEngine", ex);
+				LogError("SearchUserControl", "BusinessLogicLayer_OnStopSearchEngine", ex);
 			}
 		}
 
@@ -179,7 +177,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "Request_SearchResult", ex);
+				LogError("SearchUserControl", "Request_SearchResult", ex);
 			}
 			return null;
 		}
@@ -218,7 +216,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "UpdateFoundResultItemCount", ex);
+				LogError("SearchUserControl", "UpdateFoundResultItemCount", ex);
 			}
 		}
 
@@ -234,9 +232,9 @@ namespace SelriVel.Tools.SearchUI
 				}
 				else
 				{
-					if (this.dq != null)
+					if (this.OnSearchCompleted != null)
 					{
-						this.dq();
+						this.OnSearchCompleted();
 					}
 					this.updateUI_searchCompleted();
 					this.EnableControlsOnStopSearch();
@@ -244,7 +242,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "SearchCompleted", ex);
+				LogError("SearchUserControl", "SearchCompleted", ex);
 			}
 		}
 
@@ -260,9 +258,9 @@ namespace SelriVel.Tools.SearchUI
 				{
 					// A search already marked Saved keeps that state. Only other states become
 					// Completed.
-					if (this.m_searchState != SearchUserControl.enumSearchState.Saved)
+					if (this.m_searchState != enumSearchState.Saved)
 					{
-						this.m_searchState = SearchUserControl.enumSearchState.Completed;
+						this.m_searchState = enumSearchState.Completed;
 					}
 					this.pnlSearchResult.Enabled = true;
 					this.enableSearchInputControls(true);
@@ -270,7 +268,7 @@ namespace SelriVel.Tools.SearchUI
 					this.lblLoadingResultCount.Visible = false;
 					this.btnSearchProgress.Visible = false;
 					this.btnStopCurrentSearch.Visible = false;
-					this.LogInfo("SearchUserControl", "updateUI_searchCompleted", "m_referenceCountProgressIndicator = : " + this.m_referenceCountProgressIndicator.ToString());
+					LogInfo("SearchUserControl", "updateUI_searchCompleted", "m_referenceCountProgressIndicator = : " + this.m_referenceCountProgressIndicator.ToString());
 					this.showProgressIndicatorImage(false);
 					// Reads the shared found count set by UpdateFoundResultItemCount, so the count
 					// update must come before completion for the result tabs to be shown instead
@@ -308,7 +306,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "updateUI_searchCompleted", ex);
+				LogError("SearchUserControl", "updateUI_searchCompleted", ex);
 			}
 		}
 
@@ -326,7 +324,7 @@ namespace SelriVel.Tools.SearchUI
 					this.lblFoundItems_.Visible = false;
 					this.lblFoundItems.Visible = false;
 					this.lblProcessing.Visible = true;
-					this.LogInfo("SearchUserControl", "UpdateUI_StoppingSearch", "m_referenceCountProgressIndicator = : " + this.m_referenceCountProgressIndicator.ToString());
+					LogInfo("SearchUserControl", "UpdateUI_StoppingSearch", "m_referenceCountProgressIndicator = : " + this.m_referenceCountProgressIndicator.ToString());
 					// The progress image stays on while stopping. Inputs and results are locked
 					// until updateUI_searchCompleted unlocks them.
 					this.showProgressIndicatorImage(true);
@@ -336,7 +334,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "UpdateUI_StoppingSearch", ex);
+				LogError("SearchUserControl", "UpdateUI_StoppingSearch", ex);
 			}
 		}
 
@@ -350,12 +348,12 @@ namespace SelriVel.Tools.SearchUI
 				}
 				else
 				{
-					this.LogInfo("SearchUserControl", "UpdateUI_SearchStarted", "START");
-					if (this.dp != null)
+					LogInfo("SearchUserControl", "UpdateUI_SearchStarted", "START");
+					if (this.OnSearchStarted != null)
 					{
-						this.dp();
+						this.OnSearchStarted();
 					}
-					this.m_searchState = SearchUserControl.enumSearchState.Running;
+					this.m_searchState = enumSearchState.Running;
 					// The count is reset before enableSearchInputControls runs below, so Save and
 					// Auto-preview are disabled for the new search.
 					MessageClass.m_intFoundCount = 0;
@@ -366,7 +364,7 @@ namespace SelriVel.Tools.SearchUI
 					Application.DoEvents();
 					this.btnSearchProgress.Visible = true;
 					this.btnSearchProgress.BringToFront();
-					this.LogInfo("SearchUserControl", "UpdateUI_SearchStarted", "m_referenceCountProgressIndicator = : " + this.m_referenceCountProgressIndicator.ToString());
+					LogInfo("SearchUserControl", "UpdateUI_SearchStarted", "m_referenceCountProgressIndicator = : " + this.m_referenceCountProgressIndicator.ToString());
 					// The progress reference count is also touched under this lock elsewhere, so
 					// the reset is done under the same lock.
 					lock (this.m_ProgressIndicatorLock)
@@ -378,12 +376,12 @@ namespace SelriVel.Tools.SearchUI
 					this.btnStopCurrentSearch.BringToFront();
 					this.enableSearchInputControls(false);
 					Application.DoEvents();
-					this.LogInfo("SearchUserControl", "UpdateUI_SearchStarted", "END");
+					LogInfo("SearchUserControl", "UpdateUI_SearchStarted", "END");
 				}
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "UpdateUI_SearchStarted", ex);
+				LogError("SearchUserControl", "UpdateUI_SearchStarted", ex);
 			}
 		}
 
@@ -422,7 +420,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "enableSearchInputControls", ex);
+				LogError("SearchUserControl", "enableSearchInputControls", ex);
 			}
 		}
 
@@ -516,7 +514,7 @@ namespace SelriVel.Tools.SearchUI
 						}
 						catch (Exception ex)
 						{
-							this.LogError("SearchUserControl", "DataTableCreated", ex);
+							LogError("SearchUserControl", "DataTableCreated", ex);
 						}
 					}
 					else
@@ -594,7 +592,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex2)
 			{
-				this.LogError("SearchUserControl", "DataTableCreated", ex2);
+				LogError("SearchUserControl", "DataTableCreated", ex2);
 			}
 		}
 
@@ -615,7 +613,7 @@ namespace SelriVel.Tools.SearchUI
 
 		public string f_listViewForResults_OnGetHighlightedTokenEvent(string p_body, ISearch.MessagingItemType p_MessagingItemType)
 		{
-			return this.ee(p_body, p_MessagingItemType);
+			return this.OnGetHighlightedTokenEvent(p_body, p_MessagingItemType);
 		}
 
 		private Dictionary<string, string> f_listViewForResults_OnRequestTagDescription(string TagName, object ItemId)
@@ -649,7 +647,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "GetTabPageText", ex);
+				LogError("SearchUserControl", "GetTabPageText", ex);
 			}
 			finally
 			{
@@ -661,9 +659,9 @@ namespace SelriVel.Tools.SearchUI
 
 		private ContextMenuStrip f_listViewForResults_OnContextMenuRequest()
 		{
-			if (this.dv != null)
+			if (this.OngettingContextMenuObj != null)
 			{
-				return this.dv();
+				return this.OngettingContextMenuObj();
 			}
 			return null;
 		}
@@ -681,7 +679,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "ListViewForResults_OnStartItemPreview", ex);
+				LogError("SearchUserControl", "ListViewForResults_OnStartItemPreview", ex);
 			}
 			finally
 			{
@@ -699,7 +697,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "SetColumnFilterBackColor", ex);
+				LogError("SearchUserControl", "SetColumnFilterBackColor", ex);
 			}
 		}
 
@@ -722,7 +720,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "IncreaseFoundCount", ex);
+				LogError("SearchUserControl", "IncreaseFoundCount", ex);
 			}
 		}
 
@@ -744,7 +742,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "addTreeListRow", ex);
+				LogError("SearchUserControl", "addTreeListRow", ex);
 			}
 			return result;
 		}
@@ -787,7 +785,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "addTreeListRow", ex);
+				LogError("SearchUserControl", "addTreeListRow", ex);
 			}
 			// The dictionary is assigned even after an exception, so callers never receive null
 			// here.
@@ -808,7 +806,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "getCurrentSelectedItemObject", ex);
+				LogError("SearchUserControl", "getCurrentSelectedItemObject", ex);
 			}
 			return result;
 		}
@@ -840,7 +838,7 @@ namespace SelriVel.Tools.SearchUI
 					}
 					catch (Exception ex)
 					{
-						this.LogError("SearchUserControl", "StartItemPreview", ex);
+						LogError("SearchUserControl", "StartItemPreview", ex);
 					}
 					finally
 					{
@@ -857,7 +855,7 @@ namespace SelriVel.Tools.SearchUI
 					}
 					catch (Exception ex2)
 					{
-						this.LogError("SearchUserControl", "StartItemPreview", ex2);
+						LogError("SearchUserControl", "StartItemPreview", ex2);
 					}
 					finally
 					{
@@ -875,7 +873,7 @@ namespace SelriVel.Tools.SearchUI
 					}
 					catch (Exception ex3)
 					{
-						this.LogError("SearchUserControl", "StartItemPreview", ex3);
+						LogError("SearchUserControl", "StartItemPreview", ex3);
 					}
 					finally
 					{
@@ -893,7 +891,7 @@ namespace SelriVel.Tools.SearchUI
 					}
 					catch (Exception ex4)
 					{
-						this.LogError("SearchUserControl", "StartItemPreview", ex4);
+						LogError("SearchUserControl", "StartItemPreview", ex4);
 					}
 					finally
 					{
@@ -903,7 +901,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex5)
 			{
-				this.LogError("SearchUserControl", "StartItemPreview", ex5);
+				LogError("SearchUserControl", "StartItemPreview", ex5);
 			}
 			finally
 			{
@@ -935,7 +933,7 @@ namespace SelriVel.Tools.SearchUI
 			}
 			catch (Exception ex)
 			{
-				this.LogError("SearchUserControl", "SetFocusToTreeListView", ex);
+				LogError("SearchUserControl", "SetFocusToTreeListView", ex);
 			}
 		}
 	}

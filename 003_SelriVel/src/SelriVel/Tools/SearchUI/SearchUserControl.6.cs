@@ -2,20 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using TORTEZA.Logger;
-using TORTEZA.Common;
 using TORTEZA.SysMessagingItems;
-using SelriVel.UI.MailList;
 using SelriVel.UI.MailPreview;
-using TORTEZA.SysMessagingItems.Utils;
 using SelriVel.Tools.SearchUI.Classes;
-using TORTEZA.Common.Export;
-using TORTEZA.Common.Export.Mail;
-using SelriVel.Utils;
 using SelriVel.Tools.SearchUI.Forms;
 using SysFramework.Tools.SysMVPCommon;
 using SysFramework.Widgets.SysMessagingPreviewList.TabControls;
-using SelriVel.Utilities;
 using SysFramework.Widgets.SysMessagingPreviewList;
 
 namespace SelriVel.Tools.SearchUI
@@ -77,7 +69,7 @@ namespace SelriVel.Tools.SearchUI
                 }
                 #endregion "MailPreview"
                 // The control is docked into the pane only when the mail results tab is selected.
-                if (string.Compare(CustomTabSearchResult.SelectedTab.Name, (ControlNames.tabPage + MessagingItemType.MAIL).ToUpper(), true) == 0)
+                if (string.Compare(CustomTabSearchResult.SelectedTab.Name, (ControlNames.tabPage.ToString() + MessagingItemType.MAIL).ToUpper(), true) == 0)
                 {
                     splitContainer1.Panel2.Controls.Clear();
                     splitContainer1.Panel2.Controls.Add(m_MailPreviewTabControl);
@@ -90,7 +82,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        delegate void delegate_enableResultSet(string p_itemType);
 
         void m_MailList_OnHideProcessing(string p_itemType)
         {
@@ -103,9 +94,9 @@ namespace SelriVel.Tools.SearchUI
                 // control can clear it, so the checks combine as a logical AND.
                 if (m_AttachmentPreviewTabControl == null || !m_AttachmentPreviewTabControl.IsBusy) m_TempLock = m_TempLock; else m_TempLock = false;
                 if (m_CalendarPreviewTabControl == null || !m_CalendarPreviewTabControl.IsBusy) m_TempLock = m_TempLock; else m_TempLock = false;
-                // The du callback runs only when every checked control is idle, but the result set
+                // The OnHideProcessing callback runs only when every checked control is idle, but the result set
                 // is re-enabled below either way.
-                if (m_TempLock && this.du != null) this.du();
+                if (m_TempLock && this.OnHideProcessing != null) this.OnHideProcessing();
                 // Invoke marshals the re-enable onto the UI thread, because the preview controls
                 // may raise this event from a worker thread. Invoke throws if the handle isn't
                 // created yet; the catch logs that case.
@@ -125,12 +116,10 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
-                // The lock starts false and the lines below can only keep or clear it, so du is
-                // never called from this handler.
-                bool m_TempLock = false;
+                bool m_TempLock = true;
                 if (m_CalendarPreviewTabControl == null || !m_CalendarPreviewTabControl.IsBusy) m_TempLock = m_TempLock; else m_TempLock = false;
                 if (m_AttachmentPreviewTabControl == null || !m_AttachmentPreviewTabControl.IsBusy) m_TempLock = m_TempLock; else m_TempLock = false;
-                if (m_TempLock && this.du != null) this.du();
+                if (m_TempLock && this.OnHideProcessing != null) this.OnHideProcessing();
                 this.Invoke(new delegate_enableResultSet(enableResultSet_UI), new object[] { p_itemType });
             }
             catch (Exception ex)
@@ -147,9 +136,9 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
-                // The dt callback runs before the result set is disabled, and it runs on the
+                // The OnShowProcessing callback runs before the result set is disabled, and it runs on the
                 // raising thread, not through Invoke.
-                if (this.dt != null) this.dt();
+                if (this.OnShowProcessing != null) this.OnShowProcessing();
                 // The enable delegate type is reused because its signature matches
                 // disableResultSet_UI.
                 this.Invoke(new delegate_enableResultSet(disableResultSet_UI), new object[] { p_itemType });
@@ -168,19 +157,19 @@ namespace SelriVel.Tools.SearchUI
 
         HighlightTokens[] m_MailPreviewTabControl_onGetHighlightingTokesForField(string FieldName, string FieldValue)
         {
-            // In fuzzy, wildcard and exact-word modes the tokens come from ee highlighting this
+            // In fuzzy, wildcard and exact-word modes the tokens come from OnGetHighlightedTokenEvent highlighting this
             // field value. Any other mode uses the stored token array for the field name.
             if (MessageClass.m_strSearchMode == PrinoVex.ISearch.ISearch.SearchMode.FuzzySearch || MessageClass.m_strSearchMode == PrinoVex.ISearch.ISearch.SearchMode.WildcardSearch || MessageClass.m_strSearchMode == PrinoVex.ISearch.ISearch.SearchMode.ExactWordSearch)
             {
-                // ee is invoked without a null check here, unlike the calendar handler; if ee is
+                // OnGetHighlightedTokenEvent is invoked without a null check here, unlike the calendar handler; if OnGetHighlightedTokenEvent is
                 // null the exception is not caught in this method.
-                string strHighlightedText = ee.Invoke(FieldValue, PrinoVex.ISearch.ISearch.MessagingItemType.MAIL);
+                string strHighlightedText = OnGetHighlightedTokenEvent.Invoke(FieldValue, PrinoVex.ISearch.ISearch.MessagingItemType.MAIL);
                 if (!string.IsNullOrEmpty(strHighlightedText))
                 {
                     List<string> arrTokens = m_objBusinessLogicLayer.ExtractTokensFromHighlightedScript(strHighlightedText);
                     return GetHighlightTokensForTokens(arrTokens);
                 }
-                // Returns null, not an empty array, when ee gives no highlighted text.
+                // Returns null, not an empty array, when OnGetHighlightedTokenEvent gives no highlighted text.
                 return null;
             }
             return m_objBusinessLogicLayer.getTokenArray(FieldName, MessagingItemType.MAIL);
@@ -222,13 +211,13 @@ namespace SelriVel.Tools.SearchUI
 
         void m_MailPreviewTabControl_onNonHtmlBodyFound(string p_body)
         {
-            // In fuzzy, wildcard and exact-word modes, plain-text bodies are run through ee and
+            // In fuzzy, wildcard and exact-word modes, plain-text bodies are run through OnGetHighlightedTokenEvent and
             // the extracted tokens are added to the mail highlight dictionary, so later
             // highlighting lookups include them.
             if (MessageClass.m_strSearchMode == PrinoVex.ISearch.ISearch.SearchMode.FuzzySearch || MessageClass.m_strSearchMode == PrinoVex.ISearch.ISearch.SearchMode.WildcardSearch
                 || MessageClass.m_strSearchMode == PrinoVex.ISearch.ISearch.SearchMode.ExactWordSearch)
             {
-                string strHighlightedText = ee.Invoke(p_body, PrinoVex.ISearch.ISearch.MessagingItemType.MAIL);
+                string strHighlightedText = OnGetHighlightedTokenEvent.Invoke(p_body, PrinoVex.ISearch.ISearch.MessagingItemType.MAIL);
                 List<string> arrTokens = m_objBusinessLogicLayer.ExtractTokensFromHighlightedScript(strHighlightedText);
                 m_objBusinessLogicLayer.AddTokensToHighlightingTokensDictionaryForFuzzySearch(arrTokens, MessagingItemType.MAIL, MessageClass.m_strSearchMode);
             }
@@ -344,7 +333,7 @@ namespace SelriVel.Tools.SearchUI
                 // The preview is placed in the pane only when the attachment results tab is
                 // selected; otherwise the control stays prepared off-screen. Names compare
                 // case-insensitively against the upper-cased tab name.
-                if (string.Compare(CustomTabSearchResult.SelectedTab.Name, (ControlNames.tabPage + MessagingItemType.ATTACHMENT).ToUpper(), true) == 0)
+                if (string.Compare(CustomTabSearchResult.SelectedTab.Name, (ControlNames.tabPage.ToString() + MessagingItemType.ATTACHMENT).ToUpper(), true) == 0)
                 {
                     // Clear removes the previous preview before adding this one, so only one
                     // preview control is in the pane.
@@ -384,9 +373,7 @@ namespace SelriVel.Tools.SearchUI
                     m_CalendarPreviewTabControl.OnGetHighlightedHtmlBody += m_objBusinessLogicLayer.displayHtmlBodyForEmailPreview;
                     m_CalendarPreviewTabControl.OnGetHighlightTokens += m_CalendarPreviewTabControl_OnGetHighlightTokens;
                     m_CalendarPreviewTabControl.OnHideProcessing += m_CalendarList_OnHideProcessing;
-                    // Both show and hide are wired to the hide handler, so a calendar load never
-                    // disables the result set.
-                    m_CalendarPreviewTabControl.OnShowProcessing += m_CalendarList_OnHideProcessing;
+                    m_CalendarPreviewTabControl.OnShowProcessing += m_MailList_OnShowProcessing;
                     m_CalendarPreviewTabControl.onGetHighlightingTokesForField += m_CalendarPreviewTabControl_onGetHighlightingTokesForField;
                     // ShowTabs is called once at creation with the calendar-only visibility set
                     // above.
@@ -394,7 +381,7 @@ namespace SelriVel.Tools.SearchUI
                     Preview_SetProperties();
                     m_CalendarPreviewTabControl.OnLanguageChanged(MessageClass.SELECTED_LANGUAGE);
                 }
-                if (string.Compare(CustomTabSearchResult.SelectedTab.Name, (ControlNames.tabPage + MessagingItemType.APPOINTMENTITEM).ToUpper(), true) == 0)
+                if (string.Compare(CustomTabSearchResult.SelectedTab.Name, (ControlNames.tabPage.ToString() + MessagingItemType.APPOINTMENTITEM).ToUpper(), true) == 0)
                 {
                     splitContainer1.Panel2.Controls.Clear();
                     splitContainer1.Panel2.Controls.Add(m_CalendarPreviewTabControl);
@@ -412,7 +399,7 @@ namespace SelriVel.Tools.SearchUI
         }
 
         /// <summary>
-        /// Unlike the mail handler, regular-expression mode is also tried through ee. If that
+        /// Unlike the mail handler, regular-expression mode is also tried through OnGetHighlightedTokenEvent. If that
         /// yields no tokens, the stored tokens for the field are applied with HighlightRegExpData
         /// and re-extracted. Always returns an array, empty when nothing matched or on error.
         /// </summary>
@@ -426,10 +413,10 @@ namespace SelriVel.Tools.SearchUI
                 if (MessageClass.m_strSearchMode == PrinoVex.ISearch.ISearch.SearchMode.FuzzySearch || MessageClass.m_strSearchMode == PrinoVex.ISearch.ISearch.SearchMode.WildcardSearch || MessageClass.m_strSearchMode == PrinoVex.ISearch.ISearch.SearchMode.ExactWordSearch ||
                     MessageClass.m_strSearchMode == PrinoVex.ISearch.ISearch.SearchMode.RegularExpression)
                 {
-                    // A null ee skips straight to the stored-token fallback below.
-                    if (ee != null)
+                    // A null OnGetHighlightedTokenEvent skips straight to the stored-token fallback below.
+                    if (OnGetHighlightedTokenEvent != null)
                     {
-                        string strHighlightedText = ee.Invoke(FieldValue, PrinoVex.ISearch.ISearch.MessagingItemType.APPOINTMENT);
+                        string strHighlightedText = OnGetHighlightedTokenEvent.Invoke(FieldValue, PrinoVex.ISearch.ISearch.MessagingItemType.APPOINTMENT);
                         if (!string.IsNullOrEmpty(strHighlightedText))
                         {
                             List<string> lstHighlightedTokens = m_objBusinessLogicLayer.ExtractTokensFromHighlightedScript(strHighlightedText);
@@ -439,7 +426,7 @@ namespace SelriVel.Tools.SearchUI
                     }
                 }
 
-                // The fallback runs only when the ee path produced no tokens, so tokens are never
+                // The fallback runs only when the OnGetHighlightedTokenEvent path produced no tokens, so tokens are never
                 // taken from both paths.
                 if (arrTokens == null || arrTokens.Length == 0)
                 {
@@ -476,7 +463,7 @@ namespace SelriVel.Tools.SearchUI
                     Preview_SetProperties();
                     m_ContactPreviewTabControl.OnLanguageChanged(MessageClass.SELECTED_LANGUAGE);
                 }
-                if (string.Compare(CustomTabSearchResult.SelectedTab.Name, (ControlNames.tabPage + MessagingItemType.CONTACTITEM).ToUpper(), true) == 0)
+                if (string.Compare(CustomTabSearchResult.SelectedTab.Name, (ControlNames.tabPage.ToString() + MessagingItemType.CONTACTITEM).ToUpper(), true) == 0)
                 {
                     splitContainer1.Panel2.Controls.Clear();
                     splitContainer1.Panel2.Controls.Add(m_ContactPreviewTabControl);

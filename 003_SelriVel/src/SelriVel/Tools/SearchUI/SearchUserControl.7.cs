@@ -6,10 +6,8 @@ using System.IO;
 using System.Windows.Forms;
 
 
-using GalneVan.Tools.SysMVPCommon;
+using SysFramework.Tools.SysMVPCommon;
 using PrinoVex.ISearch;
-using CE =  PrinoVex.ISearch.CommonErrors;
-using PrinoVex.Pagination;
 
 using SelriVel.Tools.SearchUI.Classes;
 using SelriVel.Tools.SearchUI.UserControls;
@@ -18,7 +16,6 @@ using iS = SelriVel.Tools.SearchUI;
 using WF = System.Windows.Forms;
 using log4net;
 using System.Data.Common;
-using RegularExpression.Classes;
 
 namespace SelriVel.Tools.SearchUI
 {
@@ -125,13 +122,11 @@ namespace SelriVel.Tools.SearchUI
                 pnlFilter.BackColor = m_Control_Default_Color;
                 pnlGlobalFilter.BackColor = m_Control_Default_Color;
 
-                //Ensure that the Advance Search is hidden by default
-                btnExpandQueryBuilder_Click(null, null);
-
                 //Get Tab names and assign Colors to tab names
                 m_TabPage_GeneralSearch = tabPage_GeneralSearch.Name;
                 m_TabPage_AdvanceSearch = tabPage_AdvanceSearch.Name;
                 m_TabPage_PreDefinedSearch = tabPage_PreDefined.Name;
+                m_TabPage_Proximity = tabPage_Proximity.Name;
 
                 //Saving Current tab color 
                 SaveCurrentTabColor(tabPage_GeneralSearch.Name, m_Control_Default_Color);
@@ -212,8 +207,8 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
-                if (du != null)
-                    du();
+                if (OnHideProcessing != null)
+                    OnHideProcessing();
                 EnableResultSet(p_tableName);
 
             }
@@ -352,8 +347,8 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
-                if (dt != null)
-                    dt();
+                if (OnShowProcessing != null)
+                    OnShowProcessing();
                 DisableResultSet(p_tableName);
 
             }
@@ -427,7 +422,7 @@ namespace SelriVel.Tools.SearchUI
             try
             {
                 // The search mode is set to keyword before any stop or processing step.
-                MailExaminerCommon.MessageClass.m_strSearchMode = PrinoVex.ISearch.ISearch.SearchMode.KEYWORD;
+                SelriVel.Tools.SearchUI.MessageClass.m_strSearchMode = PrinoVex.ISearch.ISearch.SearchMode.KEYWORD;
                 // Any running search is stopped before the keyword result is loaded.
                 StopSearch(false);
                 if (m_objBusinessLogicLayer != null)
@@ -446,8 +441,8 @@ namespace SelriVel.Tools.SearchUI
                 // button is re-enabled and the optional callback fires.
                 SearchCompleted();
                 ControlVisibility(true);
-                if (dx != null)
-                    dx();
+                if (OnProcessKeywordComplete != null)
+                    OnProcessKeywordComplete();
             }
         }
 
@@ -494,8 +489,8 @@ namespace SelriVel.Tools.SearchUI
             // The callback is raised only when the dialog produced a CSV file or a keyword list.
             // Cancelling with both empty does nothing.
             if (!string.IsNullOrEmpty(frmKeyword.CSVFileName) || !string.IsNullOrEmpty(frmKeyword.KeywordList))
-                if (dy != null)
-                    dy(frmKeyword.CSVFileName, frmKeyword.KeywordList);
+                if (KeywordCSVNameAndKeywordList != null)
+                    KeywordCSVNameAndKeywordList(frmKeyword.CSVFileName, frmKeyword.KeywordList);
         }
 
        
@@ -843,16 +838,17 @@ namespace SelriVel.Tools.SearchUI
             string functionName = "CheckUncheckAllItems";
             try
             {
-                // Unlike the checkbox handlers, this passes a null page to the business layer when
-                // a tab is missing.
                 m_resultTabPages.TryGetValue("tabPageMail", out curTabPageMail);
-                m_objBusinessLogicLayer.CheckOrUncheckedResults(curTabPageMail, p_check);
+                if (curTabPageMail != null)
+                    m_objBusinessLogicLayer.CheckOrUncheckedResults(curTabPageMail, p_check);
 
                 m_resultTabPages.TryGetValue("tabPageAttachment", out curTabPageAttachment);
-                m_objBusinessLogicLayer.CheckOrUncheckedResults(curTabPageAttachment, p_check);
+                if (curTabPageAttachment != null)
+                    m_objBusinessLogicLayer.CheckOrUncheckedResults(curTabPageAttachment, p_check);
 
                 m_resultTabPages.TryGetValue("tabPageAppointmentItem", out curTabPageAppointmentItem);
-                m_objBusinessLogicLayer.CheckOrUncheckedResults(curTabPageAppointmentItem, p_check);
+                if (curTabPageAppointmentItem != null)
+                    m_objBusinessLogicLayer.CheckOrUncheckedResults(curTabPageAppointmentItem, p_check);
             }
             catch (Exception exp)
             {
@@ -874,9 +870,9 @@ namespace SelriVel.Tools.SearchUI
 
         private object AdvanceSearchUserControl_GetProperFieldNameEvent(object p_FieldName, object SelectedTemplate)
         {
-            if (ed!=null)
+            if (GetProperFieldNameEvent!=null)
             {
-                return ed(p_FieldName, SelectedTemplate);
+                return GetProperFieldNameEvent(p_FieldName, SelectedTemplate);
             }
             return null;
         }

@@ -7,19 +7,12 @@ using System.Windows.Forms;
 using System.Threading;
 using System.Text.RegularExpressions;
 using Microsoft.Win32;
-using CoreSystemUtility;
-using SelriVel.InformationPanel;
-using SysMessaging.Preview;
 using PrinoVex.ISearch;
-using SelriVel.UI.SearchPreview;
-using SelriVel.UI.SearchPreview.ColumnViewExport.Mail;
-using SelriVel.UI.ExtendedDataTable;
 using SelriVel.UI.MailPreview;
 using System.Security.Cryptography;
-using Outlook = Microsoft.Office.Interop.Outlook;
-using PrinoVex.ISearch;
+using static PrinoVex.ISearch.ISearch;
+using SearchMode = PrinoVex.ISearch.ISearch.SearchMode;
 using log4net;
-using SystemLogger;
 
 
 namespace SelriVel.Tools.SearchUI
@@ -442,7 +435,15 @@ namespace SelriVel.Tools.SearchUI
         #endregion
 
         #region Search Highlight Related
-        delegate void delegate_enableResultSet(string p_strProcessingTableName);
+        /// <summary>
+        /// The body as the index highlights it (the host answers OnGetHighlightedTokenEvent); the
+        /// body unchanged when no handler is attached.
+        /// </summary>
+        internal string getHighlightedBodyFromIndex(string p_bodyContent, ISearch.MessagingItemType p_messagingItemType)
+        {
+            return cb != null ? cb(p_bodyContent, p_messagingItemType) : p_bodyContent;
+        }
+
         internal string displayHtmlBodyForEmailPreview(string p_bodyContent)
         {
             string l_regexString;
@@ -463,10 +464,9 @@ namespace SelriVel.Tools.SearchUI
                     }
                     // The index output is only used to learn which exact strings were matched; the
                     // returned preview is built from p_bodyContent.
-                    l_text = getHighlightedBodyFromIndex(p_bodyContent, PrinoVex.ISearch.MessagingItemType.MAIL);
+                    l_text = getHighlightedBodyFromIndex(p_bodyContent, ISearch.MessagingItemType.MAIL);
                     List<string> l_TokensList = ExtractTokensFromHighlightedScript(l_text);
-                    // Each extracted token is used as a regex pattern as it stands, so regex
-                    // metacharacters in a matched term act as syntax.
+                    // Each extracted token is matched as literal text.
                     l_text = HighlightTokens(p_bodyContent, l_TokensList);
                 }
                 else //When Wildcard or weigtase search is performed
@@ -659,8 +659,7 @@ namespace SelriVel.Tools.SearchUI
 
         /// <summary>
         /// Tokens are applied in list order to the text left by the previous token, so a later
-        /// token can match inside span markup added earlier. A token that is not a valid regex
-        /// throws; the text highlighted up to then is returned.
+        /// token can match inside span markup added earlier. Each token is matched as literal text.
         /// </summary>
         internal string HighlightTokens(string str, List<string> Tokens)
         {
@@ -676,7 +675,7 @@ namespace SelriVel.Tools.SearchUI
                 {
                     foreach (string strTerm in Tokens)
                     {
-                        l_text = Regex.Replace(l_text, strTerm + strInverseHtmlTagChk + strInverseHtmlAngleBrachet + strInverseHtmlHeadTag, m => "<span style=background-color:" + ColorTranslator.ToHtml(MessageClass.m_textHighlightColor) + ">" + m.Value + "</span>");
+                        l_text = Regex.Replace(l_text, Regex.Escape(strTerm) + strInverseHtmlTagChk + strInverseHtmlAngleBrachet + strInverseHtmlHeadTag, m => "<span style=background-color:" + ColorTranslator.ToHtml(MessageClass.m_textHighlightColor) + ">" + m.Value + "</span>");
                     }
                 }
             }
@@ -782,7 +781,7 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
-                char[] arrAngle = new char[] { '?', '[', ']', '{', '}', '|', '&', '^', '%', '$', '+', '*', '(', ')', '<', '>' };
+                char[] arrAngle = new char[] { '?', '[', ']', '{', '}', '|', '&', '^', '%', '$', '+', '*', '(', ')', '<', '>', '.' };
                 for (int i = 0; i < arrAngle.Length; i++)
                     text = text.Replace(arrAngle[i].ToString(), @"\" + arrAngle[i]);
 
@@ -901,7 +900,7 @@ namespace SelriVel.Tools.SearchUI
         /// Returns null when no handler is set or the call fails; the failure is logged rather than
         /// passed to the worker.
         /// </summary>
-        private List<Result> p_objProcessResult_OnGetSearchResultsEvent(MessagingItemType p_ItemType, int StartIndex, bool ConsiderPaging)
+        private List<Result> p_objProcessResult_OnGetSearchResultsEvent(ISearch.MessagingItemType p_ItemType, int StartIndex, bool ConsiderPaging)
         {
             try
             {
@@ -1017,21 +1016,5 @@ namespace SelriVel.Tools.SearchUI
         }
         #endregion
 
-        #region Event
-        internal delegate void DataTableCreated(DataTableWithPaging p_dataTableWithPaging, Dictionary<string, ClassDataTable.GridViewHeaderDetails> visibleColumnsDictionary);
-
-        internal delegate object GetResultObject(object p_ID);
-
-        internal delegate void ShowDataTableProcessing(string p_strProcessingTableName);
-
-        internal delegate void HideDataTableProcessing(string p_strProcessingTableName);
-
-        internal delegate void DataTableUpdated(int p_start, int p_end);
-
-        internal delegate List<Result> OnGetSearchResultsDelegate(GetResultsParams p_getResultsParams);
-
-        internal delegate HighlightTokens[] GetHighlightedToken(string p_bodyContent, PrinoVex.ISearch.ISearch.MessagingItemType p_messagingItemType);
-
-        #endregion
     }
 }

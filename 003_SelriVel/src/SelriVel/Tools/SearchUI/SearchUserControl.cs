@@ -7,40 +7,11 @@ using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using CG.Controls.Grid;
 using SelriVel.Tools.SearchUI.Classes;
-using SelriVel.Tools.SearchUI.Controller;
-using ISEARCHEngine.SysConstants;
-using ISEARCHEngine.SysHelper;
-using ISEARCHEngine.SysHelper.IF;
-using ISEARCHEngine.SysModel;
-using ISEARCHEngine.SysModel.LOADER.Datamodel.DataTree.Base;
-using ISEARCHEngine.SysModel.LOADER.Datamodel.Exceptions;
-using ISEARCHEngine.SysModel.LOADER.Datamodel.SearchQuery;
-using ISEARCHEngine.SysModel.PERSISTENCE.Datamodel.Search.API;
-using ISEARCHEngine.SysModel.PERSISTENCE.Datamodel.SearchResult.API;
-using ISEARCHEngine.SysModel.SysModel;
-using ISEARCHEngine.SysMVP.Presenter;
-using ISEARCHEngine.SysMVP.View;
-using ISEARCHEngine.SysPersistence.SQLServerPersistence;
-using ISEARCHEngine.SysPersistence.SQLServerPersistence.SearchLicense;
-using ISEARCHEngine.SysPersistence.SQLServerPersistence.SearchSettings;
-using ISEARCHEngine.SysPersistence.SQLServerPersistence.TagsAndFilesRule;
 using log4net;
 using SysFramework.Tools.SysMVPCommon;
-using SysFramework.Widgets.SysClickLink;
-using SysFramework.Widgets.SysMessageBox;
-using SysFramework.Widgets.SysMessagingItems;
-using SysFramework.Widgets.SysMessagingItems.Constants;
-using SysFramework.Widgets.SysMessagingItems.Helper;
-using SysFramework.Widgets.SysMessagingItems.MessageArchiveType;
-using SysFramework.Widgets.SysMessagingItems.Report;
 using SysFramework.Widgets.SysMessagingPreviewList;
-using SysFramework.Widgets.SysMessagingPreviewList.DataType;
-using SysFramework.Widgets.SysMessagingPreviewList.HtmlControl;
 using SysFramework.Widgets.SysMessagingPreviewList.TabControls;
 using SelriVel.Tools.SearchUI.UserControls;
-using ISEARCHEngine.SysModel.SysModel.ExistingSearchesClasses;
-using ISEARCHEngine.SysModel.SearchResult.API;
-using ISEARCHEngine.SysModel.SysModel.ExistingSearchesClasses;
 
 namespace SelriVel.Tools.SearchUI
 {
@@ -48,6 +19,7 @@ namespace SelriVel.Tools.SearchUI
     {
         #region Variables
 
+        const string CLASSNAME = "SearchUserControl";
         int m_referenceCountProgressIndicator;
         object m_ProgressIndicatorLock;
         BusinessLogic m_objBusinessLogicLayer;
@@ -58,7 +30,7 @@ namespace SelriVel.Tools.SearchUI
         /// A new control starts as not started until a search changes the state or the host sets
         /// SearchState.
         /// </summary>
-        enumSearchState m_searchState = enumSearchState.NOT_STARTED;
+        enumSearchState m_searchState = enumSearchState.None;
         /// <summary>
         /// Starts as an empty string, not null, so the getter returns "" until a path is assigned.
         /// </summary>
@@ -221,29 +193,6 @@ namespace SelriVel.Tools.SearchUI
         [DllImport("Gdi32.dll")]
         static extern bool DeleteObject(IntPtr hObject);
         public delegate void SearchFinishedDelegate();
-        public delegate void StopSearchEngine();
-        public delegate void GetFolderIDs();
-        public delegate void GetReaderIDs();
-        public delegate void SelectFolders();
-        public delegate void StartSearchEventHandler();
-        public delegate void SearchProcessStarted();
-        public delegate void SearchProcessCompleted();
-        public delegate void requestResultObjectEventHandler(object p_itemID);
-        public delegate void requestTagDescriptionObjectEventHandler(string tagname, object p_itemID);
-        public delegate void ShowProcessing();
-        public delegate void HideProcessing();
-        public delegate ContextMenuStrip GetContextMenuObject();
-        public delegate void SearchProcessKeywordStart();
-        public delegate void SearchProcessKeywordComplete();
-        public delegate void KeywordCSVNameAndList(Dictionary<string, List<Tuple<int, string>>> nameAndKeyword);
-        public delegate void OnGetSearchResultsDelegate(object p_objSearchResult);
-        public delegate void AddLogDelegate(string p_fname, string p_message);
-        public delegate List<ComboItem> GetFieldsToSearchInDelegate();
-        public delegate string GetOriginalFieldNameDelegate(string NonOriginalFieldName);
-        public delegate string GetRegexTemplateObjectDelegate(string str_templateName);
-
-        public delegate string GetProperFieldNameDelegate(string p_strFieldName);
-        public delegate List<Tuple<string, int, int>> GetHighlightedToken(string searchText, string itemContent);
 
 
         /// <summary>
@@ -596,6 +545,41 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// if for reason you want to give Preview folder path - we may need it...Catch this to be safer
         /// </summary>
+        /// <summary>
+        /// Index field name of each search field item the highlighting reads.
+        /// </summary>
+        internal static Dictionary<SearchFieldItem, string> g_SearchFiledMapping = new Dictionary<SearchFieldItem, string> { { SearchFieldItem.Body, "Body" } };
+
+        /// <summary>
+        /// Opens the saved result through the business layer, then completes the search as the
+        /// other paths do.
+        /// </summary>
+        private void populateSelectedResult(string p_name)
+        {
+            try
+            {
+                m_objBusinessLogicLayer.OpenSearchResult(p_name);
+                SearchCompleted();
+            }
+            catch (Exception ex)
+            {
+                LogError(CLASSNAME, "populateSelectedResult", ex);
+            }
+        }
+
+        private static bool IsRowOfFile(System.Data.DataRow p_row, string p_filePath)
+        {
+            return p_row["FilePath"].ToString() == p_filePath;
+        }
+
+        /// <summary>
+        /// A file is reported once: not when it is already in the unindexed-files list.
+        /// </summary>
+        private static bool IsFileWithoutIndexToReport(string p_filePath)
+        {
+            return ViewManager.m_FilesWithoutIndex == null || !ViewManager.m_FilesWithoutIndex.Contains(p_filePath);
+        }
+
         public string PreviewFolderPath
         {
             get

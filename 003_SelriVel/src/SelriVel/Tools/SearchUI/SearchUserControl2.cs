@@ -8,28 +8,15 @@ using System.Text;
 using System.IO;
 using System.ComponentModel;
 using SysFramework.Tools.SysMVPCommon;
-using SysFramework.Common;
 using SYSLocalLibrary;
-using SelriVel.Tools.SearchUI.Tree;
 using SelriVel.UI.MailPreview;
-using SelriVel.Widgets;
-using SelriVel.Widgets.SearchUI;
 using SysFramework.Widgets.SysMessagingPreviewList.TabControls;
-using SysFramework.Integrate.SysMessagingIntegrateLibrary;
-using Microsoft.Office.Interop.Excel;
-using SysFramework.MVPModel;
 using CG.Controls.Grid;
 using PrinoVex.ISearch;
 using System.Collections.Concurrent;
 using System.IO.Compression;
-using SysFramework.Integrate.SysMessagingIntegrateLibrary.EmailFormat;
 using TORTEZA.MailExaminerCommon;
 using SelriVel.Tools.SearchUI.UserControls;
-using SelriVel.Tools.SearchUI.UserControls.UWCLib;
-using SelriVel.Tools.SearchUI.UserControls.SavedResults;
-using SelriVel.Tools.SearchUI.UserControls.AdvanceSearch;
-using SelriVel.Tools.SearchUI.UserControls.PreDefinedSearch;
-using SelriVel.Tools.SearchUI.UserControls.Filters;
 
 
 
@@ -240,9 +227,7 @@ namespace SelriVel.Tools.SearchUI
                 Thread FolderIDThread = new Thread(GetFolderIDArray);
                 FolderIDThread.Name = "ThreadGetFolderId";
                 FolderIDThread.Start();
-                // The builder comes from proximitySearch1, but it is only created when
-                // PreDefinedSearchUserControl is non-null.
-                if (PreDefinedSearchUserControl != null)
+                if (proximitySearch1 != null)
                 {
                     objQueryBuilder = proximitySearch1.GenerateQueryBuilderClass();
                 }
@@ -386,8 +371,8 @@ namespace SelriVel.Tools.SearchUI
         }
 
         /// <summary>
-        /// Hides the filter area by collapsing rows 2 and 3 of the left layout panel to zero
-        /// height. Passing true does nothing; the rows are never restored here. Any exception, such
+        /// Hides the filter area by collapsing row 3 (pnlFilter) of the left layout panel to zero
+        /// height. Passing true does nothing; the row is never restored here. Any exception, such
         /// as a layout with fewer rows, is silently ignored.
         /// </summary>
         private void visibleFilterControl(bool p)
@@ -396,7 +381,6 @@ namespace SelriVel.Tools.SearchUI
             {
                 if (!p)
                 {
-                    this.tableLayoutLeftPanel.RowStyles[2].Height = (float)0;
                     this.tableLayoutLeftPanel.RowStyles[3].Height = (float)0;
                 }
             }
@@ -561,11 +545,11 @@ namespace SelriVel.Tools.SearchUI
                 // when minimised.
                 if (this.btnExpandQueryBuilder.Tag == MessageClass.m_expandQueryBuilder)
                 {
-                    this.toolTip.SetToolTip(this.btnExpandQueryBuilder, ResourceFetcher.GetString("SEARCHUSERCONTROL_TOOLTIP_MINMIZEQUERYBUILDER"));
+                    this.toolTip.SetToolTip(this.btnExpandQueryBuilder, ResourceFetcher.GetString("SEARCHUSERCONTROL_TOOLTIP_EXPANDQUERYBUILDER"));
                 }
                 else if (this.btnExpandQueryBuilder.Tag == MessageClass.m_minimizeQueryBuilder)
                 {
-                    this.toolTip.SetToolTip(this.btnExpandQueryBuilder, ResourceFetcher.GetString("SEARCHUSERCONTROL_TOOLTIP_EXPANDQUERYBUILDER"));
+                    this.toolTip.SetToolTip(this.btnExpandQueryBuilder, ResourceFetcher.GetString("SEARCHUSERCONTROL_TOOLTIP_MINMIZEQUERYBUILDER"));
                 }
                 this.toolTip.SetToolTip(this.btnSearch, ResourceFetcher.GetString("SEARCHUSERCONTROL_TOOLTIP_STARTSEARCH"));
                 this.startSearchToolStripMenuItem.Text = ResourceFetcher.GetString("SEARCHUSERCONTROL_TOOLSTRIPBUTTON_SEARCH");
@@ -842,9 +826,9 @@ namespace SelriVel.Tools.SearchUI
 
         private string m_objBusinessLogicLayer_GetHighlightedTokenEvent(string p_body, ISearch.MessagingItemType p_MessagingItemType)
         {
-            // GetHighlightedTokenEvent is invoked without a null check, so a subscriber must be
+            // OnGetHighlightedTokenEvent is invoked without a null check, so a subscriber must be
             // attached before BusinessLogic asks for highlighting.
-            return GetHighlightedTokenEvent.Invoke(p_body, p_MessagingItemType);
+            return OnGetHighlightedTokenEvent.Invoke(p_body, p_MessagingItemType);
         }
 
 
@@ -916,9 +900,9 @@ namespace SelriVel.Tools.SearchUI
 
         private string m_objBusinessLogicLayer_GetActualFieldNameEvent(string FieldName)
         {
-            if (GetActualFieldNameEvent != null)
+            if (GetOriginalFieldNameEvent != null)
             {
-                return GetActualFieldNameEvent.Invoke(FieldName);
+                return GetOriginalFieldNameEvent.Invoke(FieldName);
             }
             return null;
         }
@@ -941,7 +925,7 @@ namespace SelriVel.Tools.SearchUI
         private ArrayList m_objBusinessLogicLayer_GetPreDefinedFilterDetailsEvent()
         {
             ArrayList alFilterDetails = new ArrayList();
-            PreDefinedFilterDetails objPreDefinedFilterDetails = null;
+            PreDefinedSearch.PreDefinedFilterDetails objPreDefinedFilterDetails = null;
             // A fresh QueryBuilderClass is used only to turn the current folder and reader ID
             // arrays into m_FolderFilters for saving.
             QueryBuilderClass builder = new QueryBuilderClass();
@@ -989,8 +973,8 @@ namespace SelriVel.Tools.SearchUI
                     alAdvanceSearchDetails = AdvanceSearchUserControl.GetDynamicFilterDetails();
                     if (alAdvanceSearchDetails != null && alAdvanceSearchDetails.Count > 0)
                     {
-                        DynamicFilterDetails obj;
-                        obj = (DynamicFilterDetails)alAdvanceSearchDetails[0];
+                        AdvanceSearch.DynamicFilterDetails obj;
+                        obj = (AdvanceSearch.DynamicFilterDetails)alAdvanceSearchDetails[0];
                         builder.AddFolderAndReaderFiltersToFiltersList(this.m_folderIdArray, m_ReaderIdArray);
                         obj.FolderFilters = builder.m_FolderFilters;
                         // The element is written back after the update, which matters if

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using CGridControl = CG.Controls.Grid.CGrid;
 
 namespace SelriVel.Tools.SearchUI
 {

@@ -1,7 +1,5 @@
 using TORTEZA.SysMessagingItems;
 using CG.Controls.Grid.Data;
-using SelriVel.Search.UI;
-using SelriVel.Tools.Helper;
 using SelriVel.UI.MailPreview;
 using System;
 using System.Collections;
@@ -561,7 +559,7 @@ namespace SelriVel.Tools.SearchUI
                         try
                         {
                             theTag = (e.RelatedElement as TreeListRow).Tag;
-                            if (Convert.ToString(e.RelatedElement) == Convert.ToString(CheckState.Checked))
+                            if (Convert.ToString(((TreeListRow)e.RelatedElement).Cells[0].Value) == Convert.ToString(CheckState.Checked))
                             {
                                 if (theTreeListView.ObjDataTableWithPaging.CheckedRows == null)
                                     theTreeListView.ObjDataTableWithPaging.CheckedRows = new ArrayList();
@@ -569,7 +567,7 @@ namespace SelriVel.Tools.SearchUI
                                 if (theTag != null && !theTreeListView.ObjDataTableWithPaging.CheckedRows.Contains(theTag))
                                     theTreeListView.ObjDataTableWithPaging.CheckedRows.Add(theTag);
                             }
-                            else if (Convert.ToString(e.RelatedElement) == Convert.ToString(CheckState.Unchecked))
+                            else if (Convert.ToString(((TreeListRow)e.RelatedElement).Cells[0].Value) == Convert.ToString(CheckState.Unchecked))
                             {
                                 if (theTreeListView.ObjDataTableWithPaging.CheckedRows != null && theTreeListView.ObjDataTableWithPaging.CheckedRows.Contains(theTag))
                                 {

@@ -1,18 +1,13 @@
 #region Library Includes
 using System;
 using System.Data;
-using PrinoVex.Core;
-using SysMVPCommon;
 using CG.Controls.Grid;
 using System.Windows.Forms;
 using PrinoVex.ISearch;
 using System.Collections.Generic;
-using ClassDataTable;
 using log4net;
-using SysMessagingItems;
 using SelriVel.Tools.SearchUI;
 using SelriVel.Tools.SearchUI.ProcessResultItem;
-using SysMessagingItems.ProcessResultItem;
 using System.IO;
 using System.Drawing;
 using CG.Controls.Grid.Data;
@@ -145,9 +140,10 @@ namespace SelriVel.Tools.SearchUI
                         {
                             try
                             {
-                                // If the resource lookup fails, getColumnDisplayName returns an
-                                // empty string, so the header text is cleared rather than kept.
-                                objTreeListColumn.Text = getColumnDisplayName(objTreeListColumn.Name);
+                                // A column without a localised name keeps its current header text.
+                                string strText = getColumnDisplayName(objTreeListColumn.Name);
+                                if (!string.IsNullOrEmpty(strText))
+                                    objTreeListColumn.Text = strText;
                             }
                             catch (System.Exception)
                             {
@@ -591,13 +587,12 @@ namespace SelriVel.Tools.SearchUI
             {
                 col.WordWrap = true;
 
-                strResourceName = getColumnDisplayName(p_name);
+                strDisplayName = getColumnDisplayName(p_name);
                 SaveColumnNameAndItsIndex(p_name, ColumnIndex);
                 img = GetHeaderColumnImage(p_name);
-                // strDisplayName is never assigned from the resource lookup, so this test is
-                // always false. The text comes from the passed display name, or is empty for an
-                // image column.
-                if (strDisplayName != "")
+                // A localised name wins; otherwise the text comes from the passed display name,
+                // or is empty for an image column.
+                if (!string.IsNullOrEmpty(strDisplayName))
                     col.Text = strDisplayName;
                 else
                 {
@@ -1077,10 +1072,8 @@ namespace SelriVel.Tools.SearchUI
                 }
                 else
                 {
-                    // This branch only runs for horizontal scroll events, even though the handler
-                    // is attached to the vertical bar. For that orientation it treats 0 as the top
-                    // and the vertical Maximum as the bottom.
-                    if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
+                    // Scrolling that starts at the top: 0 pages back, the Maximum pages on.
+                    if (e.ScrollOrientation == ScrollOrientation.VerticalScroll)
                     {
                         //Top
                         if (e.NewValue == 0)

@@ -1,4 +1,4 @@
-namespace SysFramework.Widgets.SysMessageAlert
+namespace SysFramework.Tools
 {
     /// <summary>
     /// Chooses which buttons the message alert shows.
@@ -8,6 +8,8 @@ namespace SysFramework.Widgets.SysMessageAlert
         YESNO,
         YES,
         NO,
-        OK
+        OK,
+        OkCancel,
+        YesNo = YESNO
     }
 }

@@ -1,13 +1,17 @@
-namespace SysFramework.Widgets.SysMessageAlert
+namespace SysFramework.Tools
 {
 	/// <summary>
 	/// Chooses the icon and tone of the message alert.
 	/// </summary>
-	public enum MessageAlertType
+	public enum IconType
 	{
 		ERROR,
 		WARNING,
 		INFORMATION,
-		QUESTION
+		QUESTION,
+		Stop,
+		Error = ERROR,
+		Warning = WARNING,
+		Information = INFORMATION
 	}
 }

@@ -124,11 +124,12 @@ namespace SelriVel.Tools.SearchUI.Classes
             {
                 m_AdvanceSearchUserControl = p_AdvanceSearch;
                 #region set path
-                // Both files are expected under an "XML" folder next to the executable. If a file
-                // is missing or cannot be read, the error is logged and the control starts with
-                // empty field and template lists, not with an exception.
-                m_AdvanceSearchXMlPath = System.Windows.Forms.Application.StartupPath + "\\XML\\" + m_XMLFileName;
-                m_SearchField_XMLPath = System.Windows.Forms.Application.StartupPath + "\\XML\\" + m_SearchField_XMLFileName;
+                // The templates are expected under an "XML" folder in the program's folder; the
+                // fields file is the one the host sets. If a file is missing or cannot be read, the
+                // error is logged and the control starts with empty field and template lists, not
+                // with an exception.
+                m_AdvanceSearchXMlPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "XML", m_XMLFileName);
+                m_SearchField_XMLPath = MessageClass.m_FiltersXMLFileName;
                 #endregion set path
 
                 #region get items
@@ -181,6 +182,10 @@ namespace SelriVel.Tools.SearchUI.Classes
                     {
                         //get the search field control and value
                         Control control_SearchFields = RetrieveControl("comboBox_SearchFields_" + i.ToString(), true);
+                        if (control_SearchFields == null)
+                        {
+                            continue;
+                        }
                         object fieldName = RetrieveControlValue(control_SearchFields);
                         //get the regex template
                         Control control_RegExpTemplates = RetrieveControl("comboBox_RegExpTemplates_" + i.ToString(), true);
@@ -201,9 +206,8 @@ namespace SelriVel.Tools.SearchUI.Classes
                         objFieldDetails.SearchString = Convert.ToString(val_Txt_Val);
                         objFieldDetails.objConjunction = GetConjunctionObj((ComboBoxItem)val_Conjunction);
 
-                        // Rows are keyed by field name, so a later row using the same field as an
-                        // earlier one is dropped from the returned details and the first row wins.
-                        // This happens even though GetQueryBuilderObject sends both rows.
+                        // Rows are keyed by field name; Search_Field_SelectedIndexChanged keeps two
+                        // rows from using the same field.
                         if (!objSearchDetails.objDictFilterDetails.ContainsKey((fieldName).ToString()))
                         {
                             objSearchDetails.objDictFilterDetails.Add(fieldName.ToString(), objFieldDetails);
@@ -302,7 +306,7 @@ namespace SelriVel.Tools.SearchUI.Classes
         }
 
         /// <summary>
-        /// Reverses GetNumericConjunction: "1" gives "AND", while "0", null and any other value
+        /// Reverses GetNumericConjunction: "0" gives "AND", while "1", null and any other value
         /// give "OR". The returned text must equal a ComboBoxItem.ItemName filled by
         /// FillComboBoxWithConunctions, otherwise SetValueToControl selects nothing.
         /// </summary>
@@ -314,10 +318,10 @@ namespace SelriVel.Tools.SearchUI.Classes
                 switch (numericVal)
                 {
                     case "0":
-                        conjunction = "OR";
+                        conjunction = "AND";
                         break;
                     case "1":
-                        conjunction = "AND";
+                        conjunction = "OR";
                         break;
                     default:
                         conjunction = "OR";
@@ -688,10 +692,10 @@ namespace SelriVel.Tools.SearchUI.Classes
                             }
                             con = GetNumericConjunction(((ComboBoxItem)val).ItemName);
                             // The last row has nothing after it to join with, so its conjunction
-                            // is forced to 0 whatever the user picked in its combo box.
+                            // is forced to 1 (OR) whatever the user picked in its combo box.
                             if (control_ID == EndControlID)
                             {
-                                con = 0;
+                                con = 1;
                             }
 
                             Control control_Filters = RetrieveControl("comboBox_SearchFields_" + control_ID.ToString(), true);
@@ -980,7 +984,7 @@ namespace SelriVel.Tools.SearchUI.Classes
         /// <summary>
         /// The out values are set to null first, so any control missing for this ID leaves the
         /// remaining values null instead of failing the caller. The conjunction is returned as "0"
-        /// or "1", not as text.
+        /// (AND) or "1" (OR), not as text.
         /// </summary>
         private void GetFilterDetailsForControlID(int ControlID, out string FieldName, out string Text, out string RegexTemplate, out string Conjunction)
         {
@@ -1255,22 +1259,22 @@ namespace SelriVel.Tools.SearchUI.Classes
         /// <returns>Numberic conjunction value</returns>
         private int GetNumericConjunction(string Conjunction)
         {
-            int Res = 0;
+            int Res = 1;
             try
             {
                 switch (Conjunction)
                 {
                     case "NONE":
-                        Res = 0;
-                        break;
-                    case "OR":
-                        Res = 0;
-                        break;
-                    case "AND":
                         Res = 1;
                         break;
-                    default:
+                    case "OR":
+                        Res = 1;
+                        break;
+                    case "AND":
                         Res = 0;
+                        break;
+                    default:
+                        Res = 1;
                         break;
                 }
             }
@@ -1530,6 +1534,26 @@ namespace SelriVel.Tools.SearchUI.Classes
         /// <param name="PromptIfFieldInUse">whether the user should be prompted if the field is already in use</param>
         private void Search_Field_SelectedIndexChanged(object sender, bool PromptIfFieldInUse)
         {
+            ComboBox comboBox = sender as ComboBox;
+            if (comboBox == null || comboBox.SelectedItem == null || !CheckIfSearchFieldIsAlreadyInUse(((ComboBoxItem)comboBox.SelectedItem).ItemName, comboBox.Name))
+            {
+                return;
+            }
+            if (PromptIfFieldInUse)
+            {
+                UtilShowAlert(MessageClass.UTIL_MSG_FIELD_IN_USE, SysFramework.Tools.Choice.OK, SysFramework.Tools.IconType.Information);
+            }
+            // The row takes the first field no other row uses.
+            foreach (ComboBoxItem item in comboBox.Items)
+            {
+                if (!CheckIfSearchFieldIsAlreadyInUse(item.ItemName, comboBox.Name))
+                {
+                    m_ProgramaticallyItemSelected = true;
+                    comboBox.SelectedItem = item;
+                    m_ProgramaticallyItemSelected = false;
+                    break;
+                }
+            }
         }
         internal DialogResult UtilShowAlert(string p_strMessage, SysFramework.Tools.Choice p_objChoice, SysFramework.Tools.IconType p_objIcon)
         {

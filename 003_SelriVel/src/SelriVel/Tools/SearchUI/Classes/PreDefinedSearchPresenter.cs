@@ -39,12 +39,11 @@ namespace SelriVel.Tools.SearchUI.Classes
             try
             {
                 m_PredefinedSearch = p_PredefinedSearch;
-                // The template file is located from the executing assembly, while the field file
-                // below is located from Application.StartupPath; both folders must hold an XML
-                // subfolder.
-                PreDefinedSearch_XML_PATH = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\XML\\PreDefinedSearch.xml";
+                // The template file is located in the XML folder in the program's folder, while the
+                // field file is the one the host sets.
+                PreDefinedSearch_XML_PATH = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "XML", "PreDefinedSearch.xml");
                 m_regularExpCategoryAndTemplates = GetRegularExpressionCategoryAndTemplatesFromXML(PreDefinedSearch_XML_PATH);
-                m_SearchField_XMLPath = Application.StartupPath + "\\" + "XML" + "\\" + m_SearchField_XMLFileName;
+                m_SearchField_XMLPath = MessageClass.m_FiltersXMLFileName;
                 m_searchFields = GetSearchFieldsFromXmlFile(m_SearchField_XMLPath);
             }
             catch (Exception ex)

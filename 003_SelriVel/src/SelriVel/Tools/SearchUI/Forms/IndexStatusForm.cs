@@ -7,8 +7,6 @@ using SysFramework.Tools.SysButton;
 using SysFramework.Tools.SysDataGridView;
 using SysFramework.Tools.SysPanel;
 using SysFramework.Tools.SysPictureBox;
-using SysFrame.Tools.OutlookComponent;
-using SearchUI;
 using System.Data;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
@@ -178,12 +176,12 @@ namespace SelriVel.Tools.SearchUI.Forms
                             statusLabel.ForeColor = Color.DarkOrange;
                         else if (indexStatus == "InProgress")
                             statusLabel.ForeColor = Color.DarkViolet;
-                        else if (Common.IndexingItems && isIndexInqueue && !indexPathExists && !ViewManager.m_IndexComplete)
+                        else if (Common.IndexingItems && isIndexInqueue && !ViewManager.m_IndexComplete)
                         {
                             statusLabel.Text = "Pending";
                             statusLabel.ForeColor = Color.Yellow;
                         }
-                        else if (indexStatus == "Indexed" || indexPathExists)
+                        else if (indexStatus == "Indexed")
                         {
                             statusLabel.Text = "Indexed"; 
                             statusLabel.ForeColor = Color.Gray;
@@ -221,10 +219,10 @@ namespace SelriVel.Tools.SearchUI.Forms
             IndexStatusForm.FileIndexInfo fileInfo = null;
             if (Directory.Exists(m_RootIndexFolderPath))
             {
-                m_ScannedFile = new FileInfo(m_RootIndexFolderPath + "\\" + UserInput.ScannedFileName);
+                m_ScannedFile = new FileInfo(Path.Combine(m_RootIndexFolderPath, UserInput.ScannedFileName));
                 if (m_ScannedFile.Exists)
                 {
-                    using (m_FileStream = new FileStream(UserInput.DatabaseFolderPath + UserInput.ScannedFileName, FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read))
+                    using (m_FileStream = new FileStream(m_ScannedFile.FullName, FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read))
                     {
                         m_BinaryFormat = new BinaryFormatter();
                         ScannedFileData = (DataTable)m_BinaryFormat.Deserialize(m_FileStream);

@@ -323,7 +323,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                     // Only the first result decides the direction, so with mixed states the whole
                     // array follows that one item. Throws into the catch if the array is empty
                     // while rows are checked.
-                    Result l_objResult = m_ResultArray[0];
+                    ISearch.Result l_objResult = m_ResultArray[0];
                     if (l_objRowIDList.Contains(l_objResult.ItemID))
                         blFlag = true;
                     else
@@ -331,7 +331,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                 }
                 if (blFlag)
                 {
-                    foreach (Result l_objResult in m_ResultArray)
+                    foreach (ISearch.Result l_objResult in m_ResultArray)
                     {
                         try
                         {
@@ -348,7 +348,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                 }
                 else
                 {
-                    foreach (Result l_objResult in m_ResultArray)
+                    foreach (ISearch.Result l_objResult in m_ResultArray)
                     {
                         try
                         {
@@ -366,7 +366,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
 
             }
         }
-        internal override ISearch.MessagingItemType GetType()
+        internal override MessagingItemType GetType()
         {
             return MessagingItemType.ATTACHMENT;
         }

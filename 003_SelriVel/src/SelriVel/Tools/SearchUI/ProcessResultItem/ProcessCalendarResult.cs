@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 using PrinoVex.ISearch;
-using SearchUI;
 using SysFramework.Tools.SysDataGridView;
-using SysFrame.Tools.OutlookComponent;
 using Logger;
 using SelriVel.Tools.SearchUI.Forms;
 
@@ -165,7 +163,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
         internal override MessagingItemType GetType()
         {
 
-            return ProcessResultItem.MessagingItemType.CALENDAR;
+            return MessagingItemType.CALENDAR;
         }
         #endregion
     }

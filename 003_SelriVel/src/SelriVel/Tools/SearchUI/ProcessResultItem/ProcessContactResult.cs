@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using PrinoVex.ISearch;
 using TORTEZA.SysMessagingItems;
-using ClassDataTable;
 using System.Data;
 
 namespace SelriVel.Tools.SearchUI.ProcessResultItem
 {
     /// <summary>
-    /// Turns contact search results into grid rows; the table itself comes from the
-    /// OnCreateDataTable subscriber, not from this class.
+    /// Turns contact search results into rows for the contact list; the table comes from the
+    /// OnCreateDataTable subscriber when there is one, else from this class.
     /// </summary>
     class ProcessContactResult : ProcessResultItem
     {
@@ -60,9 +59,8 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                 p_objWithAllValues = null;
                 p_objWithPartialValues = null;
             }
-            // Returns null on every call after the first, and whenever there is no subscriber or
-            // an exception was logged.
-            return table;
+            // Without a subscriber's table, the contact table built here is kept.
+            return table != null ? table : m_dataTable;
         }
         protected override bool AddDataTableRow(object p_objResult, object p_objToAdd, int p_index)
         {
@@ -75,7 +73,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                 dictionary = new Dictionary<string, object>();
                 //The columns to show in besides results has maped in this class variable ColumnsToHide.
                 if(ColumnsToHide == null)
-                    ColumnsToHide = getAllFieldNames(p_objToAdd);
+                    ColumnsToHide = getAllFieldNames(p_objResult);
                 foreach (string name in ColumnsToHide)
                 {
                     try
@@ -113,7 +111,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
             return blAdded;
         }
 
-        internal override ISearch.MessagingItemType GetType()
+        internal override MessagingItemType GetType()
         {
             return MessagingItemType.CONTACTITEM;
         }

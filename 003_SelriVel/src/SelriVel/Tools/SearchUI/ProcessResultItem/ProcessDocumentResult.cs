@@ -7,7 +7,6 @@ using CheckBox = System.Windows.Forms.CheckBox;
 using TabPage = System.Windows.Forms.TabPage;
 
 using PrinoVex.ISearch;
-using MessagingItems;
 using CG.Controls;
 
 
@@ -184,9 +183,9 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
             }
         }
        
-        internal override ISearch.MessagingItemType GetType()
+        internal override MessagingItemType GetType()
         {
-            return ISearch.MessagingItemType.DOCUMENTITEM;
+            return MessagingItemType.DOCUMENTITEM;
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using PrinoVex.ISearch;
 using TORTEZA.SysMessagingItems;
-using ClassDataTable;
 using System.Windows.Forms;
 using System.IO;
 
@@ -93,7 +92,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                         {
                             fileInfo = new FileInfo(strEMLFile);
                             //if current .eml is in temp search folder, then remove it.
-                            if (fileInfo.DirectoryName.Equals(SelriVel.SysUtilities.MessageClass.str_DestinationPath))
+                            if (fileInfo.DirectoryName.Equals(MessageClass.str_DestinationPath))
                                 DeleteFile(strEMLFile);
                         }
                         strEMLFile = null;
@@ -278,7 +277,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
         }
         #endregion
         #endregion
-        internal override ISearch.MessagingItemType GetType()
+        internal override MessagingItemType GetType()
         {
             return MessagingItemType.MAIL;
         }

@@ -1,6 +1,4 @@
 using TORTEZA.SysMessagingItems;
-using SelriVel.Tools.SearchUI.Tools.SearchResultsView;
-using SearchUI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +7,6 @@ using System.Globalization;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using static SearchUI.ClassDataTable;
 
 namespace SelriVel.Tools.SearchUI.ProcessResultItem
 {
@@ -37,6 +34,8 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
         internal ArrayList m_CheckRowIDForAttachment;
 
         internal ArrayList m_CheckRowIDForCalendar;
+
+        internal ArrayList m_CheckRowIDForDocument;
 
         private bool m_isInProcess;
 
@@ -576,18 +575,20 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
 
             try
             {
-                if (m_ResultArray.Count > p_index)
+                // With duplicates removed, the window runs over the unique hits.
+                IList shownResults = m_isDuplicatesRemoved ? (IList)m_deduplicateResultArray : m_ResultArray;
+                if (shownResults.Count > p_index)
                 {
-                    resultToReturn = (PrinoVex.ISearch.ISearch.Result)m_ResultArray[p_index];
+                    resultToReturn = (PrinoVex.ISearch.ISearch.Result)shownResults[p_index];
                 }
                 else
                 {
                     // The requested index lies beyond the hits loaded so far. The next page is
                     // requested from the search engine with paging on and appended, and then the
-                    // index is tried again.
+                    // index is tried again. The engine counts hits from 1.
                     if (OnGetSearchResultsEvent != null)
                     {
-                        List<PrinoVex.ISearch.ISearch.Result> resultArray = OnGetSearchResultsEvent(MessageClass.GetMessagingTypeOfISearch(GetType()), p_index, true);
+                        List<PrinoVex.ISearch.ISearch.Result> resultArray = OnGetSearchResultsEvent(MessageClass.GetMessagingTypeOfISearch(GetType()), p_index + 1, true);
 
                         if (resultArray != null && resultArray.Count > 0)
                         {
@@ -876,6 +877,14 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
 
                 if (m_ResultArray == null) return;
 
+                // The hits not loaded yet are fetched first, so the unique hits and their count
+                // cover the whole result.
+                if (m_ResultArray.Count < TotalItemsFoundCount)
+                {
+                    List<PrinoVex.ISearch.ISearch.Result> remainingResults = FetchResultsFromSearchEngine(MessageClass.GetMessagingTypeOfISearch(GetType()), m_ResultArray.Count + 1);
+                    if (remainingResults != null) m_ResultArray.AddRange(remainingResults);
+                }
+
                 ClearDataTable();
                 for (int i = 0; i < m_ResultArray.Count; i++)
                 {
@@ -905,7 +914,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
 
                                     try
                                     {
-                                        TryFetchObject(i, out mailDetails, out objDataTable);
+                                        TryFetchObject(m_deduplicateResultArray.Count - 1, out mailDetails, out objDataTable);
                                         // The source index i is passed as the row index, so row
                                         // positions follow the raw list and not the deduplicated
                                         // order.
@@ -953,6 +962,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                 // Each non-empty type list clears CheckedRows before copying in its IDs.
                 // CheckedRows therefore ends up holding the IDs of the last non-empty list, in the
                 // order mail, calendar, attachment.
+                if (CheckedRows == null) CheckedRows = new ArrayList();
                 if (m_CheckRowIDForMail.Count > 0) CheckedRows.Clear();
                 for (int i = 0; i < m_CheckRowIDForMail.Count; i++)
                 {

@@ -258,7 +258,7 @@ namespace SelriVel.Tools.SearchUI.UserControls
                 // The search button is hidden so a second search cannot start while one is
                 // running.
                 this.btnSearch.Visible = false;
-                this.pnlStopSearch.Visible = true;
+                this.btnStopProximitySearch.Visible = true;
                 this.textBox_ProximityGlobalSearch.Enabled = false;
                 this.numericUpDown_Distance.Enabled = false;
             }
@@ -366,7 +366,7 @@ namespace SelriVel.Tools.SearchUI.UserControls
                         objSearchDetails.objDictFilterDetails = new Dictionary<String, SearchUserControl.FieldDetails>();
                         objFieldDetails = new SearchUserControl.FieldDetails();
                         objFieldDetails.FieldName = "All";
-                        objFieldDetails.SearchString = m_ProximitySearchPresenter.m_strWordList + " " + m_ProximitySearchPresenter.m_strWordList.ToString();
+                        objFieldDetails.SearchString = m_ProximitySearchPresenter.m_strWordList + " " + m_ProximitySearchPresenter.m_strDistanceValue.ToString();
                         // The one field entry is combined with OR.
                         objFieldDetails.objConjunction = SearchUserControl.Conjunction.OR;
 
@@ -450,7 +450,10 @@ namespace SelriVel.Tools.SearchUI.UserControls
 
         private void btnStopProximitySearch_Click(object sender, EventArgs e)
         {
-
+            if (StopSearchClickedEvent != null)
+            {
+                StopSearchClickedEvent();
+            }
         }
 
         private void textBox_ProximityGlobalSearch_Click(object sender, EventArgs e)

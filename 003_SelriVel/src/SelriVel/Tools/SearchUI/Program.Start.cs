@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Threading;
+using System.Windows.Forms;
+using PrinoVex.ISearch;
+using SysFramework.Widgets.SysMessagingPreviewList.TabControls;
+
+namespace SelriVel.Tools.SearchUI
+{
+    static partial class Program
+    {
+        /// <summary>
+        /// Indexes the .eml files of the folder given as the first argument (storage under the
+        /// second, or the user's local app data), then shows the search control over that index.
+        /// </summary>
+        static partial void Start(string[] args)
+        {
+            if (args.Length == 0)
+            {
+                MessageBox.Show("Usage: SelriVel.SearchUI <folder of .eml files> [storage folder]");
+                return;
+            }
+            string appStorage = args.Length > 1 ? args[1] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SelriVel.SearchUI");
+            Directory.CreateDirectory(appStorage);
+            MailStore store = new MailStore(Path.GetFullPath(args[0]), appStorage);
+            store.IndexAll();
+            Form form = new Form { Text = "Mail search", Width = 1280, Height = 800 };
+            SearchUserControl control = CreateSearchControl(store, appStorage);
+            control.Dock = DockStyle.Fill;
+            form.Controls.Add(control);
+            Application.Run(form);
+        }
+
+        /// <summary>
+        /// Creates the search control over the store's index and wires its events to the engine.
+        /// </summary>
+        internal static SearchUserControl CreateSearchControl(MailStore store, string appStorage)
+        {
+            string xmlFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "XML");
+            SearchUserControl.SearchUserControlParams p = new SearchUserControl.SearchUserControlParams();
+            p.AppStoragePath = appStorage;
+            p.IndexingFields_XML_FileName = Path.Combine(xmlFolder, "IndexAttribute.xml");
+            p.GridViewHeaders_XML_FileName = Path.Combine(xmlFolder, "GridViewHeaders.xml");
+            p.searchResultsArchivePath = null;
+            p.LocalLibrary = new SYSLocalLibrary.ClassResourceManager();
+            p.SelectedLang = "English";
+            p.ShowFilterControl = true;
+            SearchUserControl control = new SearchUserControl(p);
+            control.MailTabs = new SysPreviewTabControl.TabsVisibilityDetails { NormalMailView = true, HTMLView = true, MailPropertiesView = true, MessageHeaderView = true };
+            control.AttachmentTabs = new SysPreviewTabControl.TabsVisibilityDetails { AttachmentView = true, AttachmentPropertiesView = true };
+            control.ShowAdvanceSearch = control.ShowPreDefinedSearch = control.ShowProximitySearch = true;
+            control.PreviewFolderPath = Path.Combine(appStorage, "Preview");
+
+            var engine = store.Engine;
+            control.OnSearchClick += (SearchParams sp, out SearchReturnTypeParams r) => { sp.IndexPath = store.IndexRoot; r = engine.Search(sp); };
+            control.OnGetSearchResults += gp => engine.GetResult(gp);
+            control.OnGetHighlightedTokenEvent += (body, type) => engine.GetHighlightedToken(body, type);
+            control.OnGetReaderID += (out List<string> ids) => ids = new List<string>(store.ReaderIDs);
+            control.OnGetFolderID += (out List<object> ids) => ids = new List<object>();
+            control.OnResultRequest += (object id, out object item) => item = store.LoadItem(id);
+            control.OnStopSearchEngine += engine.StopSearch;
+            control.OnResetSearch += engine.ResetSearch;
+            control.GetProperFieldNameEvent += (f, t) => f;
+            control.GetRegexTemplateObjectEvent += name => { SelriVel.UI.MailPreview.RegularExpressionTemplate t; return Enum.TryParse(name, true, out t) ? t : SelriVel.UI.MailPreview.RegularExpressionTemplate.Research; };
+            control.KeywordCSVNameAndKeywordList += (csv, list) => ThreadPool.QueueUserWorkItem(_ => SearchKeywords(store, appStorage, control, csv, list));
+
+            // Host state the index status dialog and the search start read.
+            ViewManager.SelectedFilesFromSearchTreeView = new List<string>(store.IndexedFiles);
+            ViewManager.m_IndexComplete = true;
+            UserInput.DatabaseFolderPath = appStorage + Path.DirectorySeparatorChar;
+            DataTable scanned = new DataTable("ScannedFiles");
+            scanned.Columns.Add("FilePath");
+            scanned.Columns.Add("IndexStatus");
+            scanned.Columns.Add("IndexStoragePath");
+            foreach (string file in store.IndexedFiles)
+                scanned.Rows.Add(file, "Indexed", store.IndexRoot);
+            using (FileStream fs = File.Create(UserInput.DatabaseFolderPath + UserInput.ScannedFileName))
+                new BinaryFormatter().Serialize(fs, scanned);
+            return control;
+        }
+
+        /// <summary>
+        /// Searches each keyword (from the list and the CSV file, split at commas, semicolons and
+        /// line ends) in the mail subjects and bodies and attachment texts, stores the hits as the
+        /// KeywordSearchResult file the control reads, and loads it into the control.
+        /// </summary>
+        static void SearchKeywords(MailStore store, string appStorage, SearchUserControl control, string csvFileName, string keywordList)
+        {
+            string text = (keywordList ?? "") + "\n" + (string.IsNullOrEmpty(csvFileName) ? "" : File.ReadAllText(csvFileName));
+            foreach (string keyword in text.Split(new[] { ',', ';', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(k => k.Trim()).Where(k => k.Length > 0).Distinct())
+            {
+                ISearch.KeywordSearchResult result = new ISearch.KeywordSearchResult();
+                SearchReturnTypeParams mails = SearchKeyword(store, keyword, ISearch.MessagingItemType.MAIL, "Subject", "EML");
+                SearchReturnTypeParams attachments = SearchKeyword(store, keyword, ISearch.MessagingItemType.ATTACHMENT, "AttachmentFilename", "ATTACHMENT");
+                result.MailResult = mails == null ? null : mails.Results;
+                result.TotalMailHits = mails == null ? 0 : mails.TotalHits;
+                result.AttachmentResult = attachments == null ? null : attachments.Results;
+                result.TotalAttachmentHits = attachments == null ? 0 : attachments.TotalHits;
+                string path = Path.Combine(appStorage, "KeywordSearchResult.dat");
+                using (FileStream fs = File.Create(path))
+                    new BinaryFormatter().Serialize(fs, result);
+                control.LoadKeywordResults(keyword, path);
+            }
+        }
+
+        static SearchReturnTypeParams SearchKeyword(MailStore store, string keyword, ISearch.MessagingItemType type, params string[] fields)
+        {
+            QueryBuilderClass readers = new QueryBuilderClass();
+            readers.AddFolderAndReaderFiltersToFiltersList(new List<object>(), store.ReaderIDs);
+            SearchParams sp = new SearchParams { IndexPath = store.IndexRoot, itemType = type, objSearchMode = ISearch.SearchMode.GLOBAL_SEARCH };
+            sp.DicFilterObj = new Dictionary<ISearch.SearchFilterItem, ISearch.Filter[]>();
+            sp.DicFilterObj[ISearch.SearchFilterItem.SEARCHWITHIN] = fields.Select(f => new ISearch.Filter { Operand1 = f, Operand2 = keyword, Conjuntion = ISearch.Conjuntions.XOR }).ToArray();
+            sp.DicFilterObj[ISearch.SearchFilterItem.SEARCHIN] = readers.m_ReaderFilters.ToArray();
+            return store.Engine.Search(sp);
+        }
+    }
+}

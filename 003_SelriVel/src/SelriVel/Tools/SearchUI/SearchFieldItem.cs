@@ -1,0 +1,10 @@
+namespace SelriVel.Tools.SearchUI
+{
+    /// <summary>
+    /// Fields whose index name SearchUserControl.g_SearchFiledMapping gives.
+    /// </summary>
+    public enum SearchFieldItem
+    {
+        Body
+    }
+}
