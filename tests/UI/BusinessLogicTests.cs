@@ -17,23 +17,20 @@ namespace SelriVel.SearchUI.Tests
         [Fact]
         public void BusinessLogic_SearchesStopsSavesOpensAndHighlights_ThroughItsEvents()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "bl-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            MessageClass.m_SavedResultsFileName = Path.Combine(dir, "searchResults.txt");
-            MessageClass.str_DestinationPath = dir;
+            string root = Path.Combine(Path.GetTempPath(), "bl-" + Guid.NewGuid().ToString("N"));
+            var store = new MailStore(EngineTestMails.Write(Path.Combine(root, "mails")), Path.Combine(root, "storage"));
+            store.IndexAll();
+            MessageClass.m_SavedResultsFileName = Path.Combine(root, "searchResults.txt");
+            MessageClass.str_DestinationPath = root;
             MessageClass.m_SearchTypeWhenSearchWasClicked = SearchUserControl.SearchType.General;
+            MessageClass.m_strSearchMode = ISearch.SearchMode.GeneralSearch;
             MessageClass.ShowAttachments = MessageClass.ShowCalendar = MessageClass.ShowContacts = false;
-            var mail = new Mail { ItemID = new MailID { m_strMailID = "1.eml" }, Subject = "Budget", HTMLBody = "<p>The C++ budget</p>" };
 
             // The file-path constructor is the one the control takes when a results archive is set.
             var bl = new BusinessLogic(MessageClass.m_SavedResultsFileName);
-            var asked = new List<SearchParams>();
-            bl.OnSearchClick += (SearchParams p, out SearchReturnTypeParams r) =>
-            {
-                asked.Add(p);
-                r = new SearchReturnTypeParams { Results = new List<ISearch.Result> { new ISearch.Result { ItemID = mail.ItemID, MD5 = "m1" } }, TotalHits = 1 };
-            };
-            bl.OnGetResultObject += id => mail;
+            bl.OnSearchClick += (SearchParams p, out SearchReturnTypeParams r) => { p.IndexPath = store.IndexRoot; r = store.Engine.Search(p); };
+            bl.OnGetResultObject += id => store.LoadItem(id);
+            bl.OnGetHighlightedTokenEvent += (body, type) => store.Engine.GetHighlightedToken(body, type);
             var created = new ManualResetEvent(false);
             DataTableWithPaging table = null;
             bl.OnDataTableCreated += (t, columns) => { table = t; created.Set(); };
@@ -44,35 +41,34 @@ namespace SelriVel.SearchUI.Tests
             bl.OnStopSearchEngine += () => engineStopped = true;
             bl.OnSearchStoped += () => stopped = true;
 
-            var builder = new QueryBuilderClass { m_globalFilter = "budget" };
+            // The filter panel hands the builder the fields the global text is searched in; the control adds the readers.
+            var fields = new Dictionary<string, FilterCriteria> { { "Subject", new FilterCriteria { Name = "Subject", FieldType = "Text", ItemType = MessagingItemType.MAIL } } };
+            var builder = new QueryBuilderClass { m_globalFilter = "invoice", m_FilterCriteriaMainDictionary = new Dictionary<MessagingItemType, Dictionary<string, FilterCriteria>> { { MessagingItemType.MAIL, fields } } };
+            builder.AddFolderAndReaderFiltersToFiltersList(new List<object>(), store.ReaderIDs);
             bl.StartSearch(new SearchUserControl.StartSearchParams { objQueryBuilders = new ArrayList { builder }, searchType = SearchUserControl.SearchType.General, objSearchMode = ISearch.SearchMode.GeneralSearch });
 
-            Assert.Contains(asked, p => p.itemType == ISearch.MessagingItemType.EMAIL && p.DicFilterObj != null);
             Assert.Equal(1, found);
             Assert.Equal(1, completed);
             Assert.True(created.WaitOne(10000), "no result table");
             Assert.Equal(1, table.TotalItemsFoundCount);
-
-            // The index marks the terms; the preview wraps the same text in the original body.
-            bl.OnGetHighlightedTokenEvent += (body, type) => body.Replace("C++", "<span>C++</span>").Replace("budget", "<span>budget</span>");
-            string html = bl.displayHtmlBodyForEmailPreview(mail.HTMLBody);
-            Assert.Contains(">C++</span>", html);
-            Assert.Contains(">budget</span>", html);
+            Assert.Contains(">invoice</span>", bl.displayHtmlBodyForEmailPreview("<p>Please find the Invoice attached.</p>"), StringComparison.OrdinalIgnoreCase);
 
             bl.StopSearch();
             Assert.True(engineStopped);
             Assert.True(stopped);
 
-            Assert.True(bl.SaveSearchResult(new SaveOpenResultParams { name = "budget search", Note = "note", SelectedSearchSubtype = "General Search" }));
+            Assert.True(bl.SaveSearchResult(new SaveOpenResultParams { name = "invoices", Note = "note", SelectedSearchSubtype = "General Search" }));
             var reopened = new BusinessLogic(MessageClass.m_SavedResultsFileName);
-            Assert.Equal(new[] { "budget search" }, reopened.getSavedResultsNameList());
+            Assert.Equal(new[] { "invoices" }, reopened.getSavedResultsNameList());
             QueryBuilderClass loaded = null;
             bool shown = false;
             reopened.OnLoadFilters += (name, qb, type, subType) => loaded = qb;
             reopened.OnSearchCompleted += () => shown = true;
-            Assert.True(reopened.OpenSearchResult("budget search"));
-            Assert.Equal("budget", loaded.m_globalFilter);
+            Assert.True(reopened.OpenSearchResult("invoices"));
+            Assert.Equal("invoice", loaded.m_globalFilter);
             Assert.True(shown);
+            store.Engine.ResetSearch();
+            Directory.Delete(root, true);
         }
 
         [Fact]
@@ -92,6 +88,9 @@ namespace SelriVel.SearchUI.Tests
             });
             Assert.Contains("<span style=background-color:Yellow>Dear</span>", html);
             Assert.Contains("<span style=background-color:Yellow>money</span>", html);
+
+            // Terms the index marked are matched as text in the preview.
+            Assert.Equal("<p><span style=background-color:Yellow>C++</span> or C</p>", bl.HighlightTokens("<p>C++ or C</p>", new List<string> { "C++" }));
         }
     }
 }

@@ -13,7 +13,7 @@ namespace SelriVel.SearchUI.Tests
         [Fact]
         public void StartQueryBuilding_SendsTheRowsWithTheirFieldsValuesAndConjunctions()
         {
-            MessageClass.m_FiltersXMLFileName = ShippedIndexAttributeXml();
+            MessageClass.m_FiltersXMLFileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "XML", "IndexAttribute.xml");
             MessageClass.ShowAttachments = MessageClass.ShowCalendar = MessageClass.ShowContacts = true;
             var panel = new FiltersUserControl(null);
             panel.IsInValidStringEvent += s => false;
@@ -64,17 +64,6 @@ namespace SelriVel.SearchUI.Tests
         static void SetConjunction(Control row, string conjunction)
         {
             ((ComboBox)row.Controls["Conjunction"]).SelectedIndex = FiltersUserControl.m_ConjunctionList.IndexOf(conjunction);
-        }
-
-        static string ShippedIndexAttributeXml()
-        {
-            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                string path = Path.Combine(dir.FullName, "003_SelriVel", "src", "SelriVel", "Tools", "SearchUI", "XML", "IndexAttribute.xml");
-                if (File.Exists(path))
-                    return path;
-            }
-            throw new FileNotFoundException("IndexAttribute.xml");
         }
     }
 }

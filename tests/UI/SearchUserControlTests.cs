@@ -36,7 +36,7 @@ namespace SelriVel.SearchUI.Tests
                 Field<TextBox>(control, "txtSearchString").Text = "budget";
                 Field<Button>(control, "btnSearch").PerformClick();
                 var watch = Stopwatch.StartNew();
-                while ((completed == 0 || MessageClass.m_intFoundCount == 0) && watch.Elapsed < TimeSpan.FromSeconds(60))
+                while ((completed == 0 || !control.CheckIfSearchResultsArePresent()) && watch.Elapsed < TimeSpan.FromSeconds(60))
                     Application.DoEvents();
 
                 Assert.True(completed > 0, "the search did not complete");

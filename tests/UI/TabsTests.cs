@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using PrinoVex.ISearch;
 using SelriVel.Tools.SearchUI;
@@ -53,12 +52,12 @@ namespace SelriVel.SearchUI.Tests
         }
 
         [Fact]
-        public void PreDefinedSearch_PutsTheTemplateExpressionOnTheFieldsTheHostNames()
+        public void PreDefinedSearch_PutsTheTemplateExpressionOnEveryTextFieldOfTheMail()
         {
             MessageClass.m_FiltersXMLFileName = ShippedXml("IndexAttribute.xml");
             var tab = new PreDefinedSearch();
             RegularExpressionDetails asked = null;
-            tab.GetFieldsToSearchInEvent += d => { asked = d; return new List<string> { "Subject", "Body" }; };
+            tab.GetFieldsToSearchInEvent += d => { asked = d; return null; }; // the host names no fields
             tab.ChangeLanguage();
             Assert.Contains("Credit Card", tab.comboBox_Category.Items.Cast<ComboBoxItem>().Select(i => i.ItemName));
             tab.comboBox_Category.SelectedItem = tab.comboBox_Category.Items.Cast<ComboBoxItem>().First(i => i.ItemName == "Credit Card");
@@ -69,10 +68,13 @@ namespace SelriVel.SearchUI.Tests
 
             Assert.Equal("Credit Card", asked.Category);
             Assert.Equal(((ComboBoxItem)tab.comboBox_ExpressionTemplate.SelectedItem).ItemName, asked.TemplateName);
-            Assert.Equal(new[] { "Subject", "Body" }, filters.Select(f => f.Operand1));
+            Assert.Contains("Subject", filters.Select(f => f.Operand1));
+            Assert.Contains("Body", filters.Select(f => f.Operand1));
+            Assert.DoesNotContain("ReceivedDateTime", filters.Select(f => f.Operand1)); // dates hold digits, not text
+            Assert.DoesNotContain("HasAttachment", filters.Select(f => f.Operand1));
             Assert.All(filters, f => Assert.Equal(asked.Expression, f.Operand2));
             Assert.All(filters, f => Assert.Equal(ISearch.Conjuntions.OR, f.Conjuntion));
-            new Regex(asked.Expression);
+            Assert.Matches(asked.Expression, "card 4111111111111111");
             Assert.Equal("Credit Card", tab.GetPreDefinedFilterDetails().Category);
         }
 

@@ -268,6 +268,7 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
+                if (p_objQueryBuilder != null && p_objQueryBuilder.m_onlyAttachments) return true;
                 if (p_objQueryBuilder == null || p_objQueryBuilder.m_filtersFromUI == null) return false;
                 if (!p_objQueryBuilder.m_filtersFromUI.ContainsKey(MessagingItemType.ATTACHMENT)) return false;
 

@@ -49,6 +49,7 @@ namespace SelriVel.Tools.SearchUI
             p.LocalLibrary = new SYSLocalLibrary.ClassResourceManager();
             p.SelectedLang = "English";
             p.ShowFilterControl = true;
+            p.ShowContacts = false; // .eml folders hold no contacts
             SearchUserControl control = new SearchUserControl(p);
             control.MailTabs = new SysPreviewTabControl.TabsVisibilityDetails { NormalMailView = true, HTMLView = true, MailPropertiesView = true, MessageHeaderView = true };
             control.AttachmentTabs = new SysPreviewTabControl.TabsVisibilityDetails { AttachmentView = true, AttachmentPropertiesView = true };
@@ -94,7 +95,7 @@ namespace SelriVel.Tools.SearchUI
             foreach (string keyword in text.Split(new[] { ',', ';', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(k => k.Trim()).Where(k => k.Length > 0).Distinct())
             {
                 ISearch.KeywordSearchResult result = new ISearch.KeywordSearchResult();
-                SearchReturnTypeParams mails = SearchKeyword(store, keyword, ISearch.MessagingItemType.MAIL, "Subject", "EML");
+                SearchReturnTypeParams mails = SearchKeyword(store, keyword, ISearch.MessagingItemType.MAIL, "Subject", "Body");
                 SearchReturnTypeParams attachments = SearchKeyword(store, keyword, ISearch.MessagingItemType.ATTACHMENT, "AttachmentFilename", "ATTACHMENT");
                 result.MailResult = mails == null ? null : mails.Results;
                 result.TotalMailHits = mails == null ? 0 : mails.TotalHits;

@@ -91,6 +91,7 @@ namespace SelriVel.Tools.SearchUI
             this.toolStripButtonIndexStatus.Text = "Index status";
             this.toolStripSearch.GripStyle = ToolStripGripStyle.Hidden;
             this.toolStripSearch.Dock = DockStyle.Fill;
+            this.toolStripSearch.LayoutStyle = ToolStripLayoutStyle.Flow;
             this.toolStripSearch.Items.AddRange(new ToolStripItem[] {
                 this.toolStripDropDownButton1, this.toolStripSeparator1, this.btnStartNewSearch, this.btnStopSearch,
                 this.btnCloseSearchResults, this.btnOpenSavedSearchResults, this.btnSaveSearchResult, this.toolStripSeparator2,
@@ -197,7 +198,7 @@ namespace SelriVel.Tools.SearchUI
             this.tableLayoutLeftPanel.ColumnCount = 1;
             this.tableLayoutLeftPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
             this.tableLayoutLeftPanel.RowCount = 6;
-            this.tableLayoutLeftPanel.RowStyles.Add(new RowStyle(SizeType.Absolute, 28F));
+            this.tableLayoutLeftPanel.RowStyles.Add(new RowStyle(SizeType.AutoSize));
             this.tableLayoutLeftPanel.RowStyles.Add(new RowStyle(SizeType.Absolute, 22F));
             this.tableLayoutLeftPanel.RowStyles.Add(new RowStyle(SizeType.Absolute, 150F));
             this.tableLayoutLeftPanel.RowStyles.Add(new RowStyle(SizeType.AutoSize));

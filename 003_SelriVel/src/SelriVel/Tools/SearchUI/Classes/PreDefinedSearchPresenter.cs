@@ -297,7 +297,8 @@ namespace SelriVel.Tools.SearchUI.Classes
 
         /// <summary>
         /// Reads only the mail field elements; the contact, attachment and calendar tag names are
-        /// not used here. Elements lacking Name, Display_name or Type are skipped.
+        /// not used here. Elements lacking Name, Display_name or Type, and date and yes/no fields,
+        /// are skipped.
         /// </summary>
         private List<AdvanceSearchPresenter.SearchField> GetSearchFieldsFromXmlFile(string p_XMlFilePath)
         {
@@ -332,6 +333,13 @@ namespace SelriVel.Tools.SearchUI.Classes
                                 searchfield.DisplayName = node.Attributes[m_SearchField_Attribute_DisplayName].Value;
                                 searchfield.Type = node.Attributes[m_SearchField_Attribute_Type].Value;
 
+                                // Date and yes/no fields hold no text a template could match, as in
+                                // advance search.
+                                string fieldType = searchfield.Type.ToLower();
+                                if (fieldType == "date" || fieldType == "datetime" || fieldType == "boolean")
+                                {
+                                    continue;
+                                }
                                 // Contains uses SearchField equality; unless that type overrides
                                 // Equals, this is a reference check and never filters duplicates.
                                 if ( !m_Searchfields.Contains(searchfield) )
