@@ -277,6 +277,8 @@ namespace SelriVel.Tools.SearchUI
 
                 foreach (var kvp in attachmentFilters)
                 {
+                    // The global search box's filters on these fields are not an attachment filter.
+                    if (kvp.Key == FilterType.Global) continue;
                     var arr = kvp.Value;
                     if (arr == null || arr.Count == 0) continue;
                     for (int i = 0; i < arr.Count; i++)

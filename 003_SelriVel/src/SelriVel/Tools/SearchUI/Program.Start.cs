@@ -66,6 +66,7 @@ namespace SelriVel.Tools.SearchUI
             control.OnStopSearchEngine += engine.StopSearch;
             control.OnResetSearch += engine.ResetSearch;
             control.GetProperFieldNameEvent += (f, t) => f;
+            control.GetOriginalFieldNameEvent += f => f;
             control.GetRegexTemplateObjectEvent += name => { SelriVel.UI.MailPreview.RegularExpressionTemplate t; return Enum.TryParse(name, true, out t) ? t : SelriVel.UI.MailPreview.RegularExpressionTemplate.Research; };
             control.KeywordCSVNameAndKeywordList += (csv, list) => ThreadPool.QueueUserWorkItem(_ => SearchKeywords(store, appStorage, control, csv, list));
 

@@ -805,7 +805,7 @@ namespace SelriVel.Tools.SearchUI
 
                 if (m_filterUserControl != null)
                 {
-                    if (Convert.ToString(m_filterUserControl.GetSelectedSearchMode()) != "Regular Expression Search")
+                    if (Convert.ToString((m_filterUserControl.GetSelectedSearchMode() as Classes.ComboBoxItem)?.ItemName) != "Regular Expression Search")
                     {
                         objQueryBuilder = m_filterUserControl.StartQueryBuilding();
                     }
@@ -835,7 +835,7 @@ namespace SelriVel.Tools.SearchUI
 
                 // Outside regular expression mode the global filter is set again, replacing any
                 // value set above.
-                if (Convert.ToString(m_filterUserControl.GetSelectedSearchMode()) != "Regular Expression Search")
+                if (Convert.ToString((m_filterUserControl.GetSelectedSearchMode() as Classes.ComboBoxItem)?.ItemName) != "Regular Expression Search")
                 {
                     objQueryBuilder.m_globalFilter = GetGlobalFilter(blRegularExpression);
                 }

@@ -571,6 +571,7 @@ namespace SelriVel.Tools.SearchUI
 							case MessagingItemType.APPOINTMENTITEM:
 								(listViewForResults as TreeListViewForResults).SetBindingDataSource(p_visibleColumnsDictionary);
 								(listViewForResults as TreeListViewForResults).OnGetTokensForAutoPreview += this.m_objBusinessLogicLayer.GetTokensForAutoPreview;
+								(listViewForResults as TreeListViewForResults).OnGetHighlightTokensForGrid += this.f_listViewForResults_eventOnGetHighlightTokens;
 								break;
 							}
 							listViewForResults.OnHideProcessing += this.BusinessLogic_OnHideProcessing;
