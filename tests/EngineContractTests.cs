@@ -22,6 +22,17 @@ namespace SelriVel.SearchUI.Tests
         }
 
         [Fact]
+        public void ValidateBooleanQuery_NeedsATermOnBothSidesOfAnOperator()
+        {
+            string error;
+            Assert.True(QueryParserHelpers.ValidateBooleanQuery("invoice AND NOT (paid OR overdue)", out error));
+            Assert.Null(error);
+            Assert.False(QueryParserHelpers.ValidateBooleanQuery("invoice AND OR paid", out error));
+            Assert.Contains("position 13", error);
+            Assert.False(QueryParserHelpers.ValidateBooleanQuery("(invoice", out error));
+        }
+
+        [Fact]
         public void BookmarkRecordKey_KeysAnAttachmentApartFromItsMail()
         {
             var mailbox = new MailboxID { m_strReaderID = "r1", m_strMailboxID = "m1" };

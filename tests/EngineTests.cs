@@ -139,11 +139,17 @@ namespace SelriVel.SearchUI.Tests
             Assert.Equal(new[] { "mail2.eml" }, Find(ISearch.SearchMode.FuzzySearch, "contrakt"));
             Assert.Equal(new[] { "mail2.eml" }, Find(ISearch.SearchMode.Stem, "reviewing"));
             Assert.Equal(new[] { "mail2.eml" }, Find(ISearch.SearchMode.RegularExpression, "^contr", new[] { "AllNotAnalyzed" }));
+            var watch = System.Diagnostics.Stopwatch.StartNew(); // a pre-defined template (Visa): matched inside terms, in well under a second
+            Assert.Equal(new[] { "words.eml" }, Find(ISearch.SearchMode.BOOLEAN_SEARCH, "(q299[0-9]|4[0-9]{12}([0-9]{3})?)"));
+            Assert.InRange(watch.ElapsedMilliseconds, 0, 1000);
             Assert.Equal(new[] { "mail1.eml" }, Find(ISearch.SearchMode.PROXIMITY_SEARCH, "please attached", new[] { "All" }, "4"));
             Assert.Empty(Find(ISearch.SearchMode.PROXIMITY_SEARCH, "please attached", new[] { "All" }, "1"));
             Assert.Equal(new[] { "mail2.eml" }, Find(ISearch.SearchMode.GeneralSearch, null, null, null, ISearch.MessagingItemType.MAIL, Filter("Body", "contract", ISearch.Conjuntions.AND), Filter("Subject", "draft", ISearch.Conjuntions.AND)));
             Assert.Equal(new[] { "mail1.eml", "mail2.eml" }, Find(ISearch.SearchMode.GeneralSearch, null, null, null, ISearch.MessagingItemType.MAIL, Filter("Subject", "invoice", ISearch.Conjuntions.OR), Filter("Subject", "contract", ISearch.Conjuntions.OR)));
             Assert.Equal(new[] { "mail2.eml", "words.eml" }, Find(ISearch.SearchMode.GeneralSearch, null, null, null, ISearch.MessagingItemType.MAIL, Filter("Body", "please", ISearch.Conjuntions.NOT)));
+            Func<string, ISearch.Filter> received = month => new ISearch.Filter { Operand1 = "ReceivedDateTime", Operand2 = month + "/1/2024 12:00:00 AM", Operand3 = month + "/28/2024 11:59:59 PM", Conjuntion = ISearch.Conjuntions.AND, Type = ISearch.SearchType.Date };
+            Assert.Equal(new[] { "mail1.eml" }, Find(ISearch.SearchMode.GeneralSearch, "invoice", null, null, ISearch.MessagingItemType.MAIL, received("2")));
+            Assert.Empty(Find(ISearch.SearchMode.GeneralSearch, "invoice", null, null, ISearch.MessagingItemType.MAIL, received("3")));
             Assert.Equal(new[] { "meeting.eml" }, Find(ISearch.SearchMode.GeneralSearch, "roadmap", null, null, ISearch.MessagingItemType.APPOINTMENTITEM));
             var attachment = Search(ISearch.SearchMode.GeneralSearch, ISearch.MessagingItemType.ATTACHMENT, Filter("ATTACHMENT", "zebra", ISearch.Conjuntions.AND)).Results.Single();
             Assert.Equal("mail2.eml", ((AttachmentID)attachment.ItemID).m_objItemID.m_strMailID);

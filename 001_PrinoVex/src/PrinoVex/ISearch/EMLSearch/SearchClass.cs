@@ -1635,7 +1635,7 @@ namespace PrinoVex.ISearch.EMLSearch
             for (int i = 0; i < objFilter.Length; i++)
             {
                 ISearch.Filter filter = objFilter[i];
-                if (filter == null || filter.Type != ISearch.SearchType.Regex)
+                if (filter == null || (filter.Type != ISearch.SearchType.Regex && filter.Type != ISearch.SearchType.DateTime))
                     continue;
 
                 if (string.IsNullOrWhiteSpace(filter.Operand1) || string.IsNullOrWhiteSpace(filter.Operand2))
@@ -1681,7 +1681,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 for (int i = 0; i < orOperands.Count; i++)
                 {
                     ISearch.Filter operand = orOperands[i];
-                    Query operandQuery = BuildFieldQueryForGeneralSearch(operand.Operand1, operand.Operand2);
+                    Query operandQuery = operand.Type == ISearch.SearchType.DateTime ? GetDateTimeQuery(operand.Operand1, operand.Operand2, operand.Operand3) : BuildFieldQueryForGeneralSearch(operand.Operand1, operand.Operand2);
                     if (operandQuery == null)
                         continue;
 
@@ -2390,24 +2390,12 @@ namespace PrinoVex.ISearch.EMLSearch
             try
             {
                 Term RegexTerm = new Term(Field, Expression);
-                RegexQueryObj = new RegexpQuery(new Term(Field, ToLuceneRegexp(Expression)), Lucene.Net.Util.Automaton.RegExpSyntax.NONE);
+                RegexQueryObj = new RegexQuery(RegexTerm);
             }
             catch (Exception)
             {
             }
             return RegexQueryObj;
-        }
-
-        /// <summary>
-        /// A .NET pattern as a Lucene RegExp, which must match a whole (lower-cased) term: without
-        /// ^ or $ the pattern may match inside the term; \d, \w and \s become classes.
-        /// </summary>
-        private static string ToLuceneRegexp(string expression)
-        {
-            string pattern = expression.Replace(@"\d", "[0-9]").Replace(@"\D", "[^0-9]").Replace(@"\w", "[a-zA-Z0-9_]").Replace(@"\W", "[^a-zA-Z0-9_]").Replace(@"\s", " ").Replace(@"\b", "");
-            pattern = pattern.StartsWith("^") ? pattern.Substring(1) : ".*" + pattern;
-            pattern = pattern.EndsWith("$") && !pattern.EndsWith(@"\$") ? pattern.Substring(0, pattern.Length - 1) : pattern + ".*";
-            return pattern.ToLowerInvariant();
         }
 
         ///<summary>

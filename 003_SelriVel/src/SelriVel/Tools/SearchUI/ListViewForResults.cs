@@ -367,8 +367,9 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
-                // This is skipped without a handle, because Invoke would throw. It is also skipped
-                // once the table reports Stop, so a stopped search does not overwrite the label.
+                // Without a handle (a hidden or detached tab) Invoke would throw, so the label is
+                // set directly. It is skipped once the table reports Stop, so a stopped search
+                // does not overwrite the label.
                 if (this.IsHandleCreated)
                 {
                     if (m_DataTableWithPaging != null)
@@ -379,6 +380,8 @@ namespace SelriVel.Tools.SearchUI
                             this.Invoke(new delegate_UpdateFoundCountLabel(upadateFoundCountLabel), new object[] { p_strFoundCount });
                     }
                 }
+                else if (m_DataTableWithPaging != null && !m_DataTableWithPaging.Stop)
+                    upadateFoundCountLabel(p_strFoundCount);
             }
             catch (System.Exception exp)
             {

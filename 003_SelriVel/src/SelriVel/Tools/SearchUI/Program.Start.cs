@@ -95,6 +95,12 @@ namespace SelriVel.Tools.SearchUI
             string text = (keywordList ?? "") + "\n" + (string.IsNullOrEmpty(csvFileName) ? "" : File.ReadAllText(csvFileName));
             foreach (string keyword in text.Split(new[] { ',', ';', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(k => k.Trim()).Where(k => k.Length > 0).Distinct())
             {
+                string path = Path.Combine(appStorage, "KeywordSearchResult.dat");
+                // LoadKeywordResults first stops the open search, whose reset (OnResetSearch) drops the
+                // engine's last query; the keyword is searched after that reset, so the engine keeps the
+                // keyword's query for the previews' highlighting and for paging past the first hits.
+                SearchUserControl.ResetSearchDelegate search = () =>
+                {
                 ISearch.KeywordSearchResult result = new ISearch.KeywordSearchResult();
                 SearchReturnTypeParams mails = SearchKeyword(store, keyword, ISearch.MessagingItemType.MAIL, "Subject", "Body");
                 SearchReturnTypeParams attachments = SearchKeyword(store, keyword, ISearch.MessagingItemType.ATTACHMENT, "AttachmentFilename", "ATTACHMENT");
@@ -102,10 +108,12 @@ namespace SelriVel.Tools.SearchUI
                 result.TotalMailHits = mails == null ? 0 : mails.TotalHits;
                 result.AttachmentResult = attachments == null ? null : attachments.Results;
                 result.TotalAttachmentHits = attachments == null ? 0 : attachments.TotalHits;
-                string path = Path.Combine(appStorage, "KeywordSearchResult.dat");
                 using (FileStream fs = File.Create(path))
                     new BinaryFormatter().Serialize(fs, result);
+                };
+                control.OnResetSearch += search;
                 control.LoadKeywordResults(keyword, path);
+                control.OnResetSearch -= search;
             }
         }
 

@@ -420,6 +420,7 @@ namespace SelriVel.Tools.SearchUI
                             if ((p_treeListRow.TreeListView as TreeListViewWithPaging).ObjDataTableWithPaging.Stop == false)
                             {
                                 if (IsHandleCreated) Invoke(new delegate_AddRowDetails(AddRowDetails), new object[] { p_treeListRow, f_tokensForAutoPreview });
+                                else AddRowDetails(p_treeListRow, f_tokensForAutoPreview);
                             }
 
                         }
