@@ -35,14 +35,30 @@ namespace SysFramework.Widgets.SysMessagingPreviewList.TabControls
                 AddMail((Mail)attachment.EmbeddedMessage);
                 return;
             }
-            string text = GetText(attachment.AsArray);
             string name = attachment.FileName ?? "";
+            string text = name.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase) ? GetPdfText(attachment.AsArray) : GetText(attachment.AsArray);
             if (text == null)
                 AddLine("\nNo preview available.");
             else if (name.EndsWith(".htm", StringComparison.OrdinalIgnoreCase) || name.EndsWith(".html", StringComparison.OrdinalIgnoreCase))
                 AddHtmlBody(text);
             else
                 AddTextBody(text);
+        }
+
+        /// <summary>The text of a PDF attachment, read by the engine's PDF parser from a temporary copy.</summary>
+        private static string GetPdfText(byte[] p_bytes)
+        {
+            if (p_bytes == null || p_bytes.Length == 0) return null;
+            string path = System.IO.Path.GetTempFileName();
+            try
+            {
+                System.IO.File.WriteAllBytes(path, p_bytes);
+                return new PrinoVex.ISearch.EMLSearch.PDFParser().ExtractText(path);
+            }
+            finally
+            {
+                System.IO.File.Delete(path);
+            }
         }
     }
 }
