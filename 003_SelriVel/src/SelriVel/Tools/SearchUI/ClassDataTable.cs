@@ -172,13 +172,6 @@ namespace SelriVel.Tools.SearchUI
 
                     MemoryStream ms = new MemoryStream();
 
-                    // A PNG image is saved here and then saved a second time by the PNG branch
-                    // below, so its bytes are written twice into the same stream.
-                    if (imageIn.RawFormat.Equals(ImageFormat.Png))
-                    {
-                        imageIn.Save(ms, imageIn.RawFormat);
-
-                    }
                     if (imageIn.RawFormat.Equals(ImageFormat.Bmp))
                     {
                         imageIn.Save(ms, ImageFormat.Bmp);
