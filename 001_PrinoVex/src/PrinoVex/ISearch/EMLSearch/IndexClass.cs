@@ -216,10 +216,16 @@ namespace PrinoVex.ISearch.EMLSearch
             if (ext == ".eml")
             {
                 MimeMessage message = MimeMessage.Load(filePath);
-                return (message.Subject ?? "") + " " + (message.TextBody ?? StripTags(message.HtmlBody));
+                return (message.Subject ?? "") + " " + TextOf(message);
             }
             string text = File.ReadAllText(filePath);
             return ext == ".htm" || ext == ".html" ? StripTags(text) : text;
+        }
+
+        /// <summary>The mail's text body, or its HTML body without tags.</summary>
+        internal static string TextOf(MimeMessage message)
+        {
+            return message.TextBody ?? StripTags(message.HtmlBody);
         }
 
         private static string StripTags(string html)

@@ -93,23 +93,23 @@ namespace SelriVel.Tools.SearchUI
         static void SearchKeywords(MailStore store, string appStorage, SearchUserControl control, string csvFileName, string keywordList)
         {
             string text = (keywordList ?? "") + "\n" + (string.IsNullOrEmpty(csvFileName) ? "" : File.ReadAllText(csvFileName));
+            string path = Path.Combine(appStorage, "KeywordSearchResult.dat");
             foreach (string keyword in text.Split(new[] { ',', ';', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(k => k.Trim()).Where(k => k.Length > 0).Distinct())
             {
-                string path = Path.Combine(appStorage, "KeywordSearchResult.dat");
                 // LoadKeywordResults first stops the open search, whose reset (OnResetSearch) drops the
                 // engine's last query; the keyword is searched after that reset, so the engine keeps the
                 // keyword's query for the previews' highlighting and for paging past the first hits.
                 SearchUserControl.ResetSearchDelegate search = () =>
                 {
-                ISearch.KeywordSearchResult result = new ISearch.KeywordSearchResult();
-                SearchReturnTypeParams mails = SearchKeyword(store, keyword, ISearch.MessagingItemType.MAIL, "Subject", "Body");
-                SearchReturnTypeParams attachments = SearchKeyword(store, keyword, ISearch.MessagingItemType.ATTACHMENT, "AttachmentFilename", "ATTACHMENT");
-                result.MailResult = mails == null ? null : mails.Results;
-                result.TotalMailHits = mails == null ? 0 : mails.TotalHits;
-                result.AttachmentResult = attachments == null ? null : attachments.Results;
-                result.TotalAttachmentHits = attachments == null ? 0 : attachments.TotalHits;
-                using (FileStream fs = File.Create(path))
-                    new BinaryFormatter().Serialize(fs, result);
+                    ISearch.KeywordSearchResult result = new ISearch.KeywordSearchResult();
+                    SearchReturnTypeParams mails = SearchKeyword(store, keyword, ISearch.MessagingItemType.MAIL, "Subject", "Body");
+                    SearchReturnTypeParams attachments = SearchKeyword(store, keyword, ISearch.MessagingItemType.ATTACHMENT, "AttachmentFilename", "ATTACHMENT");
+                    result.MailResult = mails == null ? null : mails.Results;
+                    result.TotalMailHits = mails == null ? 0 : mails.TotalHits;
+                    result.AttachmentResult = attachments == null ? null : attachments.Results;
+                    result.TotalAttachmentHits = attachments == null ? 0 : attachments.TotalHits;
+                    using (FileStream fs = File.Create(path))
+                        new BinaryFormatter().Serialize(fs, result);
                 };
                 control.OnResetSearch += search;
                 control.LoadKeywordResults(keyword, path);

@@ -86,7 +86,7 @@ namespace SelriVel.Tools.SearchUI
                 return new AppointmentItem
                 {
                     ItemID = mailID, Subject = Value(ev, "SUMMARY") ?? message.Subject, Organizer = Value(ev, "ORGANIZER"),
-                    Location = Value(ev, "LOCATION"), Start = ParseDate(Value(ev, "DTSTART")), End = ParseDate(Value(ev, "DTEND")), Body = TextOf(message)
+                    Location = Value(ev, "LOCATION"), Start = ParseDate(Value(ev, "DTSTART")), End = ParseDate(Value(ev, "DTEND")), Body = IndexClass.TextOf(message)
                 };
             }
             Mail mail = ToMail(message, mailID.m_strGenericID);
@@ -113,7 +113,7 @@ namespace SelriVel.Tools.SearchUI
             fields["SenderEmailAddress"] = from != null ? from.Address ?? "" : "";
             fields["To"] = message.To.ToString();
             fields["CC"] = message.Cc.ToString();
-            fields["Body"] = TextOf(message);
+            fields["Body"] = IndexClass.TextOf(message);
             fields["Importance"] = ((int)message.Importance).ToString();
             dates["ReceivedDateTime"] = message.Date.LocalDateTime;
             dates["SentOn"] = message.Date.LocalDateTime;
@@ -185,7 +185,7 @@ namespace SelriVel.Tools.SearchUI
         private static Mail ToMail(MimeMessage message, string path)
         {
             MailboxAddress from = message.From.Mailboxes.FirstOrDefault();
-            string text = TextOf(message);
+            string text = IndexClass.TextOf(message);
             Mail mail = new Mail
             {
                 SenderName = from != null ? from.Name : "", SenderEmailAddress = from != null ? from.Address : "", To = message.To.ToString(),
@@ -195,13 +195,6 @@ namespace SelriVel.Tools.SearchUI
             };
             mail.ByteArrHtmlBody = System.Text.Encoding.UTF8.GetBytes(mail.HTMLBody);
             return mail;
-        }
-
-        private static string TextOf(MimeMessage message)
-        {
-            if (message.TextBody != null)
-                return message.TextBody;
-            return message.HtmlBody == null ? "" : WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(message.HtmlBody, "<[^>]*>", " "));
         }
 
         /// <summary>The VEVENT properties of the mail's text/calendar part, or null when it has none.</summary>
