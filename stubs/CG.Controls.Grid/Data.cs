@@ -135,19 +135,20 @@ namespace CG.Controls.Grid.Data
                 m_rows.Insert(Math.Min(p_index, m_rows.Count), p_row);
             }
             m_owner.RaiseRowDataBound(p_row);
-            m_owner.RowsChanged();
+            m_owner.RowsChanged(p_index, 1);
         }
 
         public void Remove(TreeListRow p_row)
         {
-            lock (SyncRoot) m_rows.Remove(p_row);
-            m_owner.RowsChanged();
+            int index;
+            lock (SyncRoot) { index = m_rows.IndexOf(p_row); m_rows.Remove(p_row); }
+            m_owner.RowsChanged(index, -1);
         }
 
         public void RemoveAt(int p_index)
         {
             lock (SyncRoot) m_rows.RemoveAt(p_index);
-            m_owner.RowsChanged();
+            m_owner.RowsChanged(p_index, -1);
         }
 
         public void Clear()

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using SelriVel.Tools.SearchUI;
@@ -103,17 +104,27 @@ namespace SelriVel.SearchUI.Tests
         {
             using (var form = new Form { Width = 1200, Height = 800 })
             {
-                SearchUserControl control = Start(form, 60, out _);
+                SearchUserControl control = Start(form, 252, out _);
                 Search(control, "budget");
-                Assert.Equal(60, MessageClass.m_intFoundCount);
+                Assert.Equal(252, MessageClass.m_intFoundCount);
                 control.checkAllItem.Checked = true;
-                Assert.Equal(60, control.GetSelectedItems().Count);
+                Assert.Equal(252, control.GetSelectedItems().Count);
                 // A click on the first row's check box (the grid's first column) unchecks it.
-                var grid = (Control)typeof(TreeListViewForResults).GetField("m_treeListView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field<TabControl>(control, "CustomTabSearchResult").TabPages[0].Controls[0]);
+                var list = (TreeListViewForResults)Field<TabControl>(control, "CustomTabSearchResult").TabPages[0].Controls[0];
+                var grid = (Control)typeof(TreeListViewForResults).GetField("m_treeListView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
                 typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, grid.Font.Height + 12, 0) });
-                Assert.Equal(59, control.GetSelectedItems().Count);
+                Assert.Equal(251, control.GetSelectedItems().Count);
                 control.checkAllItem.Checked = false;
                 Assert.Empty(control.GetSelectedItems());
+                // Remove duplicates (mails 250, 251 repeat 0, 1), then select all: each item once.
+                Pump(() => list.m_btnRemoveDuplicates.Enabled);
+                list.m_btnRemoveDuplicates.PerformClick();
+                var rows = (SelriVel.Tools.SearchUI.ProcessResultItem.ProcessResultItem)list.m_DataTableWithPaging;
+                Pump(() => rows.TotalItemsFoundCount == 250 && !rows.IsInProcess);
+                control.checkAllItem.Checked = true;
+                var selected = control.GetSelectedItems();
+                Assert.Equal(250, selected.Count);
+                Assert.Equal(250, selected.Cast<object>().Distinct().Count());
             }
         }
 
@@ -135,13 +146,18 @@ namespace SelriVel.SearchUI.Tests
             }
         }
 
-        [Fact]
-        public void SelectingAMailRow_ShowsItInThePreview_WithTheSearchTermMarked()
+        [Theory, InlineData(false), InlineData(true)]
+        public void SelectingAMailRow_ShowsItInThePreview_WithTheSearchTermMarked(bool advance)
         {
             using (var form = new Form { Width = 1200, Height = 800 })
             {
                 SearchUserControl control = Start(form, 2, out _);
-                Search(control, "budget");
+                var tab = Field<SelriVel.Tools.SearchUI.UserControls.AdvanceSearch>(control, "AdvanceSearchUserControl");
+                Control criteria = tab.flowLayoutPnl_AdvanceSearch.Controls["pnl_CriteriaPanel_1"];
+                var field = (ComboBox)criteria.Controls["comboBox_SearchFields_1"];
+                field.SelectedItem = field.Items.Cast<SelriVel.Tools.SearchUI.Classes.ComboBoxItem>().First(i => i.ItemName == "Body");
+                criteria.Controls["txt_Val_1"].Text = "budget";
+                Search(control, advance ? "" : "budget", advance ? tab.Controls.Find("btnSearch", true)[0] : null);
                 var grid = ((TreeListViewForResults)Field<TabControl>(control, "CustomTabSearchResult").TabPages["tabPageMail"].Controls[0]).m_treeListView;
                 Pump(() => grid.Rows.Count == 2 && !grid.Rows[1].Bounds.IsEmpty);
                 var row = grid.Rows[1];
@@ -152,6 +168,47 @@ namespace SelriVel.SearchUI.Tests
                 Assert.Contains(subject, view.Text);
                 view.Select(view.Text.IndexOf("budget"), 6);
                 Assert.True(view.SelectionFont.Bold, "the search term is not marked");
+            }
+        }
+
+        [Fact]
+        public void ProximitySearch_DoesNotRunFromOneValueIntoTheNext()
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                SearchUserControl control = Start(form, 1, out _); // subject "Budget meeting 0", to b@example.com, body "About the budget."
+                var tab = Field<SelriVel.Tools.SearchUI.UserControls.ProximitySearch>(control, "proximitySearch1");
+                Func<string, int, int> found = (words, distance) =>
+                {
+                    tab.textBox_ProximityGlobalSearch.Text = words;
+                    tab.numericUpDown_Distance.Value = distance;
+                    if (control.CheckIfSearchResultsArePresent())
+                        OnDialog(f => f.DialogResult = DialogResult.No); // "save the results first?"
+                    Search(control, "", tab.Controls.Find("btnSearch", true)[0]);
+                    return MessageClass.m_intFoundCount;
+                };
+                Assert.Equal(1, found("about budget", 1));
+                Assert.Equal(0, found("meeting about", 1));
+                Assert.Equal(0, found("b@example.com about", 0));
+            }
+        }
+
+        [Fact]
+        public void PreDefinedSearch_FindsTheTemplateInsideAnAttachment()
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                MailStore store;
+                SearchUserControl control = Start(form, 1, out store);
+                File.WriteAllText(Path.Combine(Path.GetDirectoryName(store.IndexedFiles[0]), "list.eml"), "From: a@example.com\r\nSubject: List\r\nContent-Type: multipart/mixed; boundary=b\r\n\r\n--b\r\n" +
+                    "Content-Type: text/plain\r\n\r\nSee the list.\r\n--b\r\nContent-Type: text/plain\r\nContent-Disposition: attachment; filename=contacts.txt\r\n\r\nBob 303-555-0142\r\n--b--\r\n");
+                store.IndexAll();
+                var tab = Field<SelriVel.Tools.SearchUI.UserControls.PreDefinedSearch>(control, "PreDefinedSearchUserControl");
+                tab.comboBox_Category.SelectedItem = tab.comboBox_Category.Items.Cast<SelriVel.Tools.SearchUI.Classes.ComboBoxItem>().First(i => i.ItemName == "Contact Details");
+                tab.comboBox_ExpressionTemplate.SelectedItem = tab.comboBox_ExpressionTemplate.Items.Cast<SelriVel.Tools.SearchUI.Classes.ComboBoxItem>().First(i => i.ItemName == "Phone Number");
+                Search(control, "", tab.Controls.Find("btnSearch", true)[0]);
+                Assert.Equal(1, MessageClass.m_intFoundCount);
+                Assert.NotNull(Field<TabControl>(control, "CustomTabSearchResult").TabPages["tabPageAttachment"]);
             }
         }
 
@@ -178,7 +235,7 @@ namespace SelriVel.SearchUI.Tests
         }
 
         [Fact]
-        public void AddKeywords_TheStartSearchesTheKeyword_AndLoadKeywordResultsShowsItsResults()
+        public void AddKeywords_TheStartSearchesEveryKeyword_AndLoadKeywordResultsShowsAllTheirResults()
         {
             using (var form = new Form { Width = 1200, Height = 800 })
             {
@@ -188,14 +245,20 @@ namespace SelriVel.SearchUI.Tests
                 control.OnProcessKeywordComplete += () => done++;
                 // The Add keywords dialog's OK raises this event with its CSV file name and keyword list.
                 var handler = (Delegate)typeof(SearchUserControl).GetField("KeywordCSVNameAndKeywordList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
-                handler.DynamicInvoke("", "budget");
+                string csv = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv"), told = null;
+                OnDialog(d => { told = d.Text; d.DialogResult = DialogResult.OK; });
+                handler.DynamicInvoke(csv, "0"); // no such file: told, and the program goes on
+                Pump(() => told != null);
+                Assert.Equal(MessageClass.PRODUCT_NAME, told);
+                File.WriteAllText(csv, "2\r\n");
+                handler.DynamicInvoke(csv, "0, 1"); // each keyword hits one mail
                 Pump(() => done > 0);
                 var list = (TreeListViewForResults)Field<TabControl>(control, "CustomTabSearchResult").TabPages["tabPageMail"].Controls[0];
                 Assert.Equal(3, list.m_treeListView.Rows.Count);
                 Assert.Equal("3", list.Controls.Find("lblFoundCount", true)[0].Text);
                 var view = (RichTextBox)Field<Control>(control, "m_MailPreviewTabControl").Controls[0];
                 Pump(() => view.Text.Contains("About the budget"));
-                view.Select(view.Text.IndexOf("About the budget") + 10, 6);
+                view.Select(view.Text.IndexOf("Subject: Budget meeting ") + 24, 1);
                 Assert.True(view.SelectionFont.Bold, "the keyword is not marked in the preview");
             }
         }
@@ -218,16 +281,36 @@ namespace SelriVel.SearchUI.Tests
             }
         }
 
-        // Indexes `count` generated mails ("Budget meeting i") and shows the control as the start wires it.
-        static SearchUserControl Start(Form form, int count, out MailStore store)
+        [Fact]
+        public void CalendarSubjectRow_FindsTheMeeting()
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                SearchUserControl control = Start(form, 2, out _, "Project kickoff");
+                var calendar = (ToolStripMenuItem)Field<FiltersUserControl>(control, "m_filterUserControl").BtnAddCriteria.DropDownItems["CALENDAR"];
+                calendar.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "Subject").PerformClick();
+                Control rows = control.Controls.Find("flowLayoutPanelFilters", true)[0];
+                rows.Controls[rows.Controls.Count - 1].Controls["SearchWord"].Text = "kickoff";
+                Search(control, "");
+                Assert.Equal(1, MessageClass.m_intFoundCount);
+                Assert.NotNull(Field<TabControl>(control, "CustomTabSearchResult").TabPages["tabPageAppointmentItem"]);
+            }
+        }
+
+        // Indexes `count` generated mails ("Budget meeting i", from 250 on repeating 0, 1, ...), and a meeting request when given,
+        // and shows the control as the start wires it.
+        static SearchUserControl Start(Form form, int count, out MailStore store, string meeting = null)
         {
             string dir = Path.Combine(Path.GetTempPath(), "suc-" + Guid.NewGuid().ToString("N"));
             string mails = Path.Combine(dir, "mails"), storage = Path.Combine(dir, "storage");
             Directory.CreateDirectory(mails);
             Directory.CreateDirectory(storage);
             for (int i = 0; i < count; i++)
-                File.WriteAllText(Path.Combine(mails, i + ".eml"), "From: a@example.com\r\nTo: b@example.com\r\nSubject: Budget meeting " + i +
+                File.WriteAllText(Path.Combine(mails, i + ".eml"), "From: a@example.com\r\nTo: b@example.com\r\nSubject: Budget meeting " + i % 250 +
                     "\r\nDate: Mon, 1 Jan 2024 10:00:00 +0000\r\nMessage-ID: <" + i + "@example.com>\r\nContent-Type: text/plain\r\n\r\nAbout the budget.\r\n");
+            if (meeting != null)
+                File.WriteAllText(Path.Combine(mails, "meeting.eml"), "From: a@example.com\r\nSubject: " + meeting + "\r\nContent-Type: text/calendar\r\n\r\n" +
+                    "BEGIN:VCALENDAR\r\nBEGIN:VEVENT\r\nSUMMARY:" + meeting + "\r\nDTSTART:20240102T100000Z\r\nEND:VEVENT\r\nEND:VCALENDAR\r\n");
             store = new MailStore(mails, storage);
             store.IndexAll();
             SearchUserControl control = Program.CreateSearchControl(store, storage);
@@ -238,7 +321,7 @@ namespace SelriVel.SearchUI.Tests
             return control;
         }
 
-        static void Search(SearchUserControl control, string text)
+        static void Search(SearchUserControl control, string text, Control button = null)
         {
             int completed = 0;
             bool started = false;
@@ -247,7 +330,7 @@ namespace SelriVel.SearchUI.Tests
             control.OnSearchStarted += start;
             control.OnSearchCompleted += done;
             Field<TextBox>(control, "txtSearchString").Text = text;
-            Field<Button>(control, "btnSearch").PerformClick();
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button ?? Field<Button>(control, "btnSearch"), new object[] { EventArgs.Empty });
             // The result tab comes a moment after the completion.
             Pump(() => completed > 0 && (MessageClass.m_intFoundCount == 0 || control.CheckIfSearchResultsArePresent()));
             control.OnSearchStarted -= start;

@@ -50,7 +50,7 @@ namespace PrinoVex.ISearch.EMLSearch
         internal static Analyzer NewAnalyzer(string languageName)
         {
             if (string.Equals(languageName, "korean", StringComparison.OrdinalIgnoreCase))
-                return new CJKAnalyzer(LuceneVersion.LUCENE_48);
+                return new ValueGapAnalyzer(new CJKAnalyzer(LuceneVersion.LUCENE_48));
             Analyzer words = Analyzer.NewAnonymous((field, reader) =>
             {
                 Tokenizer source = new WhitespaceTokenizer(LuceneVersion.LUCENE_48, reader);
@@ -65,7 +65,31 @@ namespace PrinoVex.ISearch.EMLSearch
                 Tokenizer source = new WhitespaceTokenizer(LuceneVersion.LUCENE_48, reader);
                 return new TokenStreamComponents(source, new LowerCaseFilter(LuceneVersion.LUCENE_48, source));
             });
-            return new PerFieldAnalyzerWrapper(words, new Dictionary<string, Analyzer> { { AllNotAnalyzedField, whole } });
+            return new ValueGapAnalyzer(new PerFieldAnalyzerWrapper(words, new Dictionary<string, Analyzer> { { AllNotAnalyzedField, whole } }));
+        }
+
+        /// <summary>
+        /// An analyzer that sets the values of one field apart by more positions than the proximity
+        /// search's largest distance (10,000), so a phrase with a distance never runs from one value into the next.
+        /// </summary>
+        private sealed class ValueGapAnalyzer : AnalyzerWrapper
+        {
+            private readonly Analyzer m_Analyzer;
+
+            internal ValueGapAnalyzer(Analyzer analyzer) : base(analyzer.Strategy)
+            {
+                m_Analyzer = analyzer;
+            }
+
+            protected override Analyzer GetWrappedAnalyzer(string fieldName)
+            {
+                return m_Analyzer;
+            }
+
+            public override int GetPositionIncrementGap(string fieldName)
+            {
+                return 10001;
+            }
         }
 
         internal void CreateIndex(string folderPath, string folderID, string languageName, out Analyzer analyzer)
@@ -141,16 +165,19 @@ namespace PrinoVex.ISearch.EMLSearch
 
                 if (concatAll)
                 {
-                    StringBuilder all = new StringBuilder();
+                    // Each searchable value is a value of its own (kept apart by ValueGapAnalyzer); the
+                    // content only when no field is named, as a mail's content is its subject and body again.
+                    List<string> all = new List<string>();
                     if (searchableNames != null && fields != null)
                     {
                         foreach (string name in searchableNames)
-                            foreach (string value in Values(fields[name]))
-                                all.Append(value).Append(' ');
+                            all.AddRange(Values(fields[name]));
                     }
-                    all.Append(content);
-                    doc.Add(new TextField(AllField, all.ToString(), Field.Store.NO));
-                    doc.Add(new TextField(AllNotAnalyzedField, all.ToString(), Field.Store.YES));
+                    if (searchableNames == null || searchableNames.Count == 0)
+                        all.Add(content);
+                    foreach (string value in all)
+                        doc.Add(new TextField(AllField, value, Field.Store.NO));
+                    doc.Add(new TextField(AllNotAnalyzedField, string.Join(" ", all), Field.Store.YES));
                 }
 
                 m_Writer.AddDocument(doc);

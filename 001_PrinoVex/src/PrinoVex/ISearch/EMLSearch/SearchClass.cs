@@ -1142,6 +1142,8 @@ namespace PrinoVex.ISearch.EMLSearch
                         objSaveSearchDataStructuresParams.objMultiSearcher = m_SearcherPM;
                         objSaveSearchDataStructuresParams.TotalHits = TotalHits;
                         objSaveSearchDataStructuresParams.scoreDocs = searchHits;
+                        objSaveSearchDataStructuresParams.objBooleanQuery = ConjunctionBooleanQuery;
+                        objSaveSearchDataStructuresParams.objAnalyzer = m_Analyzer;
                         objSaveSearchDataStructuresParams.ItemType = messagingItemType;
 
                         SaveSearchDataStructures(objSaveSearchDataStructuresParams);
@@ -2569,6 +2571,7 @@ namespace PrinoVex.ISearch.EMLSearch
 
             try
             {
+                m_exactCriteria = null;
                 SearchResultsItemIDsList = new List<string>();
                 if (m_Directory != null && m_SearcherPM != null)
                 {
@@ -2599,6 +2602,8 @@ namespace PrinoVex.ISearch.EMLSearch
                         objSaveSearchDataStructuresParams.objMultiSearcher = m_SearcherPM;
                         objSaveSearchDataStructuresParams.TotalHits = TotalHits;
                         objSaveSearchDataStructuresParams.scoreDocs = hits;
+                        objSaveSearchDataStructuresParams.objBooleanQuery = new BooleanQuery { { query, Occur.MUST } };
+                        objSaveSearchDataStructuresParams.objAnalyzer = m_Analyzer;
                         objSaveSearchDataStructuresParams.ItemType = messagingItemType;
 
                         SaveSearchDataStructures(objSaveSearchDataStructuresParams);

@@ -26,7 +26,7 @@ namespace SelriVel.Tools.SearchUI
         /// dictionary which will contain instances of FilterCriteriaClass for all the items of 
         /// advanced query UI. This dictionary acts like a backing store.
         /// </summary>
-        Dictionary<MessagingItemType, Dictionary<string, FilterCriteria>> m_FilterCriteriaMainDictionary = null;
+        internal Dictionary<MessagingItemType, Dictionary<string, FilterCriteria>> m_FilterCriteriaMainDictionary = null;
 
         /// <summary>
         /// This is the list of conjunctions i.e. AND, OR.

@@ -57,7 +57,19 @@ namespace SelriVel.Tools.SearchUI
             control.PreviewFolderPath = Path.Combine(appStorage, "Preview");
 
             var engine = store.Engine;
-            control.OnSearchClick += (SearchParams sp, out SearchReturnTypeParams r) => { sp.IndexPath = store.IndexRoot; r = engine.Search(sp); };
+            // Criteria names are unique across item types (XML/IndexAttribute.xml); the calendar and
+            // contact ones named after their item type stand for the field the store writes. The
+            // filters keep the names (saved results reopen their rows by them); the query reaches the
+            // engine with the fields, and the hits are marked on them.
+            var fieldOfCriterion = new Dictionary<string, string> { { "CalendarSubject", "Subject" }, { "CalendarBody", "Body" }, { "ContactBody", "Body" } };
+            Func<string, string> fieldOf = name => { string field; return name != null && fieldOfCriterion.TryGetValue(name, out field) ? field : name; };
+            control.OnSearchClick += (SearchParams sp, out SearchReturnTypeParams r) =>
+            {
+                sp.IndexPath = store.IndexRoot;
+                foreach (ISearch.Filter filter in sp.DicFilterObj == null ? new ISearch.Filter[0] : sp.DicFilterObj.Values.SelectMany(f => f))
+                    filter.Operand1 = fieldOf(filter.Operand1);
+                r = engine.Search(sp);
+            };
             control.OnGetSearchResults += gp => engine.GetResult(gp);
             control.OnGetHighlightedTokenEvent += (body, type) => engine.GetHighlightedToken(body, type);
             control.OnGetReaderID += (out List<string> ids) => ids = new List<string>(store.ReaderIDs);
@@ -66,7 +78,7 @@ namespace SelriVel.Tools.SearchUI
             control.OnStopSearchEngine += engine.StopSearch;
             control.OnResetSearch += engine.ResetSearch;
             control.GetProperFieldNameEvent += (f, t) => f;
-            control.GetOriginalFieldNameEvent += f => f;
+            control.GetOriginalFieldNameEvent += f => fieldOf(f);
             control.GetRegexTemplateObjectEvent += name => { SelriVel.UI.MailPreview.RegularExpressionTemplate t; return Enum.TryParse(name, true, out t) ? t : SelriVel.UI.MailPreview.RegularExpressionTemplate.Research; };
             control.KeywordCSVNameAndKeywordList += (csv, list) => ThreadPool.QueueUserWorkItem(_ => SearchKeywords(store, appStorage, control, csv, list));
 
@@ -86,24 +98,36 @@ namespace SelriVel.Tools.SearchUI
         }
 
         /// <summary>
-        /// Searches each keyword (from the list and the CSV file, split at commas, semicolons and
-        /// line ends) in the mail subjects and bodies and attachment texts, stores the hits as the
-        /// KeywordSearchResult file the control reads, and loads it into the control.
+        /// Searches the keywords (from the list and the CSV file, split at commas, semicolons and
+        /// line ends) at once, any of them, in the mail subjects and bodies and attachment texts,
+        /// stores the hits as the KeywordSearchResult file the control reads, and loads it into the
+        /// control. A CSV file that cannot be read is told, and nothing is searched.
         /// </summary>
         static void SearchKeywords(MailStore store, string appStorage, SearchUserControl control, string csvFileName, string keywordList)
         {
-            string text = (keywordList ?? "") + "\n" + (string.IsNullOrEmpty(csvFileName) ? "" : File.ReadAllText(csvFileName));
+            string text;
+            try
+            {
+                text = (keywordList ?? "") + "\n" + (string.IsNullOrEmpty(csvFileName) ? "" : File.ReadAllText(csvFileName));
+            }
+            catch (IOException)
+            {
+                control.Invoke((Action)(() => SysFramework.Tools.SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, ResourceFetcher.GetString("KEYWORD_FILE_NOT_FOUND"), SysFramework.Tools.Choice.OK, SysFramework.Tools.IconType.ERROR)));
+                return;
+            }
             string path = Path.Combine(appStorage, "KeywordSearchResult.dat");
-            foreach (string keyword in text.Split(new[] { ',', ';', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(k => k.Trim()).Where(k => k.Length > 0).Distinct())
+            string[] keywords = text.Split(new[] { ',', ';', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(k => k.Trim()).Where(k => k.Length > 0).Distinct().ToArray();
+            if (keywords.Length > 0)
             {
                 // LoadKeywordResults first stops the open search, whose reset (OnResetSearch) drops the
-                // engine's last query; the keyword is searched after that reset, so the engine keeps the
-                // keyword's query for the previews' highlighting and for paging past the first hits.
+                // engine's last query; the keywords are searched after that reset, so the engine keeps
+                // their query for the previews' highlighting and for paging past the first hits. One
+                // load shows them all: each load starts by clearing the results shown before.
                 SearchUserControl.ResetSearchDelegate search = () =>
                 {
                     ISearch.KeywordSearchResult result = new ISearch.KeywordSearchResult();
-                    SearchReturnTypeParams mails = SearchKeyword(store, keyword, ISearch.MessagingItemType.MAIL, "Subject", "Body");
-                    SearchReturnTypeParams attachments = SearchKeyword(store, keyword, ISearch.MessagingItemType.ATTACHMENT, "AttachmentFilename", "ATTACHMENT");
+                    SearchReturnTypeParams mails = SearchKeyword(store, keywords, ISearch.MessagingItemType.MAIL, "Subject", "Body");
+                    SearchReturnTypeParams attachments = SearchKeyword(store, keywords, ISearch.MessagingItemType.ATTACHMENT, "AttachmentFilename", "ATTACHMENT");
                     result.MailResult = mails == null ? null : mails.Results;
                     result.TotalMailHits = mails == null ? 0 : mails.TotalHits;
                     result.AttachmentResult = attachments == null ? null : attachments.Results;
@@ -112,18 +136,18 @@ namespace SelriVel.Tools.SearchUI
                         new BinaryFormatter().Serialize(fs, result);
                 };
                 control.OnResetSearch += search;
-                control.LoadKeywordResults(keyword, path);
+                control.LoadKeywordResults(string.Join(" ", keywords), path);
                 control.OnResetSearch -= search;
             }
         }
 
-        static SearchReturnTypeParams SearchKeyword(MailStore store, string keyword, ISearch.MessagingItemType type, params string[] fields)
+        static SearchReturnTypeParams SearchKeyword(MailStore store, string[] keywords, ISearch.MessagingItemType type, params string[] fields)
         {
             QueryBuilderClass readers = new QueryBuilderClass();
             readers.AddFolderAndReaderFiltersToFiltersList(new List<object>(), store.ReaderIDs);
             SearchParams sp = new SearchParams { IndexPath = store.IndexRoot, itemType = type, objSearchMode = ISearch.SearchMode.GLOBAL_SEARCH };
             sp.DicFilterObj = new Dictionary<ISearch.SearchFilterItem, ISearch.Filter[]>();
-            sp.DicFilterObj[ISearch.SearchFilterItem.SEARCHWITHIN] = fields.Select(f => new ISearch.Filter { Operand1 = f, Operand2 = keyword, Conjuntion = ISearch.Conjuntions.XOR }).ToArray();
+            sp.DicFilterObj[ISearch.SearchFilterItem.SEARCHWITHIN] = fields.SelectMany(f => keywords.Select(k => new ISearch.Filter { Operand1 = f, Operand2 = k, Conjuntion = ISearch.Conjuntions.XOR })).ToArray();
             sp.DicFilterObj[ISearch.SearchFilterItem.SEARCHIN] = readers.m_ReaderFilters.ToArray();
             return store.Engine.Search(sp);
         }

@@ -11,6 +11,8 @@ namespace SelriVel.Tools.SearchUI
         #region Attributes and Properties
         internal string m_globalFilter { get; set; }
         internal PrinoVex.ISearch.ISearch.Conjuntions m_globalFilterConjection;
+        // The proximity search's distance, carried by the global filters; null in other searches.
+        internal string m_globalFilterDistance;
 
         /// <summary>
         /// "Only attachments" of the filters panel: only attachments are searched.
@@ -426,7 +428,7 @@ namespace SelriVel.Tools.SearchUI
                                     {
                                         PrinoVex.ISearch.ISearch.Filter _filter = CreateFilterObject(_operand1,
                                                                       _strGlobalFilter,
-                                                                      "",
+                                                                      m_globalFilterDistance,
                                                                       _conjuntion,
                                                                       PrinoVex.ISearch.ISearch.SearchType.Normal);
                                         m_filtersFromUI[p_messagingItemType][FilterType.Global].Add(_filter);
@@ -444,7 +446,7 @@ namespace SelriVel.Tools.SearchUI
                             // per-criterion branch above uses the trimmed copy.
                             PrinoVex.ISearch.ISearch.Filter _globalFilter = CreateFilterObject("All",
                                                                                 m_globalFilter,
-                                                                                null,
+                                                                                m_globalFilterDistance,
                                                                                 m_globalFilterConjection,
                                                                                 ISearch.SearchType.Normal);
                             m_filtersFromUI[p_messagingItemType][FilterType.Global].Add(_globalFilter);

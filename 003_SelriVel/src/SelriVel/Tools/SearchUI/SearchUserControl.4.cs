@@ -506,8 +506,9 @@ namespace SelriVel.Tools.SearchUI
                 StopSearch(false);
                 result_name = Convert.ToString(e.Argument);
                 // The name and the Saved state are set before loading, so later saves reuse this
-                // name.
+                // name; the search that the open starts takes the name back when it starts.
                 m_savedResult_name = result_name;
+                m_openedResultName = result_name;
                 m_searchState = enumSearchState.Saved;
                 // For copying the opened results
                 Thread openResultThread = new Thread(() => populateSelectedResult(result_name));

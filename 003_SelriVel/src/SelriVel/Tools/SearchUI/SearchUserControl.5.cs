@@ -256,11 +256,12 @@ namespace SelriVel.Tools.SearchUI
 				}
 				else
 				{
-					// A search already marked Saved keeps that state. Only other states become
+					// A search already marked Saved keeps that state, and a search that ran under a
+					// saved result's name (the one an open starts) becomes Saved. Others become
 					// Completed.
 					if (this.m_searchState != enumSearchState.Saved)
 					{
-						this.m_searchState = enumSearchState.Completed;
+						this.m_searchState = this.m_searchState == enumSearchState.Running && !string.IsNullOrEmpty(this.m_savedResult_name) ? enumSearchState.Saved : enumSearchState.Completed;
 					}
 					this.pnlSearchResult.Enabled = true;
 					this.enableSearchInputControls(true);
@@ -353,6 +354,10 @@ namespace SelriVel.Tools.SearchUI
 					{
 						this.OnSearchStarted();
 					}
+					// The search that opening a saved result starts shows that result, so it gets
+					// back the name that its worker cleared; any other search stays unnamed.
+					if (!string.IsNullOrEmpty(this.m_openedResultName)) this.m_savedResult_name = this.m_openedResultName;
+					this.m_openedResultName = string.Empty;
 					this.m_searchState = enumSearchState.Running;
 					// The count is reset before enableSearchInputControls runs below, so Save and
 					// Auto-preview are disabled for the new search.

@@ -26,6 +26,8 @@ namespace SelriVel.Tools.SearchUI
         List<object> m_folderIdArray;
         List<string> m_ReaderIdArray;
         string m_savedResult_name;
+        // The saved result being opened, until the search that the open starts takes its name back.
+        string m_openedResultName = string.Empty;
         /// <summary>
         /// A new control starts as not started until a search changes the state or the host sets
         /// SearchState.

@@ -200,11 +200,13 @@ namespace SelriVel.Tools.SearchUI
                 {
                     FolderIDThread.Join();
                 }
-                // Folder and reader filters are appended here because the query builder from the
-                // predefined control does not include them.
+                // Folder and reader filters, and the item types' fields the global filter is
+                // searched in (attachments, calendar items), are added here because the query
+                // builder from the predefined control does not include them.
                 if (objQueryBuilder != null)
                 {
                     objQueryBuilder.AddFolderAndReaderFiltersToFiltersList(m_folderIdArray, m_ReaderIdArray);
+                    objQueryBuilder.m_FilterCriteriaMainDictionary = m_filterUserControl.m_FilterCriteriaMainDictionary;
                 }
             }
             catch (Exception ex)
@@ -238,6 +240,7 @@ namespace SelriVel.Tools.SearchUI
                 if (objQueryBuilder != null)
                 {
                     objQueryBuilder.AddFolderAndReaderFiltersToFiltersList(m_folderIdArray, m_ReaderIdArray);
+                    objQueryBuilder.m_FilterCriteriaMainDictionary = m_filterUserControl.m_FilterCriteriaMainDictionary;
                 }
             }
             catch (Exception ex)

@@ -104,6 +104,7 @@ namespace SelriVel.Tools.SearchUI.Classes
                 queryBuilder = new QueryBuilderClass();
                 queryBuilder.AddTextFilterToFiltersList("All", m_strWordList, m_strDistanceValue.ToString(), "1", MessagingItemType.MAIL,FilterType.None);
                 queryBuilder.m_globalFilter = m_strWordList;
+                queryBuilder.m_globalFilterDistance = m_strDistanceValue.ToString();
             }
             catch(Exception ex)
             {

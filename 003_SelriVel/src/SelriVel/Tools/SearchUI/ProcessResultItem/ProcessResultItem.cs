@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -656,8 +657,11 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                 SearchUserControl.LogError(CLASS_NAME, "GetCheckedItems", strtIndex);
 
                 // Paging is off here, so the search engine is asked for all remaining hits rather
-                // than one page.
-                List<PrinoVex.ISearch.ISearch.Result> Results = FetchResultsFromSearchEngine(messagingItemType, StartIndex);
+                // than one page. With duplicates removed, the tracked IDs are the first unique hits
+                // (removeDuplicates loaded them all), so the rest come from the unique hits.
+                List<PrinoVex.ISearch.ISearch.Result> Results = m_isDuplicatesRemoved
+                    ? m_deduplicateResultArray.Cast<PrinoVex.ISearch.ISearch.Result>().Skip(GetCheckedRowIDCount(messagingItemType)).ToList()
+                    : FetchResultsFromSearchEngine(messagingItemType, StartIndex);
 
                 int iCount = 0;
                 if (Results != null)

@@ -409,8 +409,9 @@ namespace SelriVel.Tools.SearchUI.UserControls
                 foreach (KeyValuePair<MessagingItemType, Dictionary<FilterType, ArrayList>> oDictItem in objDicFilterValues)
                 {
                     objDicProx = oDictItem.Value;
-                    // If a dictionary has no FilterType.None entry, the indexer throws
-                    // KeyNotFoundException. The catch below logs it and no later items are read.
+                    // The other item types hold only the global filters the search added; the
+                    // words and the distance are in the mail's FilterType.None entry.
+                    if (!objDicProx.ContainsKey(FilterType.None)) continue;
                     foreach (Object alItem in objDicProx[FilterType.None])
                     {
                         if (alItem != null && alItem is ISearch.Filter)
