@@ -250,6 +250,11 @@ namespace SelriVel.SearchUI.Tests
                 handler.DynamicInvoke(csv, "0"); // no such file: told, and the program goes on
                 Pump(() => told != null);
                 Assert.Equal(MessageClass.PRODUCT_NAME, told);
+                told = null;
+                OnDialog(d => { told = d.Text; d.DialogResult = DialogResult.OK; });
+                handler.DynamicInvoke(Path.GetTempPath(), "0"); // a folder: told the same way
+                Pump(() => told != null);
+                Assert.Equal(MessageClass.PRODUCT_NAME, told);
                 File.WriteAllText(csv, "2\r\n");
                 handler.DynamicInvoke(csv, "0, 1"); // each keyword hits one mail
                 Pump(() => done > 0);
@@ -260,6 +265,36 @@ namespace SelriVel.SearchUI.Tests
                 Pump(() => view.Text.Contains("About the budget"));
                 view.Select(view.Text.IndexOf("Subject: Budget meeting ") + 24, 1);
                 Assert.True(view.SelectionFont.Bold, "the keyword is not marked in the preview");
+            }
+        }
+
+        [Fact]
+        public void ExportSelected_WritesTheCheckedMailsAndAttachments_WithoutOverwritingASharedName()
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                string dir = Path.Combine(Path.GetTempPath(), "suc-" + Guid.NewGuid().ToString("N"));
+                string mails = Path.Combine(dir, "mails"), storage = Path.Combine(dir, "storage"), target = Path.Combine(dir, "export");
+                Directory.CreateDirectory(mails);
+                Directory.CreateDirectory(storage);
+                Directory.CreateDirectory(target);
+                for (int i = 0; i < 2; i++) // both mails carry an attachment named notes.txt
+                    File.WriteAllText(Path.Combine(mails, i + ".eml"), "From: a@example.com\r\nSubject: Budget " + i + "\r\nMIME-Version: 1.0\r\n" +
+                        "Content-Type: multipart/mixed; boundary=b\r\n\r\n--b\r\nContent-Type: text/plain\r\n\r\nAbout the budget.\r\n--b\r\n" +
+                        "Content-Type: text/plain\r\nContent-Disposition: attachment; filename=notes.txt\r\n\r\nbudget notes " + i + "\r\n--b--\r\n");
+                var store = new MailStore(mails, storage);
+                store.IndexAll();
+                SearchUserControl control = Program.CreateSearchControl(store, storage);
+                control.Dock = DockStyle.Fill;
+                form.Controls.Add(control);
+                form.Show();
+                Search(control, "budget");
+                control.checkAllItem.Checked = true;
+                Assert.Equal(4, Program.ExportItems(store, control.GetSelectedItems(), target));
+                for (int i = 0; i < 2; i++)
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(mails, i + ".eml")), File.ReadAllBytes(Path.Combine(target, i + ".eml")));
+                Assert.Equal(new[] { "budget notes 0", "budget notes 1" },
+                    new[] { "notes.txt", "notes(1).txt" }.Select(f => File.ReadAllText(Path.Combine(target, f)).Trim()).OrderBy(t => t));
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -81,6 +82,7 @@ namespace SelriVel.Tools.SearchUI
             control.GetOriginalFieldNameEvent += f => fieldOf(f);
             control.GetRegexTemplateObjectEvent += name => { SelriVel.UI.MailPreview.RegularExpressionTemplate t; return Enum.TryParse(name, true, out t) ? t : SelriVel.UI.MailPreview.RegularExpressionTemplate.Research; };
             control.KeywordCSVNameAndKeywordList += (csv, list) => ThreadPool.QueueUserWorkItem(_ => SearchKeywords(store, appStorage, control, csv, list));
+            ListViewForResults.EventExportBtnClick += () => ExportSelected(store, control);
 
             // Host state the index status dialog and the search start read.
             ViewManager.SelectedFilesFromSearchTreeView = new List<string>(store.IndexedFiles);
@@ -110,7 +112,7 @@ namespace SelriVel.Tools.SearchUI
             {
                 text = (keywordList ?? "") + "\n" + (string.IsNullOrEmpty(csvFileName) ? "" : File.ReadAllText(csvFileName));
             }
-            catch (IOException)
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
                 control.Invoke((Action)(() => SysFramework.Tools.SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, ResourceFetcher.GetString("KEYWORD_FILE_NOT_FOUND"), SysFramework.Tools.Choice.OK, SysFramework.Tools.IconType.ERROR)));
                 return;
@@ -139,6 +141,59 @@ namespace SelriVel.Tools.SearchUI
                 control.LoadKeywordResults(string.Join(" ", keywords), path);
                 control.OnResetSearch -= search;
             }
+        }
+
+        /// <summary>
+        /// Export selected: asks for a folder and writes the items checked on all result tabs and
+        /// pages into it. With nothing checked, the user is asked to check items first.
+        /// </summary>
+        static void ExportSelected(MailStore store, SearchUserControl control)
+        {
+            ArrayList items = control.GetSelectedItems();
+            if (items.Count == 0)
+            {
+                SysFramework.Tools.SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, ResourceFetcher.GetString("EXPORT_NO_ITEM_CHECKED"), SysFramework.Tools.Choice.OK, SysFramework.Tools.IconType.Information);
+                return;
+            }
+            using (FolderBrowserDialog dialog = new FolderBrowserDialog())
+            {
+                if (dialog.ShowDialog(control) != DialogResult.OK)
+                    return;
+                int written = ExportItems(store, items, dialog.SelectedPath);
+                SysFramework.Tools.SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, string.Format(ResourceFetcher.GetString("EXPORT_DONE"), written, dialog.SelectedPath), SysFramework.Tools.Choice.OK, SysFramework.Tools.IconType.Information);
+            }
+        }
+
+        /// <summary>
+        /// Writes each checked item (the grids hold their item IDs) into the folder: a mail as its
+        /// .eml file, a calendar item as the .eml file it came from, an attachment as a file of its
+        /// bytes under its own name. A name already taken gets "(1)", "(2)" and so on. Returns how
+        /// many items were written.
+        /// </summary>
+        internal static int ExportItems(MailStore store, IEnumerable itemIDs, string folder)
+        {
+            int written = 0;
+            foreach (object itemID in itemIDs)
+            {
+                object item = store.LoadItem(itemID);
+                TORTEZA.SysMessagingItems.Mail mail = item as TORTEZA.SysMessagingItems.Mail;
+                TORTEZA.SysMessagingItems.Attachment attachment = item as TORTEZA.SysMessagingItems.Attachment;
+                TORTEZA.SysMessagingItems.AppointmentItem appointment = item as TORTEZA.SysMessagingItems.AppointmentItem;
+                string name = Path.GetFileName(mail != null ? mail.m_strEMLFilePath : attachment != null ? attachment.FileName : appointment != null ? appointment.ItemID.m_strGenericID : null);
+                if (string.IsNullOrEmpty(name))
+                    continue;
+                string target = Path.Combine(folder, name);
+                for (int n = 1; File.Exists(target); n++)
+                    target = Path.Combine(folder, Path.GetFileNameWithoutExtension(name) + "(" + n + ")" + Path.GetExtension(name));
+                if (mail != null && !new TORTEZA.MessagingHelper.MailManipulator().convertEmailItemToEml(ref mail, target, folder))
+                    continue;
+                if (attachment != null)
+                    File.WriteAllBytes(target, attachment.AsArray);
+                if (appointment != null)
+                    File.Copy(appointment.ItemID.m_strGenericID, target);
+                written++;
+            }
+            return written;
         }
 
         static SearchReturnTypeParams SearchKeyword(MailStore store, string[] keywords, ISearch.MessagingItemType type, params string[] fields)
