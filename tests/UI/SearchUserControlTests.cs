@@ -273,26 +273,17 @@ namespace SelriVel.SearchUI.Tests
         {
             using (var form = new Form { Width = 1200, Height = 800 })
             {
-                string dir = Path.Combine(Path.GetTempPath(), "suc-" + Guid.NewGuid().ToString("N"));
-                string mails = Path.Combine(dir, "mails"), storage = Path.Combine(dir, "storage"), target = Path.Combine(dir, "export");
-                Directory.CreateDirectory(mails);
-                Directory.CreateDirectory(storage);
+                string target = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
                 Directory.CreateDirectory(target);
-                for (int i = 0; i < 2; i++) // both mails carry an attachment named notes.txt
-                    File.WriteAllText(Path.Combine(mails, i + ".eml"), "From: a@example.com\r\nSubject: Budget " + i + "\r\nMIME-Version: 1.0\r\n" +
-                        "Content-Type: multipart/mixed; boundary=b\r\n\r\n--b\r\nContent-Type: text/plain\r\n\r\nAbout the budget.\r\n--b\r\n" +
-                        "Content-Type: text/plain\r\nContent-Disposition: attachment; filename=notes.txt\r\n\r\nbudget notes " + i + "\r\n--b--\r\n");
-                var store = new MailStore(mails, storage);
-                store.IndexAll();
-                SearchUserControl control = Program.CreateSearchControl(store, storage);
-                control.Dock = DockStyle.Fill;
-                form.Controls.Add(control);
-                form.Show();
+                MailStore store;
+                SearchUserControl control = Start(form, 2, out store, text: i => "From: a@example.com\r\nSubject: Budget " + i + "\r\nMIME-Version: 1.0\r\n" +
+                    "Content-Type: multipart/mixed; boundary=b\r\n\r\n--b\r\nContent-Type: text/plain\r\n\r\nAbout the budget.\r\n--b\r\n" +
+                    "Content-Type: text/plain\r\nContent-Disposition: attachment; filename=notes.txt\r\n\r\nbudget notes " + i + "\r\n--b--\r\n"); // both attachments are notes.txt
                 Search(control, "budget");
                 control.checkAllItem.Checked = true;
                 Assert.Equal(4, Program.ExportItems(store, control.GetSelectedItems(), target));
-                for (int i = 0; i < 2; i++)
-                    Assert.Equal(File.ReadAllBytes(Path.Combine(mails, i + ".eml")), File.ReadAllBytes(Path.Combine(target, i + ".eml")));
+                foreach (string mail in store.IndexedFiles)
+                    Assert.Equal(File.ReadAllBytes(mail), File.ReadAllBytes(Path.Combine(target, Path.GetFileName(mail))));
                 Assert.Equal(new[] { "budget notes 0", "budget notes 1" },
                     new[] { "notes.txt", "notes(1).txt" }.Select(f => File.ReadAllText(Path.Combine(target, f)).Trim()).OrderBy(t => t));
             }
@@ -332,16 +323,16 @@ namespace SelriVel.SearchUI.Tests
             }
         }
 
-        // Indexes `count` generated mails ("Budget meeting i", from 250 on repeating 0, 1, ...), and a meeting request when given,
-        // and shows the control as the start wires it.
-        static SearchUserControl Start(Form form, int count, out MailStore store, string meeting = null)
+        // Indexes `count` generated mails ("Budget meeting i", from 250 on repeating 0, 1, ...; or text(i) when given), and a
+        // meeting request when given, and shows the control as the start wires it.
+        static SearchUserControl Start(Form form, int count, out MailStore store, string meeting = null, Func<int, string> text = null)
         {
             string dir = Path.Combine(Path.GetTempPath(), "suc-" + Guid.NewGuid().ToString("N"));
             string mails = Path.Combine(dir, "mails"), storage = Path.Combine(dir, "storage");
             Directory.CreateDirectory(mails);
             Directory.CreateDirectory(storage);
             for (int i = 0; i < count; i++)
-                File.WriteAllText(Path.Combine(mails, i + ".eml"), "From: a@example.com\r\nTo: b@example.com\r\nSubject: Budget meeting " + i % 250 +
+                File.WriteAllText(Path.Combine(mails, i + ".eml"), text != null ? text(i) : "From: a@example.com\r\nTo: b@example.com\r\nSubject: Budget meeting " + i % 250 +
                     "\r\nDate: Mon, 1 Jan 2024 10:00:00 +0000\r\nMessage-ID: <" + i + "@example.com>\r\nContent-Type: text/plain\r\n\r\nAbout the budget.\r\n");
             if (meeting != null)
                 File.WriteAllText(Path.Combine(mails, "meeting.eml"), "From: a@example.com\r\nSubject: " + meeting + "\r\nContent-Type: text/calendar\r\n\r\n" +
