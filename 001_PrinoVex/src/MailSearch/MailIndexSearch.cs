@@ -195,6 +195,7 @@ namespace MailSearch
                 }
                 else
                 {
+                    m_Analyzer = null;
                     foreach (KeyValuePair<string, cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo> kvpObj in m_Languages)
                     {
                         language = kvpObj.Value;
@@ -223,6 +224,14 @@ namespace MailSearch
                             }
                         }
                     }
+                    if (m_Analyzer == null && useWildcards == false)
+                    {
+                        foreach (KeyValuePair<string, cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo> kvpObj in m_Languages)
+                        {
+                            kvpObj.Value.gg72nYQXyo = true;
+                        }
+                        m_Analyzer = new Lucene.Net.Analysis.Standard.StandardAnalyzer(Lucene.Net.Util.Version.LUCENE_30);
+                    }
                 }
 
                 folderPaths = GetIndexFolderPaths(m_IndexPath, includeAttachment, searchParams.DicFilterObj, searchParams.itemType);
@@ -244,7 +253,7 @@ namespace MailSearch
                         cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> SearchDocument ->" + ex.StackTrace + ex.Message);
                     }
                 }
-                m_MultiSearcher = new Lucene.Net.Search.MultiSearcher(searchables);
+                m_MultiSearcher = new Lucene.Net.Search.MultiSearcher(searchables.Where(s => s != null).ToArray());
 
                 #region Switch Search Mode
 
@@ -586,6 +595,7 @@ namespace MailSearch
                     dataStructure = GetSavedSearchDataStructure(getResultsParams.itemType);
                     if (dataStructure != null)
                     {
+                        removeDuplicates = dataStructure.removeDuplicates;
                         if (dataStructure.searcher != null)
                         {
                             int addedCount = 0;
@@ -753,7 +763,7 @@ namespace MailSearch
             try
             {
                 m_MD5List = new List<string>();
-                ISearch.Filter[] fieldFilters = filters[ISearch.SearchFilterItem.FieldFilter];
+                ISearch.Filter[] fieldFilters = (filters != null && filters.ContainsKey(ISearch.SearchFilterItem.FieldFilter)) ? filters[ISearch.SearchFilterItem.FieldFilter] : null;
                 m_FolderIDsByReader = GetListOfFolderIDsAndItsReaderID(filters);
                 query = CreateBooleanQuery(filters);
                 int hits = 0;
