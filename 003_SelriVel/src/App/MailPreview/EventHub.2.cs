@@ -157,9 +157,8 @@ namespace App.MailPreview
                 SearchUserControl.LogInfo("BusinessLogic", "StopSearch", "Before: isSearchEngineBusy.WaitOne");
 
                 // Blocks until the running search signals idle. StartSearch and RunAdvancedSearch
-                // reset this event before searching and set it only on the success path, so an
-                // exception thrown between Reset and Set leaves it unsignalled and this wait does
-                // not return.
+                // reset this event before searching and set it again when the search ends, whether
+                // or not it threw.
                 idleEvent.WaitOne();
 
                 SearchUserControl.LogInfo("BusinessLogic", "StopSearch", "After: isSearchEngineBusy.WaitOne");
@@ -428,6 +427,7 @@ namespace App.MailPreview
                     }
                     finally
                     {
+                        idleEvent.Set();
                         lstAttachmentResults = null;
                         resultMail = null;
                         lstContactResults = null;
@@ -629,6 +629,7 @@ namespace App.MailPreview
                         }
                         finally
                         {
+                            idleEvent.Set();
                             lstAttachmentResults = null;
                             resultMail = null;
                         }
