@@ -331,9 +331,11 @@ namespace App.MailPreview
                     {
                         // This is raised only inside the active-id check and lowered at the end of
                         // the same block, so a stale search never changes the count. The decrement
-                        // is not in a finally block: if the engine call throws, the count stays
-                        // raised and the idle event cannot fire from this method.
+                        // is in a finally block, so the count is lowered even if the engine call
+                        // throws.
                         Interlocked.Increment(ref this.pageIndex);
+                        try
+                        {
 
                         SearchReturnTypeParams searchReturnParams = null;
 
@@ -357,8 +359,11 @@ namespace App.MailPreview
                         }
 
                         TotalHits = AttachmentTotalHits;
-
+                        }
+                        finally
+                        {
                         Interlocked.Decrement(ref this.pageIndex);
+                        }
                     }
                     // The id is checked again because a newer search may have started while the
                     // engine call was running. Returning -1 from inside try still runs the finally
@@ -684,6 +689,8 @@ namespace App.MailPreview
                     if (p_searchID == this.activeSearchId)
                     {
                         Interlocked.Increment(ref this.pageIndex);
+                        try
+                        {
 
                         SearchParams objSearchRequestParam = new SearchParams();
                         // The attachment query is passed to the engine as it is, without making a
@@ -709,9 +716,13 @@ namespace App.MailPreview
 
                         TotalHits = AttachmentTotalHits;
 
-                        // Like the attachment step in StartItemSearch, this decrement is skipped
+                        }
+                        finally
+                        {
+                        // Like the attachment step in StartItemSearch, this decrement runs even
                         // if the engine call throws.
                         Interlocked.Decrement(ref this.pageIndex);
+                        }
                     }
                     if (p_searchID != this.activeSearchId)
                         return -1;
