@@ -33,6 +33,8 @@ namespace App.MailPreview
 
             try
             {
+                if (p_searchID != activeSearchId)
+                    return;
                 switch (p_messagingItemType)
                 {
                     case MessagingItemType.ATTACHMENT:
@@ -54,8 +56,8 @@ namespace App.MailPreview
                     dictionaryResultArray = createUniqueResultDictionary(p_ResultArray);
                     oResultArray = (System.Collections.Generic.List<Result>)p_ResultArray;
                     #region Per Search Dependancy
-                    // Results from a search that is no longer the active one are dropped here. The
-                    // processor has already been reset above by this point.
+                    // Results from a search that is no longer the active one are dropped here. They
+                    // are also dropped before the processor is reset above.
                     if (p_searchID != activeSearchId)
                         return;
                     #endregion
