@@ -101,8 +101,12 @@ namespace App.MailPreview
 					list = this.ExtractHighlightWords(text2);
 					if (list == null || list.Count == 0)
 					{
+						if (list == null)
+						{
+							list = new List<string>();
+						}
 						HighlightTokens[] tokenArray = this.getTokenArray("Body", MessagingItemType.APPOINTMENTITEM);
-						foreach (var highlightTokens in tokenArray)
+						foreach (var highlightTokens in tokenArray ?? new HighlightTokens[0])
 						{
 							list.Add(highlightTokens.value);
 						}
@@ -186,9 +190,9 @@ namespace App.MailPreview
                     {
                         result = result.Substring(num, result.Length - num);
                     }
-                    // Line breaks are removed before matching so that a phrase broken across lines
+                    // Line breaks are replaced by spaces before matching so that a phrase broken across lines
                     // can still match, and because the HTML display would ignore them anyway.
-                    result = result.Replace("\r\n", "");
+                    result = result.Replace("\r\n", " ");
                     // Non-breaking space characters become the &nbsp; entity so that they survive
                     // in the HTML output. This runs before highlighting, so a token cannot match
                     // across them as a plain space.
@@ -232,9 +236,8 @@ namespace App.MailPreview
 					string value = null;
 					if(AppSettings.SearchSettings.SearchModeForPreview == ISearch.SearchMode.QUERY)
                     {
-						// In QUERY mode the highlight length comes from the token value with its
-						// backslashes and quotes trimmed. For example, the value "\"foo\"" gives a
-						// length of 3, taken from the match index in the body.
+						// In QUERY mode the pattern is the token value with its backslashes and
+						// quotes trimmed. For example, the value "\"foo\"" gives the pattern foo.
 						text2 = this.removeSpecialChars_forStandardAnalyzer(e);
 						value = highlightTokens.value.Trim('\\').Trim('\"');						
 					}else
@@ -245,18 +248,12 @@ namespace App.MailPreview
 					
 					var matchCollection = Regex.Matches(e, value, RegexOptions.IgnoreCase);
 					string value2 = null;
+					int offset = 0;
 					foreach (Match match in matchCollection)
 					{
 						try
 						{
-							if (AppSettings.SearchSettings.SearchModeForPreview == ISearch.SearchMode.QUERY)
-							{
-								value2 = e.Substring(match.Index, highlightTokens.value.Trim('\\').Trim('\"').ToString().Length);
-							}
-							else
-							{
-								value2 = match.Value;
-							}
+							value2 = match.Value;
 						}
 						catch (Exception ex)
 						{
@@ -268,10 +265,10 @@ namespace App.MailPreview
 							// attribute is left unquoted, which works because these forms contain
 							// no spaces.
 							var replacement = "<span style=background-color:" + ColorTranslator.ToHtml(AppSettings.SearchSettings.m_HighlightColor) + ">" + value2 + "</span>";
-							// Regex.Replace replaces every occurrence of the pattern with the text
-							// of the current match. This runs once for each entry in the match
-							// collection gathered before any replacement.
-							e = Regex.Replace(e, value, replacement);
+							// Only the current match is wrapped. Its position is shifted by the
+							// length already added by earlier spans for this token.
+							e = e.Substring(0, match.Index + offset) + replacement + e.Substring(match.Index + offset + match.Length);
+							offset += replacement.Length - match.Length;
 						}
 						catch (Exception ex2)
 						{
