@@ -204,6 +204,8 @@ namespace App.MailPreview
                         if (encodingPos != -1)
                         {
                             encodingPos = encodingPos + charset.Length;
+                            if (encodingPos < strHtmlBody.Length && strHtmlBody[encodingPos] == '"')
+                                encodingPos++;
                             encodingEndPos = strHtmlBody.IndexOf("\"", encodingPos + 1);
                             if (encodingEndPos == -1)
                                 encodingEndPos = strHtmlBody.IndexOf(";", encodingPos + 1);
@@ -305,7 +307,7 @@ namespace App.MailPreview
                                 if (System.IO.File.Exists(files[fileCount]))
                                 {
                                     fileInfo = new FileInfo(files[fileCount]);
-                                    if (fileInfo.Extension.ToLower().Equals("eml"))
+                                    if (fileInfo.Extension.ToLower().Equals(".eml"))
                                     {
                                         if (!fileInfo.Directory.Parent.FullName.Equals(AppSettings.SearchSettings.oVI0huJQcN))
                                             System.IO.File.Delete(files[fileCount]);
