@@ -29,12 +29,20 @@ namespace App.MailPreview
 			{
 				if (!global::System.String.IsNullOrEmpty(htmlText) && htmlText.ToLower().Contains(startBodyTag))
 				{
-					bodySection = htmlText.Substring(htmlText.IndexOf(startBodyTag), htmlText.LastIndexOf(endBodyTag) - htmlText.IndexOf(startBodyTag));
+					int bodyTagStart = htmlText.IndexOf(startBodyTag, global::System.StringComparison.OrdinalIgnoreCase);
+					int bodyTagEnd = htmlText.LastIndexOf(endBodyTag, global::System.StringComparison.OrdinalIgnoreCase);
+					if (bodyTagEnd == -1)
+					{
+						bodyTagEnd = htmlText.Length;
+					}
+					bodySection = htmlText.Substring(bodyTagStart, bodyTagEnd - bodyTagStart);
 					int index = bodySection.IndexOf(closeTag);
 					string bodyContent = bodySection.Substring(index + 1);
 					if (!global::System.String.IsNullOrEmpty(bodyContent))
 					{
+						int leadingWhitespace = bodyContent.Length - bodyContent.TrimStart().Length;
 						bodyContent = bodyContent.Trim();
+						index += leadingWhitespace;
 						if (template == SelriVel.UI.MailPreview.RegularExpressionTemplate.BODY_START)
 						{
 							if (bodyContent.Contains(openTag))
@@ -96,7 +104,7 @@ namespace App.MailPreview
 										matchedText = match.Value;
 										int relativeIndex = index;
 										relativeIndex = matchIndex + relativeIndex + 1;
-										int bodyStart = htmlText.IndexOf(startBodyTag);
+										int bodyStart = bodyTagStart;
 										position = bodyStart + relativeIndex + 1;
 									}
 								}
@@ -111,7 +119,7 @@ namespace App.MailPreview
 									matchedText = match.Value;
 									int relativeIndex = index;
 									relativeIndex = matchIndex + relativeIndex + 1;
-									int bodyStart = htmlText.IndexOf(startBodyTag);
+									int bodyStart = bodyTagStart;
 									position = bodyStart + relativeIndex + 1;
 								}
 							}
@@ -144,6 +152,7 @@ namespace App.MailPreview
 									}
 									catch (global::System.Exception)
 									{
+										break;
 									}
 								}
 								if (lastCloseTag < trimmed.Length - 1)
@@ -156,7 +165,7 @@ namespace App.MailPreview
 										matchedText = match.Value;
 										int relativeIndex = index;
 										relativeIndex = matchIndex + relativeIndex + 1;
-										int bodyStart = htmlText.IndexOf(startBodyTag);
+										int bodyStart = bodyTagStart;
 										position = bodyStart + relativeIndex + 1;
 									}
 								}
@@ -171,7 +180,7 @@ namespace App.MailPreview
 									matchedText = match.Value;
 									int relativeIndex = index;
 									relativeIndex = matchIndex + relativeIndex + 1;
-									int bodyStart = htmlText.IndexOf(startBodyTag);
+									int bodyStart = bodyTagStart;
 									position = bodyStart + relativeIndex + 1;
 								}
 							}
