@@ -112,7 +112,9 @@ namespace SearchGrid
                             {
                                 // A header whose lookup fails is left as it was, so the other
                                 // columns still get translated.
-                                col.Text = getColumnDisplayName(col.Name);
+                                string displayName = getColumnDisplayName(col.Name);
+                                if (!string.IsNullOrEmpty(displayName))
+                                    col.Text = displayName;
                             }
                             catch (Exception ex)
                             {
@@ -187,7 +189,6 @@ namespace SearchGrid
                 // The events are subscribed on every call. Calling this twice for the same table
                 // without first unregistering would most likely double the row handling.
                 RegisterDataTableEvents(true);
-                int i = 0;
                 foreach (DataColumn dc in m_objDataTableWithPaging.Columns)
                 {
                     if (m_objDataTableWithPaging.AddCheckBoxColumn && m_objDataTableWithPaging.Columns[0] == dc)
@@ -207,11 +208,9 @@ namespace SearchGrid
                         if (p_visibleColumnsDictionary != null && p_visibleColumnsDictionary.ContainsKey((string)oKey))
                             displayName = p_visibleColumnsDictionary[(string)oKey].OHbwJj5x83;
 
-                        // i counts only the non-checkbox columns, so with a checkbox the stored
-                        // index starts at 1 and matches the grid position (the checkbox is 0).
-                        // Without a checkbox it is one more than the grid position.
-                        i++;
-                        TreeListColumn tlc = createTreeListColumn(oKey.ToString(), displayName, i);
+                        // The stored index is the grid position the column takes, which is the
+                        // current column count.
+                        TreeListColumn tlc = createTreeListColumn(oKey.ToString(), displayName, Columns.Count);
 
                         // Only the length of ColumnsToHide is used. Columns 1 through Length are
                         // hidden, whatever the array holds. For example, with a length of 2, table
@@ -339,9 +338,10 @@ namespace SearchGrid
                     {
                         if (this.Rows[i].Tag.Equals(TagValue))
                         {
-                            // If the rebuild throws, p_row is null and is inserted as null. The
-                            // Remove and Insert pair still runs.
+                            // If the rebuild throws, p_row is null and the original row is kept.
                             TreeListRow p_row = SetCellValueToTreeListRow(Rows[i], ColumnName, ColumnValue);
+                            if (p_row == null)
+                                break;
                             this.Rows.Remove(this.Rows[i]);
                             this.Rows.Insert(i, p_row);
                             this.Update();
@@ -616,12 +616,18 @@ namespace SearchGrid
 
         #region private event
         /// <summary>
-        /// Clears every grid row when the table is cleared. This runs on whatever thread raises it.
+        /// Clears every grid row when the table is cleared. A call from another thread is passed
+        /// to the UI thread.
         /// </summary>
         private void m_objDataTableWithPaging_OnDataTableCleared()
         {
             try
             {
+                if (InvokeRequired)
+                {
+                    Invoke(new VoidDelegate(m_objDataTableWithPaging_OnDataTableCleared));
+                    return;
+                }
                 this.Rows.Clear();
             }
             catch (Exception Ex)
@@ -639,6 +645,11 @@ namespace SearchGrid
             TreeListRow tlr = null;
             try
             {
+                if (InvokeRequired)
+                {
+                    Invoke(new RowInsertedDelegate(m_objDataTableWithPaging_OnRowInserted), new object[] { p_updatePosition, p_dataRow });
+                    return;
+                }
                 tlr = createTreeListRow(p_dataRow);
                 if (this.m_objDataTableWithPaging.Stop == true)
                     return;
@@ -679,16 +690,19 @@ namespace SearchGrid
         {
             try
             {
+                if (InvokeRequired)
+                {
+                    Invoke(new RowRemovedDelegate(m_objDataTableWithPaging_OnRowRemoved), new object[] { p_updatePosition });
+                    return;
+                }
                 switch (p_updatePosition)
                 {
                     case SelriVel.Tools.SearchUI.DataTableWithPaging.UpdatePosition.Start:
                         addTreeListRow(0);
                         break;
                     case SelriVel.Tools.SearchUI.DataTableWithPaging.UpdatePosition.End:
-                        // Count is the index one past the last row. RemoveAt(Count) throws
-                        // ArgumentOutOfRangeException, which addTreeListRow swallows, so removing
-                        // at the end never actually removes a row.
-                        addTreeListRow(this.Rows.Count);
+                        // The last row is at Count - 1.
+                        addTreeListRow(this.Rows.Count - 1);
                         break;
                 }
             }
@@ -1017,6 +1031,10 @@ namespace SearchGrid
 
         #endregion //Events
         private delegate void VoidDelegate();
+
+        private delegate void RowInsertedDelegate(SelriVel.Tools.SearchUI.DataTableWithPaging.UpdatePosition p_updatePosition, DataRow p_dataRow);
+
+        private delegate void RowRemovedDelegate(SelriVel.Tools.SearchUI.DataTableWithPaging.UpdatePosition p_updatePosition);
 
         private delegate void RowDataDelegate(DataRow p_dataRow, int p_index);
 
