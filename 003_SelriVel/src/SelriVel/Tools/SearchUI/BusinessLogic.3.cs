@@ -416,6 +416,8 @@ namespace SelriVel.Tools.SearchUI
                         // The query count is raised before each engine call and lowered after it.
                         // The busy event is set only when no queries remain outstanding.
                         Interlocked.Increment(ref m_searchEngineQueryCount);
+                        try
+                        {
 
                         var SearchParams = new PrinoVex.ISearch.SearchParams();
                         SearchParams.DicFilterObj = objFilter;
@@ -424,9 +426,8 @@ namespace SelriVel.Tools.SearchUI
                         SearchParams.itemType = PrinoVex.ISearch.ISearch.MessagingItemType.ATTACHMENT;
                         SearchParams.ThreadSafe = false;
                         PrinoVex.ISearch.SearchReturnTypeParams returnValue = null;
-                        // The engine call is not inside its own try. If it throws, the decrement
-                        // below is skipped, and the count stays raised until something else lowers
-                        // it.
+                        // The decrement runs in finally, so the count is lowered even if the
+                        // engine call throws.
                         bc(SearchParams, out returnValue);
 
                         if (returnValue != null)
@@ -443,7 +444,11 @@ namespace SelriVel.Tools.SearchUI
                         // At this point the total counts attachment hits only. Mail hits are added
                         // once the mail query succeeds.
                         CalTotalHist = AttachmentTotalHits;
-                        Interlocked.Decrement(ref m_searchEngineQueryCount);
+                        }
+                        finally
+                        {
+                            Interlocked.Decrement(ref m_searchEngineQueryCount);
+                        }
                     }
 
                     if (p_searchID != m_searchID)
@@ -847,6 +852,8 @@ namespace SelriVel.Tools.SearchUI
                     if (p_searchID == m_searchID)
                     {
                         Interlocked.Increment(ref m_searchEngineQueryCount);
+                        try
+                        {
                         var SearchParams = new PrinoVex.ISearch.SearchParams();
                         SearchParams.DicFilterObj = objFilter;
                         SearchParams.objSearchMode = p_SearchMode;
@@ -866,9 +873,13 @@ namespace SelriVel.Tools.SearchUI
                             TotalAttachmentHits = 0;
                         }
                         CalTotalHist = TotalAttachmentHits;
-                        // This decrement sits outside any finally. An exception from the engine
-                        // call skips it and leaves the query count raised.
-                        Interlocked.Decrement(ref m_searchEngineQueryCount);
+                        }
+                        finally
+                        {
+                            // This decrement sits in finally, so an exception from the engine
+                            // call still lowers the query count.
+                            Interlocked.Decrement(ref m_searchEngineQueryCount);
+                        }
                     }
                     if (p_searchID != m_searchID)
                         return -1;
