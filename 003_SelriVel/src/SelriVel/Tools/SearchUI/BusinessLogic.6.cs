@@ -68,12 +68,18 @@ namespace SelriVel.Tools.SearchUI
                         //A turn will be incremented while searching for the the pattern.
                         //On finding the pattern, find the start of the body.
                         //In PlainBody we will get the exact(Actual) body form original html
-                        int indexStartBodyTag = OriginalText.IndexOf(strStartBodyTag);
-                        PlainBody = OriginalText.Substring(indexStartBodyTag, OriginalText.LastIndexOf(strEndBodyTag) - indexStartBodyTag);
+                        int indexStartBodyTag = OriginalText.IndexOf(strStartBodyTag, StringComparison.OrdinalIgnoreCase);
+                        int indexEndBodyTag = OriginalText.LastIndexOf(strEndBodyTag, StringComparison.OrdinalIgnoreCase);
+                        if (indexEndBodyTag < indexStartBodyTag)
+                        {
+                            indexEndBodyTag = OriginalText.Length;
+                        }
+                        PlainBody = OriginalText.Substring(indexStartBodyTag, indexEndBodyTag - indexStartBodyTag);
                         int indexOfSymbolGreater = PlainBody.IndexOf(strGreaterThanSymbol);
                         string SubStringOfOriginalText = PlainBody.Substring(indexOfSymbolGreater + 1);
                         if (!string.IsNullOrEmpty(SubStringOfOriginalText))
                         {
+                            indexOfSymbolGreater += SubStringOfOriginalText.Length - SubStringOfOriginalText.TrimStart().Length;
                             SubStringOfOriginalText = SubStringOfOriginalText.Trim();
                             if (p_template == RegularExpressionTemplate.MatchStartOfWord_SearchToken)
                             {
@@ -152,7 +158,7 @@ namespace SelriVel.Tools.SearchUI
                                             MatchedString = objMatch.Value;
                                             int totalTurnsOfFoundBody = indexOfSymbolGreater;
                                             totalTurnsOfFoundBody = indexOfPattern + totalTurnsOfFoundBody + 1;
-                                            int indexOfBodyStart = OriginalText.IndexOf(strStartBodyTag);
+                                            int indexOfBodyStart = indexStartBodyTag;
                                             TotalTurns = indexOfBodyStart + totalTurnsOfFoundBody + 1;
                                         }
                                     }
@@ -169,7 +175,7 @@ namespace SelriVel.Tools.SearchUI
                                         MatchedString = objMatch.Value;
                                         int totalTurnsOfFoundBody = indexOfSymbolGreater;
                                         totalTurnsOfFoundBody = indexOfPattern + totalTurnsOfFoundBody + 1;
-                                        int indexOfBodyStart = OriginalText.IndexOf(strStartBodyTag);
+                                        int indexOfBodyStart = indexStartBodyTag;
                                         TotalTurns = indexOfBodyStart + totalTurnsOfFoundBody + 1;
                                     }
                                 }
@@ -207,6 +213,7 @@ namespace SelriVel.Tools.SearchUI
                                         catch (Exception)
                                         {
                                             //We can ignore any errors on content start
+                                            break;
                                         }
                                     }
                                     if (IndexOfBodyContextStart < (BackupSubStringOfOriginalText.Length - 1))
@@ -220,7 +227,7 @@ namespace SelriVel.Tools.SearchUI
                                             MatchedString = objMatch.Value;
                                             int totalTurnsOfFoundBody = indexOfSymbolGreater;
                                             totalTurnsOfFoundBody = indexOfPattern + totalTurnsOfFoundBody + 1;
-                                            int indexOfBodyStart = OriginalText.IndexOf(strStartBodyTag);
+                                            int indexOfBodyStart = indexStartBodyTag;
                                             TotalTurns = indexOfBodyStart + totalTurnsOfFoundBody + 1;
                                         }
                                     }
@@ -237,7 +244,7 @@ namespace SelriVel.Tools.SearchUI
                                         MatchedString = objMatch.Value;
                                         int totalTurnsOfFoundBody = indexOfSymbolGreater;
                                         totalTurnsOfFoundBody = indexOfPattern + totalTurnsOfFoundBody + 1;
-                                        int indexOfBodyStart = OriginalText.IndexOf(strStartBodyTag);
+                                        int indexOfBodyStart = indexStartBodyTag;
                                         TotalTurns = indexOfBodyStart + totalTurnsOfFoundBody + 1;
                                     }
                                 }
