@@ -475,9 +475,11 @@ namespace SelriVel.Tools.SearchUI
                         if (intCharsetIdx != -1)
                         {
                             intCharsetIdx += charsetToken.Length;
+                            if (intCharsetIdx < decodedHtmlBody.Length && decodedHtmlBody[intCharsetIdx] == '"') intCharsetIdx++;
                             // The value ends at the first quote, else the first semicolon, else
                             // the first space after "charset=". For example, in
-                            // charset=iso-8859-1"> the value runs from just after '=' up to the
+                            // charset=iso-8859-1"> the value runs from just after '=' (or after
+                            // an opening quote, as in charset="iso-8859-1") up to the
                             // quote, giving "iso-8859-1".
                             intIdx = decodedHtmlBody.IndexOf("\"", intCharsetIdx + 1);
                             if (intIdx == -1) intIdx = decodedHtmlBody.IndexOf(";", intCharsetIdx + 1);
@@ -928,6 +930,8 @@ namespace SelriVel.Tools.SearchUI
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryReader =
                                         new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
                 p_searchStore = (SearchStore)binaryReader.Deserialize(fs);
+                if (p_searchStore.completeSearchResultDictionary == null)
+                    p_searchStore = new SearchStore(new Dictionary<string, CompleteSearchResult>());
                 fs.Close();
             }
             catch (Exception e)
