@@ -243,6 +243,7 @@ namespace SelriVel.Tools.SearchUI
 
                 m_startIndex = -1;
                 m_endIndex = -1;
+                m_objectsForAutoPreview.Clear();
                 Stop = false;
                 TotalItemsFoundCount = 0;
             }
