@@ -606,10 +606,10 @@ namespace SelriVel.Tools.SearchUI
                     FileInfo scannedFileInfo = new FileInfo(UserInput.DatabaseFolderPath + UserInput.ScannedFileName);
                     if (scannedFileInfo.Exists)
                     {
-                        // The file is opened for read and write but shared only for reading, so
-                        // another writer holding the file open makes this open throw, and that
-                        // exception is not caught here.
-                        using (FileStream stream = new FileStream(scannedFileInfo.FullName, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+                        // The file is opened for reading only and shared for reading and writing,
+                        // so another writer holding the file open does not block this open;
+                        // an exception from the open is not caught here.
+                        using (FileStream stream = new FileStream(scannedFileInfo.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                         {
                             // The binder is set before Deserialize so that every type named in the
                             // stream passes through ScannedFilesBinder; a stream naming any other
