@@ -481,8 +481,8 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
-                // RunWorkerCompleted fires when DoWork returns. That happens right after the
-                // populate thread starts, not when populating ends.
+                // RunWorkerCompleted fires when DoWork returns. That happens after the
+                // populate thread has finished.
                 if (OnHideProcessing != null) OnHideProcessing();
             }
             catch (Exception ex)
@@ -514,6 +514,7 @@ namespace SelriVel.Tools.SearchUI
                 Thread openResultThread = new Thread(() => populateSelectedResult(result_name));
                 openResultThread.Name = "openResultThread";
                 openResultThread.Start();
+                openResultThread.Join();
 
             }
             catch (Exception ex)
