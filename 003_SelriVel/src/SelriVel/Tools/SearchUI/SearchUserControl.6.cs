@@ -273,8 +273,8 @@ namespace SelriVel.Tools.SearchUI
                 if (m_AttachmentPreviewTabControl == null) return;
                 if (p_objAttachment != null)
                 {
-                    // Tabs depend on the attachment's item type. The contact case builds a
-                    // visibility object but never applies it, and the attachment case leaves the
+                    // Tabs depend on the attachment's item type. The contact case builds and
+                    // applies its own visibility object, and the attachment case leaves the
                     // current tabs unchanged.
                     switch (p_objAttachment.Attachment_ID.m_objItemType)
                     {
@@ -293,6 +293,7 @@ namespace SelriVel.Tools.SearchUI
                             m_TempTabsVisibility.MIMEView = m_AttachmentTabsVisibility.MIMEView;
                             m_TempTabsVisibility.NormalMailView = m_AttachmentTabsVisibility.NormalMailView;
                             m_TempTabsVisibility.RTFView = m_AttachmentTabsVisibility.RTFView;
+                            m_AttachmentPreviewTabControl.ShowTabs(m_TempTabsVisibility);
                             break;
                         case IPMClassType.MAILCONTAINER:
                             m_AttachmentPreviewTabControl.ShowTabs(m_AttachmentTabsVisibility);
