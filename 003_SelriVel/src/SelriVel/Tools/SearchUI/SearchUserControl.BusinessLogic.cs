@@ -96,7 +96,8 @@ namespace SelriVel.Tools.SearchUI
         #region Search Event
 
         /// <summary>
-        /// Creates or resets the processor for the item type before looking at the results, so a
+        /// Results of a search that is no longer the current one are dropped first. Otherwise the
+        /// processor for the item type is created or reset before looking at the results, so a
         /// search with no hits still clears the previous table state. Processing then runs on a
         /// thread-pool thread, not on the caller's thread.
         /// </summary>
@@ -108,6 +109,9 @@ namespace SelriVel.Tools.SearchUI
 
             try
             {
+
+                if (p_searchID != m_searchID)   // Stop previous search result processing.
+                    return;
 
                 switch (p_messagingItemType)
                 {
