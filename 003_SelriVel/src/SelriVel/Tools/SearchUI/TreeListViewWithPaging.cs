@@ -236,11 +236,10 @@ namespace SelriVel.Tools.SearchUI
                 // can reach a grid whose columns are not all present yet.
                 RegisterDataTableEvents(true);
 
-                int i = 0;
                 foreach (DataColumn dtColumn in m_objDataTableWithPaging.Columns)
                 {
                     // When AddCheckBoxColumn is set, the first data column is replaced by the
-                    // checkbox column and does not advance i. This is why createTreeListRow also
+                    // checkbox column. This is why createTreeListRow also
                     // treats item 0 specially.
                     if (m_objDataTableWithPaging.AddCheckBoxColumn && m_objDataTableWithPaging.Columns[0] == dtColumn)
                     {
@@ -259,12 +258,10 @@ namespace SelriVel.Tools.SearchUI
                         int iColIndex = m_objDataTableWithPaging.Columns.IndexOf(dtColumn);
                         if (p_visibleColumnsDictionary != null && p_visibleColumnsDictionary.ContainsKey(strColumnName))
                             strColDispName = p_visibleColumnsDictionary[strColumnName].ColumnDispName;
-                        // i is incremented before use, so the first non-checkbox column is saved
-                        // with index 1. That index is later passed to IsImageColumn as a position
-                        // in Columns.
-                        i++;
+                        // The saved index is the position the column takes in Columns, and is
+                        // later passed to IsImageColumn.
 
-                        TreeListColumn tc = createTreeListColumn(strColumnName, strColDispName, i);
+                        TreeListColumn tc = createTreeListColumn(strColumnName, strColDispName, this.Columns.Count);
                         // A column is hidden when its table index is between 1 and the length of
                         // ColumnsToHide. Only the count of ColumnsToHide matters, not its
                         // contents. Example: a length of 2 hides table columns 1 and 2.
@@ -525,6 +522,7 @@ namespace SelriVel.Tools.SearchUI
             catch (System.Exception ex)
             {
                 SearchUserControl.LogError("TreeListViewWithPaging", "SetCellValueToTreeListRow", ex);
+                newTreeListRow = p_row;
             }
             return newTreeListRow;
         }
@@ -731,6 +729,11 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
+                if (this.InvokeRequired)
+                {
+                    this.Invoke(new DataTableWithPaging.DataTableCleared(m_objDataTableWithPaging_OnDataTableCleared));
+                    return;
+                }
                 this.Rows.Clear();
             }
             catch (System.Exception ex)
@@ -750,6 +753,11 @@ namespace SelriVel.Tools.SearchUI
 
             try
             {
+                if (this.InvokeRequired)
+                {
+                    this.Invoke(new DataTableWithPaging.RowInserted(m_objDataTableWithPaging_OnRowInserted), new object[] { p_updatePosition, p_dataRow });
+                    return;
+                }
                 // The row is built before the Stop check, so a stopped table still pays the build
                 // cost but the row is never added.
                 tlrRow = createTreeListRow(p_dataRow);
@@ -772,8 +780,7 @@ namespace SelriVel.Tools.SearchUI
                         this.Rows.Insert(this.Rows.Count, tlrRow);
                         break;
                 }
-                // Stop is checked again because it can change while the row is inserted on the
-                // calling thread.
+                // Stop is checked again because it can change while the row is inserted.
                 if (!m_objDataTableWithPaging.Stop)
                 {
                     // Invoke needs a window handle. Without the check, a refresh before the
@@ -801,6 +808,11 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
+                if (this.InvokeRequired)
+                {
+                    this.Invoke(new DataTableWithPaging.RowRemoved(m_objDataTableWithPaging_OnRowRemoved), new object[] { p_updatePosition });
+                    return;
+                }
 
                 switch (p_updatePosition)
                 {
