@@ -366,6 +366,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 }
                 else
                 {
+                    m_Analyzer = null;
                     foreach (var lang in LanguageDictionary)
                     {
                         ObjLanguage = lang.Value;
@@ -392,6 +393,14 @@ namespace PrinoVex.ISearch.EMLSearch
                                 }
                             }
                         }
+                    }
+                    if (m_Analyzer == null && !m_blEnglishLanguageTokens)
+                    {
+                        foreach (var lang in LanguageDictionary)
+                        {
+                            lang.Value.m_blUseForSearching = true;
+                        }
+                        m_Analyzer = new CustomAnalyzer(LuceneVersion.LUCENE_48, null);
                     }
                 }
 
@@ -813,6 +822,7 @@ namespace PrinoVex.ISearch.EMLSearch
                     objSearchDataStructures = GetMultiSearcherObject(getResultsParams.itemType);
                     if (objSearchDataStructures != null)
                     {
+                        RemoveDuplicates = objSearchDataStructures.RemoveDuplicates;
                         if (objSearchDataStructures.objMultiSearcher != null)
                         {
                             int Counter = 0;
