@@ -353,10 +353,6 @@ namespace SelriVel.Tools.SearchUI
                             {
                                 Start_ProcessingResult(mainId, attachmentResults, attachmentItemResult, MessagingItemType.ATTACHMENT);
                             }
-                            // This Set is reached only on the success path. If an exception is
-                            // thrown after the Reset above, the event stays unsignaled and a later
-                            // StopSearch waits on it with no timeout.
-                            isSearchEngineBusy.Set();
                         }
                         catch (Exception ex)
                         {
@@ -364,6 +360,7 @@ namespace SelriVel.Tools.SearchUI
                         }
                         finally
                         {
+                            isSearchEngineBusy.Set();
                             attachmentResult = null;
                             attachmentResults = null;
                             contactResult = null;
@@ -528,7 +525,6 @@ namespace SelriVel.Tools.SearchUI
                                 // builder cannot lower the overall count.
                                 if (0 < tmpMainTotal) totalMainResult += tmpMainTotal;
                                 tmpMainTotal = 0;
-                                isSearchEngineBusy.Set();
                             }
                             catch (Exception ex)
                             {
@@ -537,6 +533,7 @@ namespace SelriVel.Tools.SearchUI
                             }
                             finally
                             {
+                                isSearchEngineBusy.Set();
                                 mailResults = null;
                                 rMainaAttachResult = null;
                             }
