@@ -129,9 +129,9 @@ namespace SelriVel.Tools.SearchUI
 
                     if (ElementIndex != -1) strHighlightedText = strHighlightedText.Substring(ElementIndex, FieldValue.Length - ElementIndex);
 
-                    // CRLF pairs are removed, and non-breaking spaces become &nbsp; entities,
+                    // CRLF pairs become spaces, and non-breaking spaces become &nbsp; entities,
                     // before matching.
-                    strHighlightedText = strHighlightedText.Replace("\r\n", "");
+                    strHighlightedText = strHighlightedText.Replace("\r\n", " ");
 
                     strHighlightedText = strHighlightedText.Replace("\u00A0", "&nbsp;");
 
