@@ -153,7 +153,7 @@ namespace SelriVel.Tools.SearchUI
         #endregion //Method/Property for getting filter from filterupdating class
 
         #region Event backing fields
-        // One field per event, typed by its delegate (BusinessLogic.6.cs); the pieces raise the
+        // One field per event, typed by its delegate (BusinessLogic.AutoPreviewAndKeywords.cs); the pieces raise the
         // events through these fields.
         private delegate_enableResultSet ba;
         private GetSavedSearchHighlightTokens bb;
