@@ -58,7 +58,7 @@ namespace MailSearch
         /// <summary>
         /// Language settings used for searching.
         /// </summary>
-        private Dictionary<string, cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo> m_Languages;
+        private Dictionary<string, SearchCommon.SearchResources.LanguageInfo> m_Languages;
         /// <summary>
         /// Field to store 'MD5' identifier of the search result item.
         /// </summary>
@@ -86,7 +86,7 @@ namespace MailSearch
             string folderPath = "";
             string searchPattern = "";
             ISearch.Filter[] folderFilters = null;
-            cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo language = null;
+            SearchCommon.SearchResources.LanguageInfo language = null;
 
             try
             {
@@ -95,20 +95,20 @@ namespace MailSearch
 
                 if (includeAttachment == true)
                 {
-                    searchPattern = cTfX2Tuc21QX7xZVSq.SearchResources.zj52FVsnio;//For Attachment
+                    searchPattern = SearchCommon.SearchResources.AttachmentFolder;//For Attachment
                 }
                 else
                 {
                     switch (itemType)
                     {
                         case ISearch.MessagingItemType.Mail:
-                            searchPattern = cTfX2Tuc21QX7xZVSq.SearchResources.XeU2tQsXqf;
+                            searchPattern = SearchCommon.SearchResources.MailFolderName;
                             break;
                         case ISearch.MessagingItemType.AppointmentAttachment:
-                            searchPattern = cTfX2Tuc21QX7xZVSq.SearchResources.KoM2fLv4w0;
+                            searchPattern = SearchCommon.SearchResources.CalendarFolderName;
                             break;
                         case ISearch.MessagingItemType.Attachment:
-                            searchPattern = cTfX2Tuc21QX7xZVSq.SearchResources.zj52FVsnio;
+                            searchPattern = SearchCommon.SearchResources.AttachmentFolder;
                             break;
                     }
                 }
@@ -125,12 +125,12 @@ namespace MailSearch
                                 folderFilters[i].Operand2 = folderFilters[i].Operand2.Trim();
 
                                 folderPath = Path.Combine(indexPath, folderFilters[i].Operand2);
-                                foreach (KeyValuePair<string, cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo> kvpObj in m_Languages)
+                                foreach (KeyValuePair<string, SearchCommon.SearchResources.LanguageInfo> kvpObj in m_Languages)
                                 {
                                     language = kvpObj.Value;
-                                    if (language.gg72nYQXyo == true)
+                                    if (language.m_blUseForSearching == true)
                                     {
-                                        string languageFolderPath = folderPath + "\\" + language.Hxi2Rim64F;
+                                        string languageFolderPath = folderPath + "\\" + language.m_strIndexFolderName;
                                         if (Directory.Exists(languageFolderPath))
                                         {
                                             DirectoryInfo languageFolder = new DirectoryInfo(languageFolderPath);
@@ -152,7 +152,7 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> getIndexFolderPath ->" + ex.StackTrace + ex.Message);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> getIndexFolderPath ->" + ex.StackTrace + ex.Message);
             }
             return folderPaths;
         }
@@ -169,7 +169,7 @@ namespace MailSearch
         {
             DirectoryInfo indexDirectory;
             SearchReturnTypeParams searchResult = null;
-            cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo language = null;
+            SearchCommon.SearchResources.LanguageInfo language = null;
 
             try
             {
@@ -178,7 +178,7 @@ namespace MailSearch
                 m_IndexPath = searchParams.IndexPath;
                 if (Directory.Exists(m_IndexPath) == false)
                 {
-                    cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Info("Folder does not exist:: " + m_IndexPath);
+                    SearchCommon.SearchResources.ObjLogger.Info("Folder does not exist:: " + m_IndexPath);
                     return searchResult;
                 }
 
@@ -186,36 +186,36 @@ namespace MailSearch
 
                 if (m_Languages.Count == 1)
                 {
-                    foreach (KeyValuePair<string, cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo> kvpObj in m_Languages)
+                    foreach (KeyValuePair<string, SearchCommon.SearchResources.LanguageInfo> kvpObj in m_Languages)
                     {
                         language = kvpObj.Value;
                     }
-                    language.gg72nYQXyo = true;
-                    m_Analyzer = GetAnalyzer(language.HL92hoJCCS);
+                    language.m_blUseForSearching = true;
+                    m_Analyzer = GetAnalyzer(language.m_strName);
                 }
                 else
                 {
                     m_Analyzer = null;
-                    foreach (KeyValuePair<string, cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo> kvpObj in m_Languages)
+                    foreach (KeyValuePair<string, SearchCommon.SearchResources.LanguageInfo> kvpObj in m_Languages)
                     {
                         language = kvpObj.Value;
                         if (useWildcards == true)
                         {
-                            if (language.HL92hoJCCS == "English")
+                            if (language.m_strName == "English")
                             {
-                                language.gg72nYQXyo = true;
+                                language.m_blUseForSearching = true;
                                 m_Analyzer = new Lucene.Net.Analysis.Standard.StandardAnalyzer(Lucene.Net.Util.Version.LUCENE_30);
                             }
                         }
                         else
                         {
-                            if (language.HL92hoJCCS == "korean")
+                            if (language.m_strName == "korean")
                             {
-                                language.gg72nYQXyo = true;
+                                language.m_blUseForSearching = true;
 
                                 if (language != null)
                                 {
-                                    m_Analyzer = GetAnalyzer(language.HL92hoJCCS);
+                                    m_Analyzer = GetAnalyzer(language.m_strName);
                                 }
                                 else
                                 {
@@ -226,9 +226,9 @@ namespace MailSearch
                     }
                     if (m_Analyzer == null && useWildcards == false)
                     {
-                        foreach (KeyValuePair<string, cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo> kvpObj in m_Languages)
+                        foreach (KeyValuePair<string, SearchCommon.SearchResources.LanguageInfo> kvpObj in m_Languages)
                         {
-                            kvpObj.Value.gg72nYQXyo = true;
+                            kvpObj.Value.m_blUseForSearching = true;
                         }
                         m_Analyzer = new Lucene.Net.Analysis.Standard.StandardAnalyzer(Lucene.Net.Util.Version.LUCENE_30);
                     }
@@ -250,7 +250,7 @@ namespace MailSearch
                     }
                     catch (Exception ex)
                     {
-                        cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> SearchDocument ->" + ex.StackTrace + ex.Message);
+                        SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> SearchDocument ->" + ex.StackTrace + ex.Message);
                     }
                 }
                 m_MultiSearcher = new Lucene.Net.Search.MultiSearcher(searchables.Where(s => s != null).ToArray());
@@ -276,7 +276,7 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> SearchDocument ->" + ex.StackTrace + ex.Message);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> SearchDocument ->" + ex.StackTrace + ex.Message);
             }
             return searchResult;
         }
@@ -332,7 +332,7 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > preparePartialQuery - > " +
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > preparePartialQuery - > " +
                     ex.StackTrace + ex.Message);
             }
         }
@@ -391,7 +391,7 @@ namespace MailSearch
                     string queryText = booleanQuery.ToString();
                     Query parsedQuery = queryParser.Parse(queryText);
 
-                    if (PrinoVex.ISearch.EMLSearch.EMLSearch.WJOr7fPLr == true)
+                    if (PrinoVex.ISearch.EMLSearch.EMLSearch.m_StopSearch == true)
                     {
                         return null;
                     }
@@ -430,7 +430,7 @@ namespace MailSearch
                                     break;
                                 }
 
-                                if (PrinoVex.ISearch.EMLSearch.EMLSearch.WJOr7fPLr == true)
+                                if (PrinoVex.ISearch.EMLSearch.EMLSearch.m_StopSearch == true)
                                 {
                                     return null;
                                 }
@@ -449,7 +449,7 @@ namespace MailSearch
                             }
                             catch (Exception ex)
                             {
-                                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > SearchConcept - > " +
+                                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > SearchConcept - > " +
                                     ex.StackTrace + ex.Message);
                             }
                         }
@@ -458,7 +458,7 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > SearchConcept - > " +
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > SearchConcept - > " +
                     ex.StackTrace + ex.Message);
             }
             finally
@@ -499,9 +499,9 @@ namespace MailSearch
                 object itemId = null;
                 string md5 = null;
 
-                md5 = Convert.ToString(document.Get(cTfX2Tuc21QX7xZVSq.SearchResources.qDg2jeui8m));
-                string folderId = document.Get(cTfX2Tuc21QX7xZVSq.SearchResources.Ojn2wREAAx);
-                itemId = DeserializeItemID(document.GetBinaryValue(cTfX2Tuc21QX7xZVSq.SearchResources.VAl2lDZEWe));
+                md5 = Convert.ToString(document.Get(SearchCommon.SearchResources.MD5));
+                string folderId = document.Get(SearchCommon.SearchResources.FolderID);
+                itemId = DeserializeItemID(document.GetBinaryValue(SearchCommon.SearchResources.DocID));
 
                 if (includeAttachment == false &&
                     itemId.GetType() == typeof(TORTEZA.SysMessagingItems.AttachmentID))
@@ -521,8 +521,8 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> GetDocumentAndIncludeItInResult Message:'" + ex.Message);
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> GetDocumentAndIncludeItInResult StackTrace:'" + ex.StackTrace);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> GetDocumentAndIncludeItInResult Message:'" + ex.Message);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> GetDocumentAndIncludeItInResult StackTrace:'" + ex.StackTrace);
             }
             return isAdded;
         }
@@ -554,24 +554,24 @@ namespace MailSearch
                         }
                         else
                         {
-                            cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > SaveSearchDataStructures ErrorMsg:' same key already exists in m_SearchDataStructures. So updating its value.");
+                            SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > SaveSearchDataStructures ErrorMsg:' same key already exists in m_SearchDataStructures. So updating its value.");
                             m_SearchDataStructures[savedParams.itemType] = dataStructure;
                         }
                     }
                     else
                     {
-                        cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > SaveSearchDataStructures ErrorMsg:'p_SaveSearchDataStructuresParams object is null.'");
+                        SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > SaveSearchDataStructures ErrorMsg:'p_SaveSearchDataStructuresParams object is null.'");
                     }
                 }
                 else
                 {
-                    cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > SaveSearchDataStructures ErrorMsg:'m_SearchDataStructures object is null.'");
+                    SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > SaveSearchDataStructures ErrorMsg:'m_SearchDataStructures object is null.'");
                 }
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> SaveSearchDataStructures Message:'" + ex.Message);
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> SaveSearchDataStructures StackTrace:'" + ex.StackTrace);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> SaveSearchDataStructures Message:'" + ex.Message);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> SaveSearchDataStructures StackTrace:'" + ex.StackTrace);
             }
         }
 
@@ -642,27 +642,27 @@ namespace MailSearch
                                     }
                                     catch (Exception ex)
                                     {
-                                        cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> GetResultsLocation: 'in for Loop' Message:'" + ex.Message);
-                                        cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> GetResults StackTrace:'" + ex.StackTrace);
+                                        SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> GetResultsLocation: 'in for Loop' Message:'" + ex.Message);
+                                        SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> GetResults StackTrace:'" + ex.StackTrace);
                                     }
                                 }
                             }
                         }
                         else
                         {
-                            cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> GetResults ErrorMessage: multiSearcher object is null in saved SearchDataStructures for itemType '" + getResultsParams.itemType.ToString() + "'");
+                            SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> GetResults ErrorMessage: multiSearcher object is null in saved SearchDataStructures for itemType '" + getResultsParams.itemType.ToString() + "'");
                         }
                     } //else message already printed in the function - GetSavedSearchDataStructure.
                 }
                 else
                 {
-                    cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> GetResults ErrorMessage: getResultsParams object is null.");
+                    SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> GetResults ErrorMessage: getResultsParams object is null.");
                 }
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> GetResults Message:'" + ex.Message);
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> GetResults StackTrace:'" + ex.StackTrace);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> GetResults Message:'" + ex.Message);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> GetResults StackTrace:'" + ex.StackTrace);
             }
 
             return results;
@@ -687,23 +687,23 @@ namespace MailSearch
                         dataStructure = m_SearchDataStructures[itemType];
                         if (dataStructure == null)
                         {
-                            cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> GetMultiSearcherObject ErrorMessage: saved SearchDataStructures is null for itemType '" + itemType.ToString() + "' in m_SearchDataStructures");
+                            SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> GetMultiSearcherObject ErrorMessage: saved SearchDataStructures is null for itemType '" + itemType.ToString() + "' in m_SearchDataStructures");
                         }
                     }
                     else
                     {
-                        cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> GetMultiSearcherObject ErrorMessage: unable to find itemType '" + itemType.ToString() + "' in saved SearchDataStructures.");
+                        SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> GetMultiSearcherObject ErrorMessage: unable to find itemType '" + itemType.ToString() + "' in saved SearchDataStructures.");
                     }
                 }
                 else
                 {
-                    cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> GetMultiSearcherObject ErrorMessage: there are no saved SearchDataStructures.");
+                    SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> GetMultiSearcherObject ErrorMessage: there are no saved SearchDataStructures.");
                 }
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> GetMultiSearcherObject Message:'" + ex.Message);
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " -> GetMultiSearcherObject StackTrace:'" + ex.StackTrace);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> GetMultiSearcherObject Message:'" + ex.Message);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " -> GetMultiSearcherObject StackTrace:'" + ex.StackTrace);
             }
             return dataStructure;
         }
@@ -772,8 +772,8 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->SearchConceptForRegularExpression:: Message:'" + ex.Message + "'");
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->SearchConceptForRegularExpression:: StackTrace:'" + ex.StackTrace + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->SearchConceptForRegularExpression:: Message:'" + ex.Message + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->SearchConceptForRegularExpression:: StackTrace:'" + ex.StackTrace + "'");
             }
             return new SearchReturnTypeParams() { Results = results, TotalHits = totalHits };
         }
@@ -819,8 +819,8 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->GetListOfFolderIDsAndItsReaderID:: Message:'" + ex.Message + "'");
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->GetListOfFolderIDsAndItsReaderID:: StackTrace:'" + ex.StackTrace + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->GetListOfFolderIDsAndItsReaderID:: Message:'" + ex.Message + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->GetListOfFolderIDsAndItsReaderID:: StackTrace:'" + ex.StackTrace + "'");
             }
             return folderIDs;
         }
@@ -868,13 +868,13 @@ namespace MailSearch
                     {
                         if (includeAttachment)
                         {
-                            cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > GetSearchResults - >Attachment Total Hits:" + totalHits.ToString());
-                            cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > SearchConcept - > Attachment Hits:" + totalHits.ToString());
+                            SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > GetSearchResults - >Attachment Total Hits:" + totalHits.ToString());
+                            SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > SearchConcept - > Attachment Hits:" + totalHits.ToString());
                         }
                         else
                         {
-                            cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > GetSearchResults - >Mails Total Hits:" + totalHits.ToString());
-                            cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > SearchConcept - > Mails Hits:" + totalHits.ToString());
+                            SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > GetSearchResults - >Mails Total Hits:" + totalHits.ToString());
+                            SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > SearchConcept - > Mails Hits:" + totalHits.ToString());
                         }
                         int addedCount = 0;
                         foreach (ScoreDoc scoreDoc in scoreDocs)
@@ -883,7 +883,7 @@ namespace MailSearch
                             {
                                 break;
                             }
-                            if (PrinoVex.ISearch.EMLSearch.EMLSearch.WJOr7fPLr == true)
+                            if (PrinoVex.ISearch.EMLSearch.EMLSearch.m_StopSearch == true)
                             {
                                 return null;
                             }
@@ -897,8 +897,8 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->GetSearchResults:: Message:'" + ex.Message + "'");
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->GetSearchResults:: StackTrace:'" + ex.StackTrace + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->GetSearchResults:: Message:'" + ex.Message + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->GetSearchResults:: StackTrace:'" + ex.StackTrace + "'");
             }
             return results;
         }
@@ -921,16 +921,16 @@ namespace MailSearch
             {
                 result = new ISearch.Result();
                 result.ItemID = ItemIDObj;
-                result.FilePath = hitDocument.Get(cTfX2Tuc21QX7xZVSq.SearchResources.D2e2ogRBGj);
-                result.EMLHashCode = hitDocument.Get(cTfX2Tuc21QX7xZVSq.SearchResources.jWF2kr0Psw);
+                result.FilePath = hitDocument.Get(SearchCommon.SearchResources.FilePath);
+                result.EMLHashCode = hitDocument.Get(SearchCommon.SearchResources.EMLHashCode);
                 result.MD5 = MD5;
                 tempResults.Add(result);
                 isAdded = true;
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->" + methodName + ":: Message:'" + ex.Message + "'");
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->" + methodName + ":: StackTrace:'" + ex.StackTrace + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->" + methodName + ":: Message:'" + ex.Message + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->" + methodName + ":: StackTrace:'" + ex.StackTrace + "'");
             }
             return isAdded;
         }
@@ -951,7 +951,7 @@ namespace MailSearch
             BooleanQuery wordGroupQuery = null;
             string prefix = "";
             string suffix = "";
-            RjU6XE8EoNQqiJO7fP.TermTransformer termTransformer = null;
+            Stemming.TermTransformer termTransformer = null;
             bool hasTerms = false;
             try
             {
@@ -979,7 +979,7 @@ namespace MailSearch
                         suffix = "~";
                         break;
                     case ISearch.SearchMode.PartialPhrase:
-                        termTransformer = new RjU6XE8EoNQqiJO7fP.TermTransformer();
+                        termTransformer = new Stemming.TermTransformer();
                         prefix = "";
                         suffix = "*";
                         break;
@@ -1018,7 +1018,7 @@ namespace MailSearch
                                             termText = word;
                                             if (searchMode == ISearch.SearchMode.PartialPhrase)
                                             {
-                                                termText = termTransformer.G8IHoST9D(word.Trim(new char[] { '"' }).Trim());
+                                                termText = termTransformer.GetStem(word.Trim(new char[] { '"' }).Trim());
                                             }
                                             Term term = null;
                                             if (word.StartsWith("\"") && word.EndsWith("\""))
@@ -1075,7 +1075,7 @@ namespace MailSearch
                                         }
                                         catch (Exception ex)
                                         {
-                                            cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Debug(m_ClassName + " - > SearchConcept - > " + ex.StackTrace + ex.Message);
+                                            SearchCommon.SearchResources.ObjLogger.Debug(m_ClassName + " - > SearchConcept - > " + ex.StackTrace + ex.Message);
                                         }
                                     }
                                 }
@@ -1108,8 +1108,8 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->GetBooleanQuery:: Message:'" + ex.Message + "'");
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->GetBooleanQuery:: StackTrace:'" + ex.StackTrace + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->GetBooleanQuery:: Message:'" + ex.Message + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->GetBooleanQuery:: StackTrace:'" + ex.StackTrace + "'");
             }
             try
             {
@@ -1121,8 +1121,8 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->GetBooleanQuery:: Message:'" + ex.Message + "'");
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->GetBooleanQuery:: StackTrace:'" + ex.StackTrace + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->GetBooleanQuery:: Message:'" + ex.Message + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->GetBooleanQuery:: StackTrace:'" + ex.StackTrace + "'");
             }
             return finalQuery;
         }
@@ -1187,7 +1187,7 @@ namespace MailSearch
                                         }
                                         catch (Exception ex)
                                         {
-                                            cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Debug(m_ClassName + " - > SearchConcept - > " + ex.StackTrace + ex.Message);
+                                            SearchCommon.SearchResources.ObjLogger.Debug(m_ClassName + " - > SearchConcept - > " + ex.StackTrace + ex.Message);
                                         }
                                     }
                                     phrase = phrase + "\"~" + proximity;
@@ -1264,8 +1264,8 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->GetBooleanQueryForProximitySearch:: Message:'" + ex.Message + "'");
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->GetBooleanQueryForProximitySearch:: StackTrace:'" + ex.StackTrace + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->GetBooleanQueryForProximitySearch:: Message:'" + ex.Message + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->GetBooleanQueryForProximitySearch:: StackTrace:'" + ex.StackTrace + "'");
             }
             try
             {
@@ -1276,8 +1276,8 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->GetBooleanQueryForProximitySearch:: Message:'" + ex.Message + "'");
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->GetBooleanQueryForProximitySearch:: StackTrace:'" + ex.StackTrace + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->GetBooleanQueryForProximitySearch:: Message:'" + ex.Message + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->GetBooleanQueryForProximitySearch:: StackTrace:'" + ex.StackTrace + "'");
             }
             return finalQuery;
         }
@@ -1359,8 +1359,8 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->" + methodName + ":: Message:'" + ex.Message + "'");
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->" + methodName + ":: StackTrace:'" + ex.StackTrace + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->" + methodName + ":: Message:'" + ex.Message + "'");
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->" + methodName + ":: StackTrace:'" + ex.StackTrace + "'");
             }
             return finalQuery;
         }
@@ -1483,7 +1483,7 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - >SplitWordsBySpace - > " + ex.StackTrace + ex.Message);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - >SplitWordsBySpace - > " + ex.StackTrace + ex.Message);
             }
             return words;
         }
@@ -1514,7 +1514,7 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - >removeSpecialChars_forStandardAnalyzer - > " + ex.StackTrace + ex.Message);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - >removeSpecialChars_forStandardAnalyzer - > " + ex.StackTrace + ex.Message);
             }
             return result;
         }
@@ -1570,13 +1570,13 @@ namespace MailSearch
                     {
                         if (includeAttachment)
                         {
-                            cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > SearchConceptForProximitySearch - >Attachment Total Hits:" + topDocs.TotalHits.ToString());
-                            cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > SearchConceptForProximitySearch - > Attachment Hits:" + topDocs.ScoreDocs.Length.ToString());
+                            SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > SearchConceptForProximitySearch - >Attachment Total Hits:" + topDocs.TotalHits.ToString());
+                            SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > SearchConceptForProximitySearch - > Attachment Hits:" + topDocs.ScoreDocs.Length.ToString());
                         }
                         else
                         {
-                            cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > SearchConceptForProximitySearch - >Mails Total Hits:" + topDocs.TotalHits.ToString());
-                            cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > SearchConceptForProximitySearch - > Mails Hits:" + topDocs.ScoreDocs.Length.ToString());
+                            SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > SearchConceptForProximitySearch - >Mails Total Hits:" + topDocs.TotalHits.ToString());
+                            SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > SearchConceptForProximitySearch - > Mails Hits:" + topDocs.ScoreDocs.Length.ToString());
                         }
                         m_MD5List = new List<string>();
                         results = new List<ISearch.Result>();
@@ -1589,7 +1589,7 @@ namespace MailSearch
                                 {
                                     break;
                                 }
-                                if (PrinoVex.ISearch.EMLSearch.EMLSearch.WJOr7fPLr == true)
+                                if (PrinoVex.ISearch.EMLSearch.EMLSearch.m_StopSearch == true)
                                 {
                                     return null;
                                 }
@@ -1600,7 +1600,7 @@ namespace MailSearch
                             }
                             catch (Exception ex)
                             {
-                                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > SearchConcept - > " + ex.StackTrace + ex.Message);
+                                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > SearchConcept - > " + ex.StackTrace + ex.Message);
                             }
                         }
                     }
@@ -1608,7 +1608,7 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > SearchConcept - > " + ex.StackTrace + ex.Message);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > SearchConcept - > " + ex.StackTrace + ex.Message);
             }
             finally
             {
@@ -1660,9 +1660,9 @@ namespace MailSearch
                 SearchDataStructure dataStructure = GetSavedSearchDataStructure(itemType);
                 if (dataStructure != null)
                 {
-                    AKdc0KWcgLdwv63RHT.TokenHighlighter highlighter
-                        = new AKdc0KWcgLdwv63RHT.TokenHighlighter();
-                    highlightedText = highlighter.gmqltmBZh(
+                    Highlighting.TokenHighlighter highlighter
+                        = new Highlighting.TokenHighlighter();
+                    highlightedText = highlighter.GetHighlightedToken(
                                         text,
                                             dataStructure.analyzer,
                                                 dataStructure.query);
@@ -1670,7 +1670,7 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + "->GetHighlightedToken" + ex.StackTrace + ex.Message);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + "->GetHighlightedToken" + ex.StackTrace + ex.Message);
             }
 
             return highlightedText;
@@ -1681,32 +1681,32 @@ namespace MailSearch
         /// </summary>
         /// <returns>Dictionary containing language settings.</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Dictionary<string, cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo>
+        private Dictionary<string, SearchCommon.SearchResources.LanguageInfo>
             GetLanguageList()
         {
             string name = "";
             string displayName = "";
             string indexFolderName = "";
-            cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo language = null;
-            Dictionary<string, cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo>
-                languages = new Dictionary<string, cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo>();
+            SearchCommon.SearchResources.LanguageInfo language = null;
+            Dictionary<string, SearchCommon.SearchResources.LanguageInfo>
+                languages = new Dictionary<string, SearchCommon.SearchResources.LanguageInfo>();
             try
             {
-                if (File.Exists(cTfX2Tuc21QX7xZVSq.SearchResources.ConfigFilePaths.cA52axWxCF) == false)
+                if (File.Exists(SearchCommon.SearchResources.ConfigFilePaths.XML_File_PATH) == false)
                 {
                     // If readers file does not exist then set default language
-                    language = new cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo();
-                    language.HL92hoJCCS = "English";
-                    language.hqb20P35YF = "English";
-                    language.Hxi2Rim64F = "Eng";
-                    languages.Add(language.HL92hoJCCS, language);
+                    language = new SearchCommon.SearchResources.LanguageInfo();
+                    language.m_strName = "English";
+                    language.m_strDisplayName = "English";
+                    language.m_strIndexFolderName = "Eng";
+                    languages.Add(language.m_strName, language);
 
                     throw new Exception("Unable to find readers xml file at location:'" +
-                        cTfX2Tuc21QX7xZVSq.SearchResources.ConfigFilePaths.cA52axWxCF + "'");
+                        SearchCommon.SearchResources.ConfigFilePaths.XML_File_PATH + "'");
                 }
 
                 string xmlText = new TORTEZA.MailExaminerCommon.FileProtection().DecryptXMLFile(
-                                    cTfX2Tuc21QX7xZVSq.SearchResources.ConfigFilePaths.cA52axWxCF);
+                                    SearchCommon.SearchResources.ConfigFilePaths.XML_File_PATH);
                 if (!string.IsNullOrEmpty(xmlText))
                 {
                     XmlDocument xmlDocument = new XmlDocument();
@@ -1739,11 +1739,11 @@ namespace MailSearch
                                     indexFolderName = item.Attributes["IndexFoldeName"].Value;
                                 }
 
-                                language = new cTfX2Tuc21QX7xZVSq.SearchResources.LanguageInfo();
-                                language.HL92hoJCCS = name;
-                                language.hqb20P35YF = displayName;
-                                language.Hxi2Rim64F = indexFolderName;
-                                languages.Add(language.HL92hoJCCS, language);
+                                language = new SearchCommon.SearchResources.LanguageInfo();
+                                language.m_strName = name;
+                                language.m_strDisplayName = displayName;
+                                language.m_strIndexFolderName = indexFolderName;
+                                languages.Add(language.m_strName, language);
                             }
                         }
                     }
@@ -1755,7 +1755,7 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > GetLanguageList - > " + ex.StackTrace + ex.Message);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > GetLanguageList - > " + ex.StackTrace + ex.Message);
             }
 
             return languages;
@@ -1782,7 +1782,7 @@ namespace MailSearch
             }
             catch (Exception ex)
             {
-                cTfX2Tuc21QX7xZVSq.SearchResources.GXt2bWbp4u.Error(m_ClassName + " - > " + ClassMethodName + " - > " + ex.StackTrace + ex.Message);
+                SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > " + ClassMethodName + " - > " + ex.StackTrace + ex.Message);
             }
             return Analyzer;
         }
