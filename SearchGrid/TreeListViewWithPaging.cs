@@ -206,7 +206,7 @@ namespace SearchGrid
                         int columnIndex = m_objDataTableWithPaging.Columns.IndexOf(dc);
 
                         if (p_visibleColumnsDictionary != null && p_visibleColumnsDictionary.ContainsKey((string)oKey))
-                            displayName = p_visibleColumnsDictionary[(string)oKey].OHbwJj5x83;
+                            displayName = p_visibleColumnsDictionary[(string)oKey].ColumnDispName;
 
                         // The stored index is the grid position the column takes, which is the
                         // current column count.
@@ -244,15 +244,15 @@ namespace SearchGrid
                 {
                     if (p_register)
                     {
-                        this.m_objDataTableWithPaging.U0S9thqK2f(m_objDataTableWithPaging_OnRowRemoved);
-                        this.m_objDataTableWithPaging.LFnwxeFAI6(m_objDataTableWithPaging_OnRowInserted);
-                        this.m_objDataTableWithPaging.upJ9uZVsv9(m_objDataTableWithPaging_OnDataTableCleared);
+                        this.m_objDataTableWithPaging.add_OnRowRemoved(m_objDataTableWithPaging_OnRowRemoved);
+                        this.m_objDataTableWithPaging.add_OnRowInserted(m_objDataTableWithPaging_OnRowInserted);
+                        this.m_objDataTableWithPaging.add_OnDataTableCleared(m_objDataTableWithPaging_OnDataTableCleared);
                     }
                     else
                     {
-                        this.m_objDataTableWithPaging.kOT9hphVIu(m_objDataTableWithPaging_OnRowRemoved);
-                        this.m_objDataTableWithPaging.u83wnFbVYU(m_objDataTableWithPaging_OnRowInserted);
-                        this.m_objDataTableWithPaging.jd09TJ2CQZ(m_objDataTableWithPaging_OnDataTableCleared);
+                        this.m_objDataTableWithPaging.remove_OnRowRemoved(m_objDataTableWithPaging_OnRowRemoved);
+                        this.m_objDataTableWithPaging.remove_OnRowInserted(m_objDataTableWithPaging_OnRowInserted);
+                        this.m_objDataTableWithPaging.remove_OnDataTableCleared(m_objDataTableWithPaging_OnDataTableCleared);
                     }
                 }
             }
@@ -521,11 +521,11 @@ namespace SearchGrid
             Image ColImage = null;
             try
             {
-                if (AppSettings.SearchSettings.m4edJDQggm != null && AppSettings.SearchSettings.m4edJDQggm.Count > 0)
+                if (AppSettings.SearchSettings.m_HeaderColNamesAndTheirImages != null && AppSettings.SearchSettings.m_HeaderColNamesAndTheirImages.Count > 0)
                 {
-                    if (AppSettings.SearchSettings.m4edJDQggm.ContainsKey((string)ColumnName))
+                    if (AppSettings.SearchSettings.m_HeaderColNamesAndTheirImages.ContainsKey((string)ColumnName))
                     {
-                        ColImage = AppSettings.SearchSettings.m4edJDQggm[(string)ColumnName];
+                        ColImage = AppSettings.SearchSettings.m_HeaderColNamesAndTheirImages[(string)ColumnName];
                     }
                 }
             }
@@ -595,7 +595,7 @@ namespace SearchGrid
                 checkBoxCol.Name = checkBoxName;
                 checkBoxCol.Filter = new CheckBoxColumnFilter(this);
                 checkBoxCol.Filter.HasUI = false;
-                checkBoxCol.Filter.FilterMode = EnFiltermode.vgo7k4Nlc8;
+                checkBoxCol.Filter.FilterMode = EnFiltermode.Custom;
                 checkBoxCol.AlignCellHorizontal = StringAlignment.Center;
                 checkBoxCol.AlignHeaderHorizontal = StringAlignment.Center;
                 checkBoxCol.Width = 22;
@@ -698,11 +698,11 @@ namespace SearchGrid
                 switch (p_updatePosition)
                 {
                     case SelriVel.Tools.SearchUI.DataTableWithPaging.UpdatePosition.Start:
-                        addTreeListRow(0);
+                        removeTreeListRowAt(0);
                         break;
                     case SelriVel.Tools.SearchUI.DataTableWithPaging.UpdatePosition.End:
                         // The last row is at Count - 1.
-                        addTreeListRow(this.Rows.Count - 1);
+                        removeTreeListRowAt(this.Rows.Count - 1);
                         break;
                 }
             }
@@ -789,7 +789,7 @@ namespace SearchGrid
                 // The Tag is the key that GetCellValue and SetCellValue search by. If the
                 // configured index is past the last cell, the out-of-range catch leaves the row
                 // without a Tag and without details, but it is still returned.
-                tlr.Tag = tlr.Cells[AppSettings.SearchSettings.FGxdxETYWi].Value;
+                tlr.Tag = tlr.Cells[AppSettings.SearchSettings.m_uniqueKey].Value;
                 RaiseEventAddRowDetails(tlr);
 
             }
@@ -850,7 +850,7 @@ namespace SearchGrid
         /// Removes a row from the TreeListView.
         /// </summary>
         /// <param name="p_index">The index of the row.</param>
-        private void addTreeListRow(int p_index)
+        private void removeTreeListRowAt(int p_index)
         {
             try
             {
@@ -862,7 +862,7 @@ namespace SearchGrid
             { }
             catch (Exception Ex)
             {
-                SelriVel.Tools.SearchUI.SearchUserControl.LogError("TreeListViewWithPaging", "addTreeListRow", Ex);
+                SelriVel.Tools.SearchUI.SearchUserControl.LogError("TreeListViewWithPaging", "removeTreeListRowAt", Ex);
             }
             finally
             {
