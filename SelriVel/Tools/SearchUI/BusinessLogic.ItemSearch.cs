@@ -258,7 +258,7 @@ namespace SelriVel.Tools.SearchUI
         }
 
 
-        #region //DE3723 - Prevent parent mail framing when searching by attachment extension (many attachments).
+        #region Prevent parent mail framing when searching by attachment extension (many attachments).
 
         /// <summary>
         /// Detects whether the UI query builder contains an attachment filter on extension/filename fields.
@@ -368,7 +368,6 @@ namespace SelriVel.Tools.SearchUI
         /// <param name="p_messagingItemType">Contains MessagingItem Type</param>
         /// <param name="startSearchParam">Contains the search start parameters</param>
         /// <param name="p_ItemsResultArray">Results array which contains the search results</param>
-        //DE1691
         private int StartItemSearch(
             string p_searchID,
             QueryBuilderClass p_objQueryBuilder,
@@ -695,7 +694,7 @@ namespace SelriVel.Tools.SearchUI
                                     AttachmentTotalHits = 0;
                                 }
 
-                                #region //DE3723 Filter MAIL-result-linked attachments when user is searching by attachment extension/filename
+                                #region Filter MAIL-result-linked attachments when user is searching by attachment extension/filename
                                 // Filtering applies only in attachment result mode, when
                                 // attachments came back and the UI also holds mail filters.
                                 // Otherwise every attachment hit is kept.
