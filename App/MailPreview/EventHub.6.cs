@@ -96,10 +96,10 @@ namespace App.MailPreview
             Dictionary<MessagingItemType, HighlightGroup> HighlightTokensDictinary = new Dictionary<MessagingItemType, HighlightGroup>();
             try
             {
-                string criteria = query.l6nM6YgxGr();
-                if (query.fCNuvvCyFm() != null)
+                string criteria = query.GetGlobalFilter();
+                if (query.GetFiltersFromUI() != null)
                 {
-                    foreach (var item in query.fCNuvvCyFm())
+                    foreach (var item in query.GetFiltersFromUI())
                     {
                         ArrayList criterionList = null;
                         HighlightGroup tokenDictionary = new HighlightGroup();
@@ -134,7 +134,7 @@ namespace App.MailPreview
 
                                     if (!strInputFields.Contains(","))
                                     {
-                                        tokenDictionary.Add(strInputFields, new HighlightTokens(singleFilter.Operand2, AppSettings.SearchSettings.Rhhd3RcGP2, regexType, MailPreview.SearchMode.Exact));
+                                        tokenDictionary.Add(strInputFields, new HighlightTokens(singleFilter.Operand2, AppSettings.SearchSettings.m_HighlightColor, regexType, MailPreview.SearchMode.Exact));
                                     }
                                     else
                                     {
@@ -142,7 +142,7 @@ namespace App.MailPreview
 
                                         foreach (var singleFieldName in inputFields)
                                         {
-                                            tokenDictionary.Add(singleFieldName, new HighlightTokens(singleFilter.Operand2, AppSettings.SearchSettings.Rhhd3RcGP2, regexType, MailPreview.SearchMode.Exact));
+                                            tokenDictionary.Add(singleFieldName, new HighlightTokens(singleFilter.Operand2, AppSettings.SearchSettings.m_HighlightColor, regexType, MailPreview.SearchMode.Exact));
                                         }
                                     }
                                 }
@@ -274,12 +274,12 @@ namespace App.MailPreview
                 if (!string.IsNullOrEmpty(strTempMailPath) && System.IO.File.Exists(strTempMailPath))
                 {
                     fileInfo = new FileInfo(strTempMailPath);
-                    if (fileInfo.DirectoryName.Equals(AppSettings.SearchSettings.A0EdwIYDkQ))
+                    if (fileInfo.DirectoryName.Equals(AppSettings.SearchSettings.str_AppDestinationPath))
                         DeleteTempFile(strTempMailPath);
                 }
-                if (System.IO.Directory.Exists(AppSettings.SearchSettings.wa8dB0ycBM))
+                if (System.IO.Directory.Exists(AppSettings.SearchSettings.str_AppFilePreviewPath))
                 {
-                    string[] files = Directory.GetFiles(AppSettings.SearchSettings.wa8dB0ycBM, "*.*");
+                    string[] files = Directory.GetFiles(AppSettings.SearchSettings.str_AppFilePreviewPath, "*.*");
                     DeleteFiles(files);
                 }
 
@@ -309,7 +309,7 @@ namespace App.MailPreview
                                     fileInfo = new FileInfo(files[fileCount]);
                                     if (fileInfo.Extension.ToLower().Equals(".eml"))
                                     {
-                                        if (!fileInfo.Directory.Parent.FullName.Equals(AppSettings.SearchSettings.oVI0huJQcN))
+                                        if (!fileInfo.Directory.Parent.FullName.Equals(AppSettings.SearchSettings.str_DestinationPath))
                                             System.IO.File.Delete(files[fileCount]);
                                     }
                                     else
@@ -343,7 +343,7 @@ namespace App.MailPreview
                     fileInfo = new FileInfo(strTempMailPath);
                     if (fileInfo.Extension.ToLower().Contains("eml"))
                     {
-                        if (fileInfo.Directory.FullName.Equals(AppSettings.SearchSettings.oVI0huJQcN))
+                        if (fileInfo.Directory.FullName.Equals(AppSettings.SearchSettings.str_DestinationPath))
                             System.IO.File.Delete(strTempMailPath);
                     }
                     else
@@ -365,53 +365,53 @@ namespace App.MailPreview
             List<string> regexFields = null;
             try
             {
-                queryText = saveParams.xn4wNBkT8R;
-                SearchRequest ss = BinaryDesirialize(AppSettings.SearchSettings.VWbdDBsnvR);
-                Dictionary<string, ItemRecord> s = ss.xFqMYlnKeL;
-                if (s.ContainsKey(saveParams.xn4wNBkT8R))
-                    s.Remove(saveParams.xn4wNBkT8R);
+                queryText = saveParams.name;
+                SearchRequest ss = BinaryDesirialize(AppSettings.SearchSettings.m_SavedResultsFileName);
+                Dictionary<string, ItemRecord> s = ss.completeSearchResultDictionary;
+                if (s.ContainsKey(saveParams.name))
+                    s.Remove(saveParams.name);
                 ItemRecord df = null;
-                if (AppSettings.SearchSettings.svNdkFjjtd == SearchUserControl.SearchType.General || AppSettings.SearchSettings.svNdkFjjtd == SearchUserControl.SearchType.Proximity)
+                if (AppSettings.SearchSettings.m_SearchTypeWhenSearchWasClicked == SearchUserControl.SearchType.General || AppSettings.SearchSettings.m_SearchTypeWhenSearchWasClicked == SearchUserControl.SearchType.Proximity)
                 {
-                    df = new ItemRecord(saveParams.xn4wNBkT8R, GetTypeVisibility(), AppSettings.SearchSettings.svNdkFjjtd, queryBuilder);
-                    df.noJMXOqYFy = saveParams.Ef9wERCLGb;
+                    df = new ItemRecord(saveParams.name, GetTypeVisibility(), AppSettings.SearchSettings.m_SearchTypeWhenSearchWasClicked, queryBuilder);
+                    df.m_SearchSubType = saveParams.SelectedSearchSubtype;
                 }
-                else if (AppSettings.SearchSettings.svNdkFjjtd == SearchUserControl.SearchType.PreDefined)
+                else if (AppSettings.SearchSettings.m_SearchTypeWhenSearchWasClicked == SearchUserControl.SearchType.PreDefined)
                 {
                     tempDefinedFilters = null;
                     if (facets != null)
                     {
                         tempDefinedFilters = facets();
                     }
-                    df = new ItemRecord(saveParams.xn4wNBkT8R, GetTypeVisibility(), SearchUserControl.SearchType.PreDefined, tempDefinedFilters, (List<string>)null, highlightTokensByType);
+                    df = new ItemRecord(saveParams.name, GetTypeVisibility(), SearchUserControl.SearchType.PreDefined, tempDefinedFilters, (List<string>)null, highlightTokensByType);
                 }
-                else if (AppSettings.SearchSettings.svNdkFjjtd == SearchUserControl.SearchType.Advance)
+                else if (AppSettings.SearchSettings.m_SearchTypeWhenSearchWasClicked == SearchUserControl.SearchType.Advance)
                 {
                     tempDefinedFilters = null;
-                    if (hoaw36gX1G != null)
+                    if (m_objGetAdvanceDetailsDelegate != null)
                     {
-                        tempDefinedFilters = hoaw36gX1G();
+                        tempDefinedFilters = m_objGetAdvanceDetailsDelegate();
                     }
                     if (timer != null)
                     {
                         regexFields = timer();
                     }
-                    df = new ItemRecord(saveParams.xn4wNBkT8R, GetTypeVisibility(), SearchUserControl.SearchType.Advance, tempDefinedFilters, regexFields, highlightTokensByType);
+                    df = new ItemRecord(saveParams.name, GetTypeVisibility(), SearchUserControl.SearchType.Advance, tempDefinedFilters, regexFields, highlightTokensByType);
                 }
 
                 if (currentOperation != null && GetTypeVisibility().ContainsKey(MessagingItemType.MAIL) && GetTypeVisibility()[MessagingItemType.MAIL])
-                    df.tdZMmK9TQV = currentOperation.m_ResultArray;
+                    df.m_MailResult = currentOperation.m_ResultArray;
 
                 if (attachmentProcessor != null && GetTypeVisibility().ContainsKey(MessagingItemType.ATTACHMENT) && GetTypeVisibility()[MessagingItemType.ATTACHMENT])
-                    df.DqgMSfYHpr = attachmentProcessor.m_ResultArray;
+                    df.m_AttachmentResult = attachmentProcessor.m_ResultArray;
 
                 if (calendarSearchProcess != null && GetTypeVisibility().ContainsKey(MessagingItemType.CONTACTITEM) && GetTypeVisibility()[MessagingItemType.CONTACTITEM])
-                    df.G18M477URI = calendarSearchProcess.m_ResultArray;
+                    df.m_ContactResult = calendarSearchProcess.m_ResultArray;
                 if (df != null)
-                    df.aBoMajAsnb = saveParams.PE8wbKe8Vr;
-                s.Add(saveParams.xn4wNBkT8R, df);
+                    df.SearchSave_Note = saveParams.Note;
+                s.Add(saveParams.name, df);
                 folderPaths = new List<string>(s.Keys);
-                return BinarySerializaltion(AppSettings.SearchSettings.VWbdDBsnvR, ss);
+                return BinarySerializaltion(AppSettings.SearchSettings.m_SavedResultsFileName, ss);
             }
             catch (Exception ex)
             {
@@ -441,13 +441,13 @@ namespace App.MailPreview
             BinaryFormatter bnryformatter = null;
             try
             {
-                if (p_searchStore.xFqMYlnKeL == null && File.Exists(p_filePath))
+                if (p_searchStore.completeSearchResultDictionary == null && File.Exists(p_filePath))
                     return true;
 
                 if (File.Exists(p_filePath))
                 {
                     FileInfo info = new FileInfo(p_filePath);
-                    if (info.DirectoryName.Equals(AppSettings.SearchSettings.oVI0huJQcN))
+                    if (info.DirectoryName.Equals(AppSettings.SearchSettings.str_DestinationPath))
                         File.Delete(p_filePath);
                     info = null;
                 }
@@ -509,8 +509,8 @@ namespace App.MailPreview
             int count = 0;
             try
             {
-                SearchRequest ss = BinaryDesirialize(AppSettings.SearchSettings.VWbdDBsnvR);
-                Dictionary<string, ItemRecord> s = ss.xFqMYlnKeL;
+                SearchRequest ss = BinaryDesirialize(AppSettings.SearchSettings.m_SavedResultsFileName);
+                Dictionary<string, ItemRecord> s = ss.completeSearchResultDictionary;
                 string resultsDescription = "General Search";
                 if (s.Count > 0 && s.ContainsKey(p_name))
                 {
@@ -518,18 +518,18 @@ namespace App.MailPreview
 
 
                     folderPaths = new List<string>(s.Keys);
-                    if (s[p_name].dsVMQJWq4Y == SearchUserControl.SearchType.General || s[p_name].dsVMQJWq4Y == SearchUserControl.SearchType.Proximity)
+                    if (s[p_name].m_SearchType == SearchUserControl.SearchType.General || s[p_name].m_SearchType == SearchUserControl.SearchType.Proximity)
                     {
-                        AppSettings.SearchSettings.svNdkFjjtd = SearchUserControl.SearchType.General;
-                        queryBuilder = s[p_name].WwTMeMSnvJ;
-                        resultsDescription = s[p_name].noJMXOqYFy;
-                        SetTypeVisibility(s[p_name].V0XMJaBtnv);
-                        if (pageLoaded != null) pageLoaded(p_name, queryBuilder, s[p_name].dsVMQJWq4Y, resultsDescription);
+                        AppSettings.SearchSettings.m_SearchTypeWhenSearchWasClicked = SearchUserControl.SearchType.General;
+                        queryBuilder = s[p_name].m_objQueryBuilder;
+                        resultsDescription = s[p_name].m_SearchSubType;
+                        SetTypeVisibility(s[p_name].m_selectedMessagingItemType);
+                        if (pageLoaded != null) pageLoaded(p_name, queryBuilder, s[p_name].m_SearchType, resultsDescription);
                         if (ResultsReady != null)
                         {
-                            if (s[p_name].dsVMQJWq4Y == SearchUserControl.SearchType.General)
+                            if (s[p_name].m_SearchType == SearchUserControl.SearchType.General)
                                 ResultsReady(SearchUserControl.SearchType.General);
-                            else if (s[p_name].dsVMQJWq4Y == SearchUserControl.SearchType.Proximity)
+                            else if (s[p_name].m_SearchType == SearchUserControl.SearchType.Proximity)
                             {
                                 ResultsReady(SearchUserControl.SearchType.Proximity);
                             }
@@ -577,30 +577,30 @@ namespace App.MailPreview
             SearchUserControl.SearchType typeTemp = SearchUserControl.SearchType.PreDefined;
             try
             {
-                Dictionary<string, ItemRecord> s = p_searchStore.xFqMYlnKeL;
+                Dictionary<string, ItemRecord> s = p_searchStore.completeSearchResultDictionary;
                 if (s.Count > 0 && s.ContainsKey(p_Name))
                 {
                     ResetAll();
                     folderPaths = new List<string>(s.Keys);
-                    highlightTokensByType = s[p_Name].YrpMDZo3PM;
-                    SetTypeVisibility(s[p_Name].V0XMJaBtnv);
-                    if (s[p_Name].dsVMQJWq4Y == SearchUserControl.SearchType.Advance)
+                    highlightTokensByType = s[p_Name].m_HighlightingTokens;
+                    SetTypeVisibility(s[p_Name].m_selectedMessagingItemType);
+                    if (s[p_Name].m_SearchType == SearchUserControl.SearchType.Advance)
                     {
                         typeTemp = SearchUserControl.SearchType.Advance;
-                        AppSettings.SearchSettings.svNdkFjjtd = SearchUserControl.SearchType.Advance;
-                        if (connectionClosed != null) connectionClosed(p_Name, ((DynamicFilterDetails)s[p_Name].TdUMAfCtKp[0]).FolderFilters, s[p_Name].TdUMAfCtKp);
+                        AppSettings.SearchSettings.m_SearchTypeWhenSearchWasClicked = SearchUserControl.SearchType.Advance;
+                        if (connectionClosed != null) connectionClosed(p_Name, ((DynamicFilterDetails)s[p_Name].m_FilterDetails[0]).FolderFilters, s[p_Name].m_FilterDetails);
                         if (buffer != null)
                         {
-                            buffer(s[p_Name].RgfMVhAKGQ);
+                            buffer(s[p_Name].m_RegexColumnNames);
                         }
                     }
-                    else if (s[p_Name].dsVMQJWq4Y == SearchUserControl.SearchType.PreDefined)
+                    else if (s[p_Name].m_SearchType == SearchUserControl.SearchType.PreDefined)
                     {
                         typeTemp = SearchUserControl.SearchType.PreDefined;
-                        AppSettings.SearchSettings.svNdkFjjtd = SearchUserControl.SearchType.PreDefined;
+                        AppSettings.SearchSettings.m_SearchTypeWhenSearchWasClicked = SearchUserControl.SearchType.PreDefined;
                         if (messageReceived != null)
                         {
-                            messageReceived(p_Name, ((PreDefinedFilterDetails)s[p_Name].TdUMAfCtKp[0]).FolderIDs, s[p_Name].TdUMAfCtKp);
+                            messageReceived(p_Name, ((PreDefinedFilterDetails)s[p_Name].m_FilterDetails[0]).FolderIDs, s[p_Name].m_FilterDetails);
                         }
                     }
 
@@ -626,9 +626,9 @@ namespace App.MailPreview
         {
             try
             {
-                if (!File.Exists(AppSettings.SearchSettings.VWbdDBsnvR))
+                if (!File.Exists(AppSettings.SearchSettings.m_SavedResultsFileName))
                 {
-                    BinarySerializaltion(AppSettings.SearchSettings.VWbdDBsnvR, new SearchRequest(null));
+                    BinarySerializaltion(AppSettings.SearchSettings.m_SavedResultsFileName, new SearchRequest(null));
                 }
             }
             catch (Exception ex)
@@ -659,7 +659,7 @@ namespace App.MailPreview
                 catch (FileNotFoundException)
                 {
                     if (fileStream != null) fileStream.Close();
-                    BinarySerializaltion(AppSettings.SearchSettings.VWbdDBsnvR, new SearchRequest(null));
+                    BinarySerializaltion(AppSettings.SearchSettings.m_SavedResultsFileName, new SearchRequest(null));
                     fileStream = File.OpenRead(p_filePath);
                 }
                 BinaryFormatter bnryformatter = new BinaryFormatter();
@@ -691,8 +691,8 @@ namespace App.MailPreview
         {
             try
             {
-                SearchRequest ss = BinaryDesirialize(AppSettings.SearchSettings.VWbdDBsnvR);
-                Dictionary<string, ItemRecord> s = ss.xFqMYlnKeL;
+                SearchRequest ss = BinaryDesirialize(AppSettings.SearchSettings.m_SavedResultsFileName);
+                Dictionary<string, ItemRecord> s = ss.completeSearchResultDictionary;
                 folderPaths = new List<string>(s.Keys);
                 return folderPaths;
             }
@@ -715,11 +715,11 @@ namespace App.MailPreview
             try
             {
                 SavedResultsnamelist = new Dictionary<string, string>();
-                SearchRequest ss = BinaryDesirialize(AppSettings.SearchSettings.VWbdDBsnvR);
-                Dictionary<string, ItemRecord> s = ss.xFqMYlnKeL;
+                SearchRequest ss = BinaryDesirialize(AppSettings.SearchSettings.m_SavedResultsFileName);
+                Dictionary<string, ItemRecord> s = ss.completeSearchResultDictionary;
                 foreach (string key in s.Keys)
                 {
-                    SavedResultsnamelist.Add(key, s[key].aBoMajAsnb);
+                    SavedResultsnamelist.Add(key, s[key].SearchSave_Note);
                 }
                 return SavedResultsnamelist;
             }

@@ -400,7 +400,7 @@ namespace App.MailPreview
 			{
 				ResetAll();
 				queryBuilder = new SelriVel.Tools.SearchUI.QueryBuilderClass();
-				queryBuilder.odFMcpGaIa(Keyword);
+				queryBuilder.SetGlobalFilter(Keyword);
 				highlightTokensByType = createHighlightingTokens(queryBuilder, SelriVel.Tools.SearchUI.SearchUserControl.SearchType.General, default(PrinoVex.ISearch.ISearch.SearchMode), null);
 				InitMailProcessor();
 				keywordSearchResult = DeSerialize(path);
@@ -418,11 +418,11 @@ namespace App.MailPreview
 					{
 						currentOperation.ClearAllCheckedEntry(SelriVel.Tools.SearchUI.MessagingItemType.MAIL);
 					}
-					Interlocked.Increment(ref AppSettings.SearchSettings.h8mdMyMBhV);
+					Interlocked.Increment(ref AppSettings.SearchSettings.KeywordLoadCount);
 					SelriVel.Tools.SearchUI.ProcessResultItem.ProcessResultItem.ProcessResultPayload state = new SelriVel.Tools.SearchUI.ProcessResultItem.ProcessResultItem.ProcessResultPayload
 					{
-						QB82B45LS6 = keywordSearchResult.MailResult,
-						z2N2iHqpMk = keywordSearchResult.TotalMailHits
+						p_ListResult = keywordSearchResult.MailResult,
+						p_TotalHitsCount = keywordSearchResult.TotalMailHits
 					};
 					global::System.Threading.ThreadPool.QueueUserWorkItem(currentOperation.ProcessResult, state);
 				}
@@ -432,17 +432,17 @@ namespace App.MailPreview
 					InitAttachmentProcessor();
 					p_resultCount += keywordSearchResult.TotalAttachmentHits;
 					attachmentProcessor.ClearAllCheckedEntry(SelriVel.Tools.SearchUI.MessagingItemType.ATTACHMENT);
-					Interlocked.Increment(ref AppSettings.SearchSettings.h8mdMyMBhV);
+					Interlocked.Increment(ref AppSettings.SearchSettings.KeywordLoadCount);
 					SelriVel.Tools.SearchUI.ProcessResultItem.ProcessResultItem.ProcessResultPayload attachmentState = new SelriVel.Tools.SearchUI.ProcessResultItem.ProcessResultItem.ProcessResultPayload
 					{
-						QB82B45LS6 = keywordSearchResult.AttachmentResult,
-						z2N2iHqpMk = keywordSearchResult.TotalAttachmentHits
+						p_ListResult = keywordSearchResult.AttachmentResult,
+						p_TotalHitsCount = keywordSearchResult.TotalAttachmentHits
 					};
 					global::System.Threading.ThreadPool.QueueUserWorkItem(attachmentProcessor.ProcessResult, attachmentState);
 				}
 				if (hasResults)
 				{
-					AppSettings.SearchSettings.G15duqmF7j.WaitOne();
+					AppSettings.SearchSettings.KeywordLoadEvwnt.WaitOne();
 				}
 				return true;
 			}
@@ -536,22 +536,22 @@ namespace App.MailPreview
 			bool endsWithSpace = text.EndsWith(" ");
 			if (startsWithSpace && endsWithSpace)
 			{
-				return global::System.Convert.ToString(pState) + " <span style=background-color:" + global::System.Drawing.ColorTranslator.ToHtml(AppSettings.SearchSettings.Rhhd3RcGP2) + ">" + text + "</span> " + global::System.Convert.ToString(pEnd);
+				return global::System.Convert.ToString(pState) + " <span style=background-color:" + global::System.Drawing.ColorTranslator.ToHtml(AppSettings.SearchSettings.m_HighlightColor) + ">" + text + "</span> " + global::System.Convert.ToString(pEnd);
 			}
 			if (startsWithSpace)
 			{
-				return global::System.Convert.ToString(pState) + " <span style=background-color:" + global::System.Drawing.ColorTranslator.ToHtml(AppSettings.SearchSettings.Rhhd3RcGP2) + ">" + text + "</span>" + global::System.Convert.ToString(pEnd);
+				return global::System.Convert.ToString(pState) + " <span style=background-color:" + global::System.Drawing.ColorTranslator.ToHtml(AppSettings.SearchSettings.m_HighlightColor) + ">" + text + "</span>" + global::System.Convert.ToString(pEnd);
 			}
 			if (endsWithSpace)
 			{
-				return global::System.Convert.ToString(pState) + "<span style=background-color:" + global::System.Drawing.ColorTranslator.ToHtml(AppSettings.SearchSettings.Rhhd3RcGP2) + ">" + text + "</span> " + global::System.Convert.ToString(pEnd);
+				return global::System.Convert.ToString(pState) + "<span style=background-color:" + global::System.Drawing.ColorTranslator.ToHtml(AppSettings.SearchSettings.m_HighlightColor) + ">" + text + "</span> " + global::System.Convert.ToString(pEnd);
 			}
-			return global::System.Convert.ToString(pState) + "<span style=background-color:" + global::System.Drawing.ColorTranslator.ToHtml(AppSettings.SearchSettings.Rhhd3RcGP2) + ">" + text + "</span>" + global::System.Convert.ToString(pEnd);
+			return global::System.Convert.ToString(pState) + "<span style=background-color:" + global::System.Drawing.ColorTranslator.ToHtml(AppSettings.SearchSettings.m_HighlightColor) + ">" + text + "</span>" + global::System.Convert.ToString(pEnd);
 		}
 
 		private string WrapHighlight(global::System.Text.RegularExpressions.Match match)
 		{
-			return "<span style=background-color:" + global::System.Drawing.ColorTranslator.ToHtml(AppSettings.SearchSettings.Rhhd3RcGP2) + ">" + match.Value + "</span>";
+			return "<span style=background-color:" + global::System.Drawing.ColorTranslator.ToHtml(AppSettings.SearchSettings.m_HighlightColor) + ">" + match.Value + "</span>";
 		}
 
 		internal class IterationState
