@@ -104,7 +104,8 @@ namespace SelriVel.SearchUI.Tests
         {
             using (var form = new Form { Width = 1200, Height = 800 })
             {
-                SearchUserControl control = Start(form, 252, out _);
+                MailStore store;
+                SearchUserControl control = Start(form, 252, out store);
                 Search(control, "budget");
                 Assert.Equal(252, MessageClass.m_intFoundCount);
                 control.checkAllItem.Checked = true;
@@ -125,6 +126,25 @@ namespace SelriVel.SearchUI.Tests
                 var selected = control.GetSelectedItems();
                 Assert.Equal(250, selected.Count);
                 Assert.Equal(250, selected.Cast<object>().Distinct().Count());
+
+                // The engine's own duplicate removal holds on the later pages too: 250.eml and
+                // 251.eml repeat 0.eml and 1.eml.
+                PrinoVex.ISearch.SearchReturnTypeParams mails = null;
+                SearchUserControl.StartSearchEventHandler unique = (PrinoVex.ISearch.SearchParams sp, out PrinoVex.ISearch.SearchReturnTypeParams r) =>
+                {
+                    sp.RemoveDuplicateResults = true;
+                    r = store.Engine.Search(sp);
+                    if (sp.itemType == PrinoVex.ISearch.ISearch.MessagingItemType.MAIL) mails = r;
+                };
+                control.OnSearchClick += unique;
+                OnDialog(f => f.DialogResult = DialogResult.No); // "save the results first?"
+                Search(control, "budget");
+                control.OnSearchClick -= unique;
+                var found = mails.Results.ToList();
+                for (int start = 101; start <= 201; start += 100)
+                    found.AddRange(store.Engine.GetResult(new PrinoVex.ISearch.GetResultsParams { itemType = PrinoVex.ISearch.ISearch.MessagingItemType.MAIL, StartCount = start, ConsiderPaging = true }));
+                Assert.Equal(250, found.Select(r => int.Parse(Path.GetFileNameWithoutExtension(r.FilePath)) % 250).Distinct().Count());
+                Assert.Equal(250, found.Count);
             }
         }
 
