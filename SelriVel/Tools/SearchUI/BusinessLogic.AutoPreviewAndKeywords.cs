@@ -158,8 +158,7 @@ namespace SelriVel.Tools.SearchUI
                                             MatchedString = objMatch.Value;
                                             int totalTurnsOfFoundBody = indexOfSymbolGreater;
                                             totalTurnsOfFoundBody = indexOfPattern + totalTurnsOfFoundBody + 1;
-                                            int indexOfBodyStart = indexStartBodyTag;
-                                            TotalTurns = indexOfBodyStart + totalTurnsOfFoundBody + 1;
+                                            TotalTurns = indexStartBodyTag + totalTurnsOfFoundBody + 1;
                                         }
                                     }
                                 }
@@ -175,8 +174,7 @@ namespace SelriVel.Tools.SearchUI
                                         MatchedString = objMatch.Value;
                                         int totalTurnsOfFoundBody = indexOfSymbolGreater;
                                         totalTurnsOfFoundBody = indexOfPattern + totalTurnsOfFoundBody + 1;
-                                        int indexOfBodyStart = indexStartBodyTag;
-                                        TotalTurns = indexOfBodyStart + totalTurnsOfFoundBody + 1;
+                                        TotalTurns = indexStartBodyTag + totalTurnsOfFoundBody + 1;
                                     }
                                 }
                             }
@@ -227,8 +225,7 @@ namespace SelriVel.Tools.SearchUI
                                             MatchedString = objMatch.Value;
                                             int totalTurnsOfFoundBody = indexOfSymbolGreater;
                                             totalTurnsOfFoundBody = indexOfPattern + totalTurnsOfFoundBody + 1;
-                                            int indexOfBodyStart = indexStartBodyTag;
-                                            TotalTurns = indexOfBodyStart + totalTurnsOfFoundBody + 1;
+                                            TotalTurns = indexStartBodyTag + totalTurnsOfFoundBody + 1;
                                         }
                                     }
                                 }
@@ -244,8 +241,7 @@ namespace SelriVel.Tools.SearchUI
                                         MatchedString = objMatch.Value;
                                         int totalTurnsOfFoundBody = indexOfSymbolGreater;
                                         totalTurnsOfFoundBody = indexOfPattern + totalTurnsOfFoundBody + 1;
-                                        int indexOfBodyStart = indexStartBodyTag;
-                                        TotalTurns = indexOfBodyStart + totalTurnsOfFoundBody + 1;
+                                        TotalTurns = indexStartBodyTag + totalTurnsOfFoundBody + 1;
                                     }
                                 }
                             }
