@@ -366,6 +366,7 @@ namespace App.MailPreview
 			try
 			{
 				binaryFormatter = new global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+				binaryFormatter.Binder = new global::SelriVel.Tools.SearchUI.BusinessLogic.SavedResultsBinder();
 				if (!File.Exists(p_strDeSerialiseFilePath))
 				{
 					return result;

@@ -663,6 +663,7 @@ namespace App.MailPreview
                     fileStream = File.OpenRead(p_filePath);
                 }
                 BinaryFormatter bnryformatter = new BinaryFormatter();
+                bnryformatter.Binder = new global::SelriVel.Tools.SearchUI.BusinessLogic.SavedResultsBinder();
                 p_searchStore = (SearchRequest)bnryformatter.Deserialize(fileStream);
                 fileStream.Close();
             }

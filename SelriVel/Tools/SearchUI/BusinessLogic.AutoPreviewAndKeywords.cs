@@ -509,6 +509,7 @@ namespace SelriVel.Tools.SearchUI
             try
             {
                 formatter = new BinaryFormatter();
+                formatter.Binder = new SavedResultsBinder();
                 if (!System.IO.File.Exists(p_strDeSerialiseFilePath)) return result;
                 objFilestream = System.IO.File.Open(p_strDeSerialiseFilePath, FileMode.Open);
                 result = (ISearch.KeywordSearchResult)formatter.Deserialize(objFilestream);

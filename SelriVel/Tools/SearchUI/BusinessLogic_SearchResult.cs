@@ -929,6 +929,7 @@ namespace SelriVel.Tools.SearchUI
                 }
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryReader =
                                         new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                binaryReader.Binder = new SavedResultsBinder();
                 p_searchStore = (SearchStore)binaryReader.Deserialize(fs);
                 if (p_searchStore.completeSearchResultDictionary == null)
                     p_searchStore = new SearchStore(new Dictionary<string, CompleteSearchResult>());
@@ -947,6 +948,38 @@ namespace SelriVel.Tools.SearchUI
                 }
             }
             return p_searchStore;
+        }
+
+        /// <summary>
+        /// Restricts the reading of saved results (the store and keyword results) to the types this
+        /// program writes into them: its own classes, plain values, and the lists and
+        /// dictionaries that hold them. A file naming any other type throws.
+        /// </summary>
+        internal sealed class SavedResultsBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !IsAllowedType(type))
+                    throw new System.Runtime.Serialization.SerializationException("Type is not allowed: " + typeName);
+                return type;
+            }
+
+            private static bool IsAllowedType(Type type)
+            {
+                if (type.IsArray)
+                    return IsAllowedType(type.GetElementType());
+                if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime)
+                    || type == typeof(TimeSpan) || type == typeof(Guid) || type == typeof(Hashtable) || type == typeof(ArrayList))
+                    return true;
+                if (type.Assembly == typeof(SavedResultsBinder).Assembly)
+                    return !type.IsGenericType || type.GetGenericArguments().All(IsAllowedType);
+                // Lists, dictionaries and their key comparers, of allowed types only.
+                if (type.IsGenericType && type.Assembly == typeof(List<>).Assembly && type.Namespace == "System.Collections.Generic"
+                    && (type.Name == "List`1" || type.Name == "Dictionary`2" || type.Name == "KeyValuePair`2" || type.Name.EndsWith("EqualityComparer`1")))
+                    return type.GetGenericArguments().All(IsAllowedType);
+                return false;
+            }
         }
 
         /// <summary>

@@ -698,7 +698,7 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// Restricts deserialization of the scanned files list to data types.
         /// </summary>
-        private sealed class ScannedFilesBinder : SerializationBinder
+        internal sealed class ScannedFilesBinder : SerializationBinder
         {
             public override Type BindToType(string assemblyName, string typeName)
             {

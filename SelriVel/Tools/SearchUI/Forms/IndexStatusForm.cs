@@ -225,6 +225,7 @@ namespace SelriVel.Tools.SearchUI.Forms
                     using (m_FileStream = new FileStream(m_ScannedFile.FullName, FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read))
                     {
                         m_BinaryFormat = new BinaryFormatter();
+                        m_BinaryFormat.Binder = new SearchUserControl.ScannedFilesBinder();
                         ScannedFileData = (DataTable)m_BinaryFormat.Deserialize(m_FileStream);
                         if (ScannedFileData != null && ScannedFileData.Columns.Contains("IndexStatus"))
                         {
