@@ -151,6 +151,9 @@ namespace SelriVel.SearchUI.Tests
             Assert.Equal(new[] { "mail1.eml" }, Find(ISearch.SearchMode.GeneralSearch, "invoice", null, null, ISearch.MessagingItemType.MAIL, received("2")));
             Assert.Empty(Find(ISearch.SearchMode.GeneralSearch, "invoice", null, null, ISearch.MessagingItemType.MAIL, received("3")));
             Assert.Equal(new[] { "meeting.eml" }, Find(ISearch.SearchMode.GeneralSearch, "roadmap", null, null, ISearch.MessagingItemType.APPOINTMENTITEM));
+            var noGlobal = new Dictionary<ISearch.SearchFilterItem, ISearch.Filter[]> { { ISearch.SearchFilterItem.ItemType, new[] { Filter("ItemType", "Calendar", ISearch.Conjuntions.OR) } },
+                { ISearch.SearchFilterItem.PSTPaths, new[] { Filter("m_strFolderID", EngineIndexFixture.Reader, ISearch.Conjuntions.AND) } } };
+            Assert.Equal(1, m_Index.Engine.Search(new SearchParams { IndexPath = m_Index.IndexRoot, DicFilterObj = noGlobal, objSearchMode = ISearch.SearchMode.GeneralSearch, itemType = ISearch.MessagingItemType.APPOINTMENTITEM }).TotalHits);
             var attachment = Search(ISearch.SearchMode.GeneralSearch, ISearch.MessagingItemType.ATTACHMENT, Filter("ATTACHMENT", "zebra", ISearch.Conjuntions.AND)).Results.Single();
             Assert.Equal("mail2.eml", ((AttachmentID)attachment.ItemID).m_objItemID.m_strMailID);
         }

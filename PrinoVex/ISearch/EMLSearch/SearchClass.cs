@@ -544,7 +544,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 {
                     if (ObjMultiFilter != null && ObjMultiFilter.Count > 0)
                     {
-                        if (ObjMultiFilter[ISearch.SearchFilterItem.SEARCHWITHIN] != null)
+                        if (ObjMultiFilter.ContainsKey(ISearch.SearchFilterItem.SEARCHWITHIN) && ObjMultiFilter[ISearch.SearchFilterItem.SEARCHWITHIN] != null)
                         {
                             objFilter = ObjMultiFilter[ISearch.SearchFilterItem.SEARCHWITHIN];
                         }
@@ -2587,7 +2587,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 {
                     if (ObjMultiFilter != null && ObjMultiFilter.Count > 0)
                     {
-                        if (ObjMultiFilter[ISearch.SearchFilterItem.SEARCHWITHIN] != null)
+                        if (ObjMultiFilter.ContainsKey(ISearch.SearchFilterItem.SEARCHWITHIN) && ObjMultiFilter[ISearch.SearchFilterItem.SEARCHWITHIN] != null)
                         {
                             objFilter = ObjMultiFilter[ISearch.SearchFilterItem.SEARCHWITHIN];
                         }
