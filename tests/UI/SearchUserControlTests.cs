@@ -343,6 +343,29 @@ namespace SelriVel.SearchUI.Tests
             }
         }
 
+        [Fact]
+        public void AttachmentRowWithAMailRow_KeepsEveryAttachmentWhoseMailMatches()
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                // 120 mails, each with one attachment; the subject repeats "budget" i % 7 times, so the
+                // mails rank in another order than the attachments.
+                SearchUserControl control = Start(form, 120, out _, null, i => "From: a@example.com\r\nSubject: Budget " + string.Concat(Enumerable.Repeat("budget ", i % 7)) +
+                    "\r\nMessage-ID: <" + i + "@example.com>\r\nContent-Type: multipart/mixed; boundary=b\r\n\r\n--b\r\nContent-Type: text/plain\r\n\r\nHello\r\n--b\r\n" +
+                    "Content-Type: text/plain\r\nContent-Disposition: attachment; filename=notes" + i + ".txt\r\n\r\nNotes\r\n--b--\r\n");
+                var add = Field<FiltersUserControl>(control, "m_filterUserControl").BtnAddCriteria;
+                Control rows = control.Controls.Find("flowLayoutPanelFilters", true)[0];
+                foreach (var row in new[] { new[] { "MAIL", "Subject", "budget" }, new[] { "ATTACHMENT", "Extension", "txt" } })
+                {
+                    ((ToolStripMenuItem)add.DropDownItems[row[0]]).DropDownItems[row[1]].PerformClick();
+                    rows.Controls[rows.Controls.Count - 1].Controls["SearchWord"].Text = row[2];
+                }
+                Search(control, "");
+                // The first page of attachments (100), none dropped for a mail beyond the first page of mails.
+                Assert.Equal(100, MessageClass.m_intFoundCount);
+            }
+        }
+
         // Indexes `count` generated mails ("Budget meeting i", from 250 on repeating 0, 1, ...; or text(i) when given), and a
         // meeting request when given, and shows the control as the start wires it.
         static SearchUserControl Start(Form form, int count, out MailStore store, string meeting = null, Func<int, string> text = null)

@@ -725,6 +725,14 @@ namespace SelriVel.Tools.SearchUI
                                             // count increment, so the busy event stays unset until
                                             // both are done.
                                             bc(mailSearchParams, out mailReturnValue);
+                                            // The search hands back one page of mails; the rest of
+                                            // the matching mails are fetched too, so no attachment
+                                            // loses a parent that lies on a later page.
+                                            if (mailReturnValue != null && mailReturnValue.Results != null && mailReturnValue.TotalHits > mailReturnValue.Results.Count && bz != null)
+                                            {
+                                                var moreMails = bz(new PrinoVex.ISearch.GetResultsParams { itemType = mailSearchParams.itemType, StartCount = mailReturnValue.Results.Count + 1, ConsiderPaging = false });
+                                                if (moreMails != null) mailReturnValue.Results.AddRange(moreMails);
+                                            }
 
                                             // Parent keys are compared ignoring case. The set is
                                             // created only after the mail query call returns. If
