@@ -641,7 +641,9 @@ namespace SelriVel.Tools.SearchUI.Classes
                 queryCollection = new ArrayList();
                 if (m_AdvanceSearchUserControl.flowLayoutPnl_AdvanceSearch.InvokeRequired)
                 {
-                    queryCollection = (ArrayList)m_AdvanceSearchUserControl.flowLayoutPnl_AdvanceSearch.Invoke(new QueryBuilderClassDelegate(GenerateQueryBuilderClass), new object[] { RegexFieldNames });
+                    object[] args = new object[] { RegexFieldNames };
+                    queryCollection = (ArrayList)m_AdvanceSearchUserControl.flowLayoutPnl_AdvanceSearch.Invoke(new QueryBuilderClassDelegate(GenerateQueryBuilderClass), args);
+                    RegexFieldNames = (List<string>)args[0];
                 }
                 else
                 {
