@@ -404,11 +404,16 @@ try
             l_extList.Add(ext);
         }
 
-        if (l_extList.Count > 0)
-            Fields["AttachmentExtension"] = l_extList;
+        // Every language worker of the item shares Fields: the first one to get here adds the
+        // lists, under the table's lock, before any worker reads the table to index it.
+        lock (Fields.SyncRoot)
+        {
+            if (l_extList.Count > 0 && !Fields.ContainsKey("AttachmentExtension"))
+                Fields["AttachmentExtension"] = l_extList;
 
-        if (l_nameList.Count > 0)
-            Fields["AttachmentFilename"] = l_nameList;
+            if (l_nameList.Count > 0 && !Fields.ContainsKey("AttachmentFilename"))
+                Fields["AttachmentFilename"] = l_nameList;
+        }
     }
 }
 catch
