@@ -555,7 +555,10 @@ namespace MailSearch
                         else
                         {
                             SearchCommon.SearchResources.ObjLogger.Error(m_ClassName + " - > SaveSearchDataStructures ErrorMsg:' same key already exists in m_SearchDataStructures. So updating its value.");
+                            Lucene.Net.Search.MultiSearcher oldSearcher = m_SearchDataStructures[savedParams.itemType].searcher;
                             m_SearchDataStructures[savedParams.itemType] = dataStructure;
+                            if (oldSearcher != null && !m_SearchDataStructures.Values.Any(s => s.searcher == oldSearcher))
+                                oldSearcher.Close();
                         }
                     }
                     else
