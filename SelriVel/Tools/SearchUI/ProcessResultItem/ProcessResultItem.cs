@@ -1031,12 +1031,13 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
         {
             try
             {
-                // Only the table and the flag are reset here. Re-filling the rows and restoring
-                // TotalItemsFoundCount is left to a later update.
+                // The table, the flag and the found count (every hit, which removeDuplicates
+                // loaded) are reset here. Re-filling the rows is left to a later update.
                 if (m_ResultArray == null) return;
 
                 ClearDataTable();
                 m_isDuplicatesRemoved = false;
+                TotalItemsFoundCount = m_ResultArray.Count;
             }
             catch (Exception ex)
             {
