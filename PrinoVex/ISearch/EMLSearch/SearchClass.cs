@@ -544,10 +544,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 {
                     if (ObjMultiFilter != null && ObjMultiFilter.Count > 0)
                     {
-                        if (ObjMultiFilter.ContainsKey(ISearch.SearchFilterItem.SEARCHWITHIN) && ObjMultiFilter[ISearch.SearchFilterItem.SEARCHWITHIN] != null)
-                        {
-                            objFilter = ObjMultiFilter[ISearch.SearchFilterItem.SEARCHWITHIN];
-                        }
+                        ObjMultiFilter.TryGetValue(ISearch.SearchFilterItem.SEARCHWITHIN, out objFilter);
                     }
 
                     if (searchParam.objSearchMode == ISearch.SearchMode.Standard && objFilter != null)
@@ -2587,10 +2584,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 {
                     if (ObjMultiFilter != null && ObjMultiFilter.Count > 0)
                     {
-                        if (ObjMultiFilter.ContainsKey(ISearch.SearchFilterItem.SEARCHWITHIN) && ObjMultiFilter[ISearch.SearchFilterItem.SEARCHWITHIN] != null)
-                        {
-                            objFilter = ObjMultiFilter[ISearch.SearchFilterItem.SEARCHWITHIN];
-                        }
+                        ObjMultiFilter.TryGetValue(ISearch.SearchFilterItem.SEARCHWITHIN, out objFilter);
                     }
                     m_ReaderIdAndItsFolderIDsList = GetListOfFolderIDsAndItsReaderID(ObjMultiFilter);
                     BooleanQuery objBooleanQuery = GetBooleanQueryForProximitySearch(ObjMultiFilter, objFilter, searchParam.objSearchMode);
